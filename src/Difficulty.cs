@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Difficulty levels.
+/// </summary>
+public enum Difficulty
+{
+	Easy, Normal, Hard
+}

@@ -1,0 +1,149 @@
+using UnityEngine;
+
+/// <summary>
+/// Variant of FadeObject on Time.deltaTime. In loop mode it first climbs from 0 to minimum at
+/// start_speed before ping-ponging.
+/// </summary>
+public class FadeObject2 : MonoBehaviour
+{
+    private Color fade_c;
+    public float minimum;
+    public float maximum = 1f;
+    public float speed = 100f;
+    private float x1;
+    public float delay_before_start;
+    public float delay_in_between;
+    private float old_time;
+    private float old_time2;
+
+    public float start_speed = 0.1f;
+    
+
+    private bool paused;
+
+    public bool one_shot = true;
+    private bool flipflop_state;
+    public bool flipflop = true;
+    public bool play_automatically = true;
+    private bool first_iteration_after_delay = true;
+    public float GetFadeCA()
+    {
+        return fade_c.a;
+    }
+
+
+    private Time tim;
+    // Use this for initialization
+    public string color_name_in_shader = "_Color";
+    void Start()
+    {
+        fade_c = renderer.material.GetColor(color_name_in_shader);
+        old_time = 0;
+        if (play_automatically == false) { Pause(); }  
+        else { fade_c.a = 0; flipflop_state = flipflop; }
+
+    }
+
+    public void Play()
+    {
+        x1 = 0;
+        flipflop_state = flipflop;
+        old_time = 0;
+        paused = false;
+    }
+
+    public void Pause()
+    {
+        paused = true;
+    }
+
+    public bool IsMinimum()
+    {
+        return fade_c.a == minimum;
+    }
+
+    public bool IsMaximum()
+    {
+        return fade_c.a == maximum;
+    }
+
+    void Fade()
+    {
+        if (old_time > delay_before_start)
+        {
+            if (one_shot == false)
+            {
+                if (fade_c.a < minimum)
+                {
+                    fade_c.a += start_speed * Time.deltaTime;
+                    // Clamped so the ping-pong begins exactly at minimum.
+                    if (fade_c.a > minimum) { fade_c.a = minimum; }
+                    renderer.material.SetColor(color_name_in_shader, fade_c);
+                }
+                else
+                {
+                    fade_c.a = Mathf.Lerp(minimum, maximum, Mathf.PingPong(x1, 1));
+                    renderer.material.SetColor(color_name_in_shader, fade_c);
+                    x1 = x1 + speed * Time.deltaTime;  
+                }
+            }
+
+            else
+            {
+                if (flipflop_state == true)
+                {
+                    fade_c.a = Mathf.Lerp(minimum, maximum, x1);
+                    if (fade_c.a == maximum)
+                    {
+                        flipflop_state = false;
+                        x1 = 0;
+                        old_time2 = 0;
+                    }
+                }
+                else
+                {
+                    if (old_time2 > delay_in_between)
+                    {
+                        // x1 kept counting during the wait, so it is reset once before the fall
+                        // begins.
+                        if (first_iteration_after_delay) { x1 = 0; first_iteration_after_delay = false; }
+                        fade_c.a = Mathf.Lerp(maximum, minimum, x1);
+                    }
+                    else
+                    {
+                        old_time2 += Time.deltaTime;
+                    }
+                }
+
+                renderer.material.SetColor(color_name_in_shader, fade_c);
+                x1 = x1 + speed * Time.deltaTime;
+            } 
+        }
+        else
+        {
+            old_time += Time.deltaTime;
+        }
+    }
+
+    /// <summary>
+    /// Changes only the stored alpha; the material is updated on the next Fade.
+    /// </summary>
+    public void ResetToMinimum()
+    {
+        fade_c.a = minimum;
+    }
+
+    public void ResetToMaximum()
+    {
+        fade_c.a = maximum;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (!paused)
+        {
+            Fade();
+        }
+    }
+}

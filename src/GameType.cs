@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Game variant types.
+/// </summary>
+public enum GameType
+{
+	crow,
+	frog
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Cursor states.
+/// </summary>
+public enum IdCursor
+{
+	magicOff,
+	magicOn,
+	click
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+[AddComponentMenu("Scripts/Intro/IntroCamera")]
+
+
+public class IntroCamera : MonoBehaviour {
+	
+}

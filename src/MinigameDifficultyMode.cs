@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Minigame difficulty modes.
+/// </summary>
+public enum MinigameDifficultyMode { First, Second }

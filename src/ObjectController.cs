@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Caps live instances at max_count by destroying extras in Start.
+/// </summary>
+public class ObjectController : MonoBehaviour {
+	
+	public static int max_count = 10;
+	
+	static int count;
+
+	void Start () {
+		++count;
+		
+		if(count > max_count) {
+			Destroy(gameObject);
+		}
+	}
+	
+	/// <summary>
+	/// Runs only when the garbage collector finalises the object, not when it is destroyed.
+	/// </summary>
+	~ObjectController () {
+		--count;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Slot kinds.
+/// </summary>
+public enum SlotType
+{
+	Marka, PostCode
+}

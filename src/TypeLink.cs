@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Link kinds.
+/// </summary>
+public enum TypeLink
+{
+	nLink, waterLink, pointEvent, freeLink, freePointEvent
+}
