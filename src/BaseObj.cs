@@ -53,6 +53,10 @@ public class BaseObj : MonoBehaviourEx {
 	public const int HOLE				= 126;//яма - простой блок в который вливается
 	public const int ITEM_FRUITS		= 131;//фрукт
 	public const int ARTEFACT			= 144;//артефакт
+	/// <summary>
+	/// Block object types as the level map codes them: artefacts 1 to 15 are codes 144 to 158.
+	/// </summary>
+	public enum OBJECT_TYPES { ARTIFACT_1 = ARTEFACT, ARTIFACT_15 = ARTEFACT + 14 }
 
 	public const int CHARACTER_NEXUS_SPAWN	= 247;//вагоны
 	public const int CHARACTER_SCARECROW	= 248;//пугало
@@ -240,7 +244,7 @@ public class BaseObj : MonoBehaviourEx {
 		return false;
 	}
 
-	public bool IsArtefact(int type)
+	public static bool IsArtefact(int type)
 	{
 		if(type == ARTEFACT)
 			return true;
@@ -319,7 +323,7 @@ public class BaseObj : MonoBehaviourEx {
 	}
 
 	public static IEnumerator WaitAndPlaySound(float _time, string _sound_name, Vector3 _pos, 
-	                                           Transform _parent){
+	                                           Transform _parent = null){
 		// Waits in scaled game time, so a zero time scale holds the sound back.
 		yield return new WaitForSeconds(_time);
 		Level.sound_control.PlaySound(_sound_name, _pos, _parent);

@@ -845,9 +845,9 @@ public class BottleLogic : MonoBehaviour {
                 hide_target = bottle;
 				hide_target_sh = bottle_sh;
 				
-                t = dummy;
+                this.t = dummy;
                 // delta_original is computed here and not read elsewhere in this class.
-                delta_original = transform.position - t.position;
+                delta_original = transform.position - this.t.position;
                 bonus_color = bottle_on_tip.renderer.material.GetColor("_Color");
                 bonus_alpha = bonus_color.a;
                 tx_original_rope = rope.renderer.material.mainTexture;

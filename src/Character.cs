@@ -184,7 +184,7 @@ public class Character : BaseObj {
 		// A dialogue on this cell shows a note bubble until the dialogue starts (see
 		// dialog_started in Update).
 		if( level.IsDialogExist(column, row, out dialog_logic_num) ) {
-			Level.dialogue_script.CreateMiniBubble(transform, new Vector3(0, 70, 0), note, -1 );
+			Level.dialogue_script.CreateMiniBubble(transform, new Vector3(0, 70, 0), note, -1, 0, Vector3.one, Vector3.zero, Vector3.zero);
 			wait_dialog = true;
 		}
 		

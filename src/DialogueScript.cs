@@ -428,6 +428,14 @@ public class DialogueScript : BaseObj {
 		return dialogues_per_level;
 	}
 
+	/// <summary>
+	/// What CheckStartedDialogue reports besides the number of the running dialogue.
+	/// </summary>
+	public static class DIALOGUE_TYPE
+	{
+		public const int NONE = 0;
+	}
+
 	public int CheckStartedDialogue()
 	{
 		if (dialogue_started || dialogue_fairy_started)
@@ -1162,9 +1170,9 @@ public class DialogueScript : BaseObj {
 		// Waits before tweening because the letter transforms are gathered after the delay.
 		yield return new WaitForSeconds(new_item_start_delay);
 		Transform[] ts = go_message[current_go_id].GetComponentsInChildren<Transform>();
-		text_effects.InitEffectsData(ts, new_item_offsetpower_in_curve, new_item_offsetpower_out_curve, new_item_mat, appear_immediately: true, target_mat_alpha_zero: true);
+		text_effects.InitEffectsData(ts, new_item_offsetpower_in_curve, new_item_offsetpower_out_curve, new_item_mat);
 		text_effects.target_to_fly_explosion = target_to_fly_explosion;
-		yield return StartCoroutine(text_effects.EffectTweenIn(ts, new_item_in_time, new_item_offset_in_curve, new_item_side_offset_curve, new_item_sideoffset_power, new_item_particle_template, prolong_alphatweening: true));
+		yield return StartCoroutine(text_effects.EffectTweenIn(ts, new_item_in_time, new_item_offset_in_curve, new_item_side_offset_curve, new_item_sideoffset_power, new_item_particle_template));
 		yield return StartCoroutine(text_effects.EffectWait(new_item_delay, ts));
 		yield return StartCoroutine(text_effects.EffectTweenOut(ts, new_item_out_time, new_item_use_razlet, new_item_offset_out_curve));
 		EasingCurves.EaseType flyoffset_easetype = EasingCurves.EaseType.linear;
@@ -1188,11 +1196,11 @@ public class DialogueScript : BaseObj {
 		text_effects.alpha_ratio = 0.8f;
 		yield return new WaitForSeconds(new_item_start_delay);
 		Transform[] ts = go_message[current_go_id].GetComponentsInChildren<Transform>();
-		text_effects.InitEffectsData(ts, new_item_offsetpower_in_curve, new_item_offsetpower_out_curve, new_item_mat, appear_immediately: false, target_mat_alpha_zero: false);
+		text_effects.InitEffectsData(ts, new_item_offsetpower_in_curve, new_item_offsetpower_out_curve, new_item_mat);
 		text_effects.target_to_fly_explosion = target_to_fly_explosion;
-		yield return StartCoroutine(text_effects.EffectTweenIn(ts, new_item_in_time, new_item_offset_in_curve, new_item_side_offset_curve, new_item_sideoffset_power, new_item_particle_template, prolong_alphatweening: false));
+		yield return StartCoroutine(text_effects.EffectTweenIn(ts, new_item_in_time, new_item_offset_in_curve, new_item_side_offset_curve, new_item_sideoffset_power, new_item_particle_template));
 		yield return new WaitForSeconds(new_item_delay);
-		yield return StartCoroutine(text_effects.EffectTweenOut(ts, new_item_out_time, use_razlet: true, new_item_offset_out_curve));
+		yield return StartCoroutine(text_effects.EffectTweenOut(ts, new_item_out_time, new_item_use_razlet: true, new_item_offset_out_curve));
 		message_shown = false;
 		Object.Destroy(text_effects.gameObject);
 		go_message.Remove(current_go_id);
@@ -1885,8 +1893,8 @@ public class DialogueScript : BaseObj {
 	{
 		if (bubble_g_temp != null)
 		{
-			CombineChildrenG combineChildrenG = bubble_g_temp.AddComponent(typeof(CombineChildrenG)) as CombineChildrenG;
-			combineChildrenG.InitCombiner(is_oneway: false, optimize_in_time: true);
+			CombineChildrenEx combineChildrenG = bubble_g_temp.AddComponent(typeof(CombineChildrenEx)) as CombineChildrenEx;
+			combineChildrenG.Combine(_destroy_objects: false);
 		}
 	}
 

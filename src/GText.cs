@@ -268,3 +268,171 @@ public class GFontXmlConfigHandler : MonoBehaviour {
         is_ready = true;
     }
 }
+
+/// <summary>
+/// Bitmap-font text: lays out one letter object (a clone of gfont_letter) per character, using the
+/// glyphs of font font_id (0, 1, 2 for g_font, g_font2, g_font3) in GFontXmlConfigHandler.I.
+/// </summary>
+public class GText : MonoBehaviour
+{
+	/// <summary>How DialogueScript shows and closes a message written with this text.</summary>
+	public enum MessageType { Normal, Psh, PshToScore, NextEnemyTurn }
+
+	public delegate void WriteTextFinished();
+
+	public int font_id;
+	/// <summary>The text to show: Start writes it, and with update_flag each change is rewritten.</summary>
+	public string gword;
+	public bool center_text;
+	public bool update_flag;
+	/// <summary>Letters take this object's layer, so the HUD camera that draws it draws them too.</summary>
+	public bool in_hud;
+	/// <summary>Merges the letters into one mesh on this object after each rewrite.</summary>
+	public bool combine_flag;
+	/// <summary>Leaves the combined text transparent, for a fader to bring it in.</summary>
+	public bool hide_after_combine;
+	public MessageType message_type;
+	/// <summary>Depth step of a message: DialogueScript places it 10 units further per step.</summary>
+	public int zid;
+	public GameObject gfont_letter;
+	/// <summary>Called each time RewriteText has laid out (and combined) the letters.</summary>
+	public WriteTextFinished write_text_finished_callback;
+
+	string written;
+	float text_scale = 1f;
+
+	void Start()
+	{
+		if (written == null && !string.IsNullOrEmpty(gword))
+			RewriteText(gword);
+	}
+
+	void Update()
+	{
+		if (update_flag && gword != null && gword != written)
+			RewriteText(gword);
+	}
+
+	public void InitGText(bool in_hud, int font_id, string text, bool center, bool update_flag, GameObject gfont_letter)
+	{
+		this.in_hud = in_hud;
+		this.font_id = font_id;
+		gword = text;
+		center_text = center;
+		this.update_flag = update_flag;
+		this.gfont_letter = gfont_letter;
+	}
+
+	/// <summary>Lays the current text out again at scale_factor times the font size.</summary>
+	public void ScaleText(float scale_factor)
+	{
+		text_scale = scale_factor;
+		if (written != null)
+			RewriteText(written);
+	}
+
+	/// <summary>
+	/// Replaces the letters with those of text. A glyph's rect (x y w h, from the texture's top
+	/// left) gives the letter's UVs and size, offset its place from the pen, width the pen's
+	/// advance; all in texture pixels times the font size. Characters missing from the font are
+	/// left out, and a glyph with an empty rect (a space) only advances the pen.
+	/// </summary>
+	public void RewriteText(string text)
+	{
+		if (text == null)
+			text = "";
+		written = text;
+
+		// Old letters are unparented before their deferred Destroy, so a combine below sees only
+		// the new ones; an earlier combined mesh is hidden until the new combine.
+		List<Transform> old_letters = new List<Transform>();
+		foreach (Transform child in transform)
+			if (child.GetComponent(typeof(GCharUV)) != null)
+				old_letters.Add(child);
+		foreach (Transform child in old_letters)
+		{
+			child.parent = null;
+			Destroy(child.gameObject);
+		}
+		if (combine_flag && renderer != null)
+			renderer.enabled = false;
+
+		GFontXmlConfigHandler fh = GFontXmlConfigHandler.I;
+		GFont font = fh == null ? null : (font_id == 1 ? fh.g_font2 : (font_id == 2 ? fh.g_font3 : fh.g_font));
+		if (font == null)
+		{
+			Debug.Log("GText: no GFontXmlConfigHandler or no font " + font_id);
+			return;
+		}
+		GChar[] glyphs = font.GChars;
+		bool splash = SceneManager.CurrentScenePrefabName == "_Splash";
+		float size = text_scale * (font_id == 1
+			? (splash ? GFontXmlConfigHandler.fsize_2_splash : GFontXmlConfigHandler.fsize_2)
+			: (splash ? GFontXmlConfigHandler.fsize_1_splash : GFontXmlConfigHandler.fsize_1));
+		GameObject template = gfont_letter != null ? gfont_letter : fh.gfont_letter;
+		// The handler's renderer holds one material per font texture (see its Awake).
+		Material font_material = null;
+		if (fh.renderer != null && font_id < fh.renderer.sharedMaterials.Length)
+			font_material = fh.renderer.sharedMaterials[font_id];
+
+		List<Transform> letters = new List<Transform>();
+		float pen_x = 0f;
+		float line_height = 0f;
+		for (int i = 0; i < text.Length; i++)
+		{
+			GChar g = null;
+			for (int j = 0; j < glyphs.Length && g == null; j++)
+				if (glyphs[j].code == text[i].ToString())
+					g = glyphs[j];
+			if (g == null)
+				continue;
+
+			if (g.rect.width > 0f && g.rect.height > 0f)
+			{
+				GameObject letter = Instantiate(template) as GameObject;
+				letter.transform.parent = transform;
+				letter.transform.localRotation = Quaternion.identity;
+				letter.transform.localScale = new Vector3(g.rect.width * size, g.rect.height * size, 1f);
+				letter.transform.localPosition = new Vector3(pen_x + (g.offset.x + g.rect.width * 0.5f) * size, -(g.offset.y + g.rect.height * 0.5f) * size, 0f);
+				if (in_hud)
+					letter.layer = gameObject.layer;
+				if (font_material != null)
+					letter.renderer.sharedMaterial = font_material;
+
+				GCharUV uv = letter.GetComponent(typeof(GCharUV)) as GCharUV;
+				uv.current_char = text[i];
+				uv.sequential_id_in_word = letters.Count;
+				uv.InitChar();
+				uv.SetPreciseUV(g.rect.x / fh.texture_width, g.rect.y / fh.texture_height, g.rect.width / fh.texture_width, g.rect.height / fh.texture_height);
+
+				letters.Add(letter.transform);
+				line_height = Mathf.Max(line_height, (g.offset.y + g.rect.height) * size);
+			}
+			pen_x += g.width * size;
+		}
+
+		Vector3 shift = center_text ? new Vector3(-pen_x * 0.5f, line_height * 0.5f, 0f) : Vector3.zero;
+		foreach (Transform t in letters)
+		{
+			t.localPosition += shift;
+			(t.GetComponent(typeof(GCharUV)) as GCharUV).local_x_to_pivot = t.localPosition.x;
+		}
+
+		if (combine_flag && letters.Count > 0)
+		{
+			CombineChildrenEx combiner = GetComponent(typeof(CombineChildrenEx)) as CombineChildrenEx;
+			if (combiner == null)
+				combiner = gameObject.AddComponent(typeof(CombineChildrenEx)) as CombineChildrenEx;
+			combiner.Combine(false);
+			if (hide_after_combine && renderer != null)
+			{
+				Color c = renderer.material.color;
+				c.a = 0f;
+				renderer.material.color = c;
+			}
+		}
+
+		if (write_text_finished_callback != null)
+			write_text_finished_callback();
+	}
+}

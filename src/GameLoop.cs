@@ -269,7 +269,7 @@ public class GameLoop : MonoBehaviour
             scores = InsertHighScore.GetCurrentPlayerScore();
             ResetMana();
         }
-        if (wait_end_hint_dialog && Level.dialogue_script.CheckStartedDialogue() == false)
+        if (wait_end_hint_dialog && Level.dialogue_script.CheckStartedDialogue() == 0)
         {
             Level.hero_script.HideFairy();
             wait_end_hint_dialog = false;
@@ -623,7 +623,7 @@ public class GameLoop : MonoBehaviour
         // the level.
         if (go_to_main_menu == true || reset_level == true || next_level == true || previous_level == true)
         {
-            if (Level.dialogue_script.CheckStartedDialogue() != false)
+            if (Level.dialogue_script.CheckStartedDialogue() != 0)
             {
                 Level.dialogue_script.CloseDialogue();
                 Level.dialogue_script.Restart();
@@ -1383,7 +1383,7 @@ public class GameLoop : MonoBehaviour
     {
         // Help opens only when the game is unpaused, the fairy exists and no dialogue is already
         // running.
-        if (Level.paused == false && Level.hero_script.CheckFairyInGame() && Level.dialogue_script.CheckStartedDialogue() == false)
+        if (Level.paused == false && Level.hero_script.CheckFairyInGame() && Level.dialogue_script.CheckStartedDialogue() == 0)
         {
             //вычислить точку в пространстве, где появится фея
             Vector3 show_point = Camera.mainCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.4f, Screen.height * 0.6f, 700.0f));

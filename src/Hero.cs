@@ -591,7 +591,7 @@ public class Hero : BaseObj {
 		transform.position = _pos;
 	}
 
-	public void SeeAtLevelPoint (Vector3 pos, bool is_move_block, bool only_rotate) {
+	public void SeeAtLevelPoint (Vector3 pos, bool is_move_block, bool only_rotate = false) {
 		float angle = DirectionAngle(girl_pos, pos); // рассчитываем угол
 		
 		// Snaps the angle to one of eight 45° sectors; adding 22.5 centres each sector on its

@@ -98,18 +98,6 @@ public partial class Level : BaseObj {
 		
 	}
 
-	public enum DilaogLogic
-	{
-		NONE,
-		START_NEXUS,
-		START_FAIRY,
-		GO_TO_EXIT,
-		FIGHT_WIN,
-		FIGHT_LOSE,
-		FAIRY_TIPS,
-		FAIRY_CHECK_LOGIC,
-	}
-
 	private struct PATHARRAY
 	{
 	    public int mark;
@@ -123,7 +111,7 @@ public partial class Level : BaseObj {
 	/// never leave the array. Returns false when the target cell is blocked or unreachable; with
 	/// fill_path false it only tests reachability and leaves both path outputs empty or null.
 	/// </summary>
-	public bool CalcPath(out List<Vector2> _path_final_vector, out List<POINT> _path_final, int start_column, int start_row, int final_column, int final_row, bool fill_path)
+	public bool CalcPath(out List<Vector2> _path_final_vector, out List<POINT> _path_final, int start_column, int start_row, int final_column, int final_row, bool fill_path = false)
 	{
 	    PATHARRAY[,] patharray = new PATHARRAY[level_size_x+2, level_size_y+2];
 	    List<POINT> addMasPoint = new List<POINT>();

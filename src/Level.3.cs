@@ -349,7 +349,7 @@ public partial class Level : BaseObj
     }
 
     // ищет монетки и драгоценности
-    public void GetCountCoinsAndGems(out int[] temp_coins, bool minus_started)
+    public void GetCountCoinsAndGems(out int[] temp_coins, bool minus_started = false)
     {
         temp_coins = new int[9] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
         foreach (Block bl in blocks_array)

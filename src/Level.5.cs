@@ -207,7 +207,7 @@ public partial class Level : BaseObj
 		{
 			int column = Level.CalcColumn(flower_pos_x);
 			int num = Level.CalcRow(flower_pos_y);
-			Block block = base.FindBlock(column, num, 1);
+			Block block = FindBlock(column, num, 1);
 			// A hole is made only on an empty cell or on a plain block type 1..14 without ice. Any
 			// other block keeps the hole code as its hidden bonus.
 			if (block == null || (block != null && block.block_type >= 1 && block.block_type <= 14 && !block.ice))
@@ -229,13 +229,13 @@ public partial class Level : BaseObj
 			// one.
 			if (flower_type == 226)
 			{
-				this.level_have_secret_door = true;
-				this.secret_door_pos.column = column2;
-				this.secret_door_pos.row = num2;
+				Level.level_have_secret_door = true;
+				Level.secret_door_pos.column = column2;
+				Level.secret_door_pos.row = num2;
 			}
-			Block block2 = base.FindBlock(column2, num2, 1);
-			Block block3 = base.FindBlock(column2, num2, 2);
-			Block block4 = base.FindBlock(column2, num2, 3);
+			Block block2 = FindBlock(column2, num2, 1);
+			Block block3 = FindBlock(column2, num2, 2);
+			Block block4 = FindBlock(column2, num2, 3);
 			// The bonus goes to the topmost layer found. Layers 2 and 3 count only when a layer-1
 			// block is there; with no layer-1 block the bonus is placed directly on the floor.
 			if (block2 != null)
@@ -255,7 +255,7 @@ public partial class Level : BaseObj
 			}
 			else
 			{
-				base.CreateBonusFromBlock(column2, num2, this.ConvertFlowerBonusToBlock(flower_type));
+				CreateBonusFromBlock(column2, num2, this.ConvertFlowerBonusToBlock(flower_type));
 			}
 			return;
 		}
@@ -577,7 +577,7 @@ public partial class Level : BaseObj
 			}
 		}
 		this.start_block_init = false;
-		if (this.snow_percent > 0)
+		if (Level.snow_percent > 0)
 		{
 			List<Block> list = new List<Block>();
 			foreach (Block current in this.blocks_array)
@@ -589,7 +589,7 @@ public partial class Level : BaseObj
 			}
 			// Integer truncation: 7 plain blocks at 20% gives (int)1.4 = 1 snowy block. Each block
 			// is removed once chosen, so it can get snow only once.
-			int num = (int)((float)list.Count / 100f * (float)this.snow_percent);
+			int num = (int)((float)list.Count / 100f * (float)Level.snow_percent);
 			if (num > 0)
 			{
 				for (int l = 0; l < num; l++)
@@ -622,7 +622,7 @@ public partial class Level : BaseObj
 	/// Returns the Block for layer-1 and layer-2 objects. It returns null for characters, filtered
 	/// doors, empty or hole cells, fences and prefabs without a Block.
 	/// </summary>
-	private Block CreateBlock(int column, int row, int type, bool newborn, int layer)
+	private Block CreateBlock(int column, int row, int type, bool newborn = false, int layer = 1)
 	{
 		if (IsCharacter(type))
 		{
@@ -647,7 +647,7 @@ public partial class Level : BaseObj
 			}
 			else if (type < 51)
 			{
-				if (type == 18 && this.secret_door_pos.column == column && this.secret_door_pos.row == row)
+				if (type == 18 && Level.secret_door_pos.column == column && Level.secret_door_pos.row == row)
 				{
 					gameObject = (GameObject)UnityEngine.Object.Instantiate(ResLoader.GetResource(ResLoader.ResourceType.BLOCK, 127), new Vector3(Level.CalcPosX(column), 0f, Level.CalcPosY(row)), Quaternion.identity);
 				}
@@ -661,7 +661,7 @@ public partial class Level : BaseObj
 				int num = type - 144;
 				// An artefact already collected turns into a plain door (type 18) and suppresses
 				// the start and finish dialogs. Otherwise a placeholder prefab is shown.
-				if (this.artefacts[num])
+				if (Level.artefacts[num])
 				{
 					type = 18;
 					this.dont_show_start_and_finish_dialogs = true;
@@ -951,7 +951,7 @@ public partial class Level : BaseObj
 	/// </summary>
 	private int GetRandomTypeBonus()
 	{
-		int giftType = base.GetGiftType(true);
+		int giftType = GetGiftType(true);
 		if (giftType > 0)
 		{
 			return giftType;

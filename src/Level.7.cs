@@ -823,7 +823,7 @@ public partial class Level : BaseObj {
 		newborn_box.Clear();
 	}
 
-	private void BlockForExplode(Block block, float wait_for_explode, bool from_bomb, bool from_meteorit)
+	private void BlockForExplode(Block block, float wait_for_explode, bool from_bomb, bool from_meteorit = false)
 	{
 		// A bomb sets for_explode on a type 17 block, so the check below returns before scoring.
 		// Other sources only set metal_try_explode.

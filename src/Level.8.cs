@@ -535,7 +535,7 @@ public partial class Level : BaseObj {
 		return false;
 	}
 	
-	public Character FindCharacter(POINT _point, bool _any_type, int _type) {
+	public Character FindCharacter(POINT _point, bool _any_type, int _type = 0) {
 		for( int i = 0; i < static_characters.Count; i++ ){
 			if( static_characters[i] != null ){
 				Character item = static_characters[i].GetComponent<Character>();

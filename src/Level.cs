@@ -423,6 +423,53 @@ public partial class Level : BaseObj
     public static bool magic_cheat = false;
     public int gift_count = 5;
     private int start_impuls_strenght = 1;
+    /// <summary>
+    /// The in-level fairy help (GameLoop) shows the level's last dialogue, dialogue 8 of the eight a
+    /// level owns, in fairy bubble mode 4, the mode of the other in-level fairy dialogues.
+    /// </summary>
+    public static int dialog_ok = 8;
+    public static int dialog_no = 4;
+
+    /// <summary>
+    /// Artefact slots in the order LoadFindingArtefacts reads them. Slot 5, the earthquake
+    /// artefact, is not asked for by name.
+    /// </summary>
+    public new enum ARTEFACT { BOMB, DYNAMITE, ROCKET, BOMB_MAGIC, TELEPORT_MAGIC, IMPULS_MAGIC = 6 }
+
+    /// <summary>
+    /// The value is the FindBlock layer searched: 1, the layer of doors and items.
+    /// </summary>
+    public enum FIND_BLOCK_METHOD { TEST_DONT_CHECK = 1 }
+
+    /// <summary>
+    /// Cell values of the pathfinding maps: 0 is a free cell, 1 a taken one.
+    /// </summary>
+    public enum PF_TYPES { EMPTY = 0 }
+
+    /// <summary>
+    /// MouseCursor ids: 2 (tx_cur_up) is the cursor Hero sets on its selection, 5 (tx_cur_no) the
+    /// refusing one.
+    /// </summary>
+    public enum CUR_TYPES { HERO_SELECT = 2, ATTACK = 5 }
+
+    /// <summary>
+    /// Character codes of the level map (Character.character_type), the CHARACTER_ constants.
+    /// </summary>
+    public enum CharacterType
+    {
+        SCARECROW = CHARACTER_SCARECROW,
+        HARE_POSTMAN = CHARACTER_HARE_POSTMAN,
+        NEXUS = CHARACTER_NEXUS,
+        HARE = CHARACTER_HARE,
+        GOBLIN_MAGORRHOEA = CHARACTER_GOBLIN_MAG,
+        GOBLIN = CHARACTER_GOBLIN,
+        HARE_MAGE = CHARACTER_HARE_SUPER
+    }
+
+    /// <summary>
+    /// Background picture ids of DialogueScript.CreateMiniBubble (-1 shows no background).
+    /// </summary>
+    public enum MessageType { IMAGE_AND_TEXT = 0 }
 
 
     /// <summary>

@@ -1071,7 +1071,7 @@ public partial class Level : BaseObj
 		return null;
 	}
 	
-	public Block FindBlock( int column, int row, int layer )
+	public Block FindBlock( int column, int row, int layer = 1 )
 	{
 		int a = 0;
 		return FindBlock( column, row, layer, out a );

@@ -343,12 +343,12 @@ public class MegaGUI : MonoBehaviour {
 	#endregion
 	
 	#region text effect parameters
-	public Texture minigame_flag_texture_n;
-	public Texture minigame_flag_texture_h;
-	public Texture minigame_flag_texture_p;
-	public Texture minigame_flag_star_texture_n;
-	public Texture minigame_flag_star_texture_h;
-	public Texture minigame_flag_star_texture_p;
+	public Texture2D minigame_flag_texture_n;
+	public Texture2D minigame_flag_texture_h;
+	public Texture2D minigame_flag_texture_p;
+	public Texture2D minigame_flag_star_texture_n;
+	public Texture2D minigame_flag_star_texture_h;
+	public Texture2D minigame_flag_star_texture_p;
 	public float minigame_flag_scale_modifier = 1.5f;
 	public bool draw_gizmos = true;
 	#endregion

@@ -3,4 +3,4 @@ using UnityEngine;
 /// <summary>
 /// Minigame difficulty modes.
 /// </summary>
-public enum MinigameDifficultyMode { First, Second }
+public enum MinigameDifficultyMode { First, Second, Easy = First }

@@ -109,7 +109,7 @@ public class ResLoader : BaseObj
     /// Resources.Load and stores it, so later requests return the same cached object. LoadResourses
     /// must have run first, because the arrays and name tables read here are only created there.
     /// </summary>
-    public static GameObject GetResource(ResourceType _type, int _index)
+    public static GameObject GetResource(ResourceType _type, int _index = 0)
     {
         switch (_type)
         {

@@ -312,7 +312,7 @@ public class SoundControl : MonoBehaviour
     }
 
 
-    public void PlaySound(string _key, Vector3 _pos, Transform _parent)
+    public void PlaySound(string _key, Vector3 _pos = default(Vector3), Transform _parent = null)
     {
         PlaySound(_key, _pos, _parent, false);
     }

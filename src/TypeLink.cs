@@ -5,5 +5,7 @@ using UnityEngine;
 /// </summary>
 public enum TypeLink
 {
-	nLink, waterLink, pointEvent, freeLink, freePointEvent
+	nLink, waterLink, pointEvent, freeLink, freePointEvent,
+	/// <summary>The ground link, drawn with the nLink icon by AISystem.</summary>
+	groundLink = nLink
 }
