@@ -10,7 +10,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active_self = true;
         internal bool dont_destroy_on_load;
-        internal bool is_asset;
+        private bool asset_root;
         private Transform own_transform;
         private string object_tag = "Untagged";
 
@@ -46,6 +46,23 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return this; }
+        }
+
+        /// <summary>True for a prefab asset and everything under it: out of the scene, no calls.</summary>
+        internal bool is_asset
+        {
+            get
+            {
+                for (Transform t = own_transform; t != null; t = t.parent_transform)
+                {
+                    if (t.gameObject.asset_root)
+                    {
+                        return true;
+                    }
+                }
+                return asset_root;
+            }
+            set { asset_root = value; }
         }
 
         public Transform transform

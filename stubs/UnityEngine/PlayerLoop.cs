@@ -159,8 +159,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Takes a built object out of the scene as a prefab asset, as an inspector field of a scene
-        /// holds one: it gets no calls and no lookups find it; Instantiate makes scene copies.
+        /// Takes a built object (and what is or will be under it) out of the scene as a prefab
+        /// asset, as an inspector field of a scene holds one: its scripts get no calls (not even
+        /// Awake) and no lookups find it; Instantiate makes scene copies that start as usual.
         /// </summary>
         public static GameObject Prefab(GameObject go)
         {
@@ -171,10 +172,6 @@ namespace UnityEngine
         private static void MarkAsset(GameObject go)
         {
             go.is_asset = true;
-            foreach (Transform child in go.transform.children)
-            {
-                MarkAsset(child.gameObject);
-            }
         }
 
         internal static Object FindResource(string path)

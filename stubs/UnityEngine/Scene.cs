@@ -213,7 +213,7 @@ namespace UnityEngine
         public static void Activate(Component c)
         {
             MonoBehaviour b = c as MonoBehaviour;
-            if (b == null || b.is_destroyed)
+            if (b == null || b.is_destroyed || b.go.is_asset)
             {
                 return;
             }
