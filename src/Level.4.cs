@@ -9,6 +9,7 @@ public partial class Level : BaseObj {
     /// </summary>
     public void ResetLevel(bool init_new) {
         need_stop_fly = false;
+        dont_generate_new = false;
 		was_magic = false;
 		Block.cant_exit = false;
 	    run_level_7_6 = false;

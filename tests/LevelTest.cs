@@ -1,0 +1,53 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Base of the level tests: a new player starts a level in the game scene (GameScene), and the
+/// test clicks board cells where the screen shows them.
+/// </summary>
+public abstract class LevelTest : GameTest
+{
+    protected Level level;
+
+    /// <summary>A new player's game on the level, run until its blocks have landed.</summary>
+    protected Level StartLevel(int pack, int lev)
+    {
+        MegaGUI.current_player = "Tester";
+        InsertHighScore.SetDefaultGameProgress();
+        GameLoop.reset_level = false;
+        Level.magic_cheat = false;
+        level = GameScene.Build(pack, lev);
+        Assert.True(RunUntil(() => level.blocks_array != null && !level.CheckFlyingBlock() && !Level.disable_mouse_reaction, 10f));
+        return level;
+    }
+
+    /// <summary>Points the mouse at the cell (at block height) and clicks it.</summary>
+    protected static void ClickCell(int column, int row)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(BaseObj.CalcPosX(column), 10f, BaseObj.CalcPosY(row)));
+        PlayerLoop.MoveMouse(p.x, p.y);
+        PlayerLoop.Frame();
+        PlayerLoop.Click(p.x, p.y);
+        PlayerLoop.Frame();
+        PlayerLoop.Frame();
+    }
+
+    /// <summary>Selects the block or hero on the first cell and sends it to the second.</summary>
+    protected static void Move(int column, int row, int to_column, int to_row)
+    {
+        ClickCell(column, row);
+        ClickCell(to_column, to_row);
+    }
+
+    /// <summary>The block type on the cell, 0 when empty.</summary>
+    protected int TypeAt(int column, int row)
+    {
+        Block b = level.FindBlock(column, row, 1);
+        return b == null ? 0 : b.block_type;
+    }
+
+    protected static void AssertNoExceptions()
+    {
+        Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
+    }
+}
