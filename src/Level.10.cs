@@ -517,10 +517,8 @@ public partial class Level : BaseObj {
 		int _last_easy = InsertHighScore.GetLastLevelEasy();
 		int _temp_pack_num = InsertHighScore.GetPackNum(_last_easy);
 		int _temp_level_num = InsertHighScore.GetLevelInPackNum(_last_easy);
-		if (_temp_pack_num < pack_num) {
+		if (_temp_pack_num < pack_num || (_temp_pack_num == pack_num && _temp_level_num < level_num)) {
 			_temp_pack_num = pack_num;
-		}
-		if (_temp_level_num < level_num) {
 			_temp_level_num = level_num;
 		}
 		// In packs 7 and 8 progress is set from the current level alone, ignoring saved progress.

@@ -728,15 +728,15 @@ public partial class Level : BaseObj {
 				int rnd = Random.Range(0, empty_back.Count);
 			
 				// Weighted pick. For example, with chances q1=3 and q2=5 and all_chance 8, rndtype
-				// 2 gives type 1. rndtype 6 gives type 2, since it falls past counter 3 and is at
-				// most 8.
+				// 2 gives type 1. rndtype 6 gives type 2, since it falls past counter 3 and is
+				// below 8.
 				int rndtype = Random.Range(0, all_chance);
 				
 				int all_chance_counter = 0;
 				
 				for(int q = 1; q < 15; q++)
 				{
-					if(box_appear_chances[q] != 0 && rndtype >= all_chance_counter && rndtype <= all_chance_counter + box_appear_chances[q])
+					if(box_appear_chances[q] != 0 && rndtype >= all_chance_counter && rndtype < all_chance_counter + box_appear_chances[q])
 					{
 						rndtype = q;
 						break;

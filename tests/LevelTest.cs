@@ -9,11 +9,18 @@ public abstract class LevelTest : GameTest
 {
     protected Level level;
 
-    /// <summary>A new player's game on the level, run until its blocks have landed.</summary>
-    protected Level StartLevel(int pack, int lev)
+    /// <summary>
+    /// A new player's game on the level (with the saved level progress, if given), run until its
+    /// blocks have landed.
+    /// </summary>
+    protected Level StartLevel(int pack, int lev, int[] progress = null)
     {
         MegaGUI.current_player = "Tester";
         InsertHighScore.SetDefaultGameProgress();
+        if (progress != null)
+        {
+            InsertHighScore.SetLevelProgress(progress);
+        }
         GameLoop.reset_level = false;
         Level.magic_cheat = false;
         level = GameScene.Build(pack, lev);
@@ -44,6 +51,16 @@ public abstract class LevelTest : GameTest
     {
         Block b = level.FindBlock(column, row, 1);
         return b == null ? 0 : b.block_type;
+    }
+
+    /// <summary>"c,r c,r ..." as cells.</summary>
+    protected static int[][] Cells(string cells)
+    {
+        if (cells == "")
+        {
+            return new int[0][];
+        }
+        return System.Array.ConvertAll(cells.Split(' '), c => System.Array.ConvertAll(c.Split(','), int.Parse));
     }
 
     protected static void AssertNoExceptions()

@@ -33,3 +33,77 @@ public class LevelTests : LevelTest
         AssertNoExceptions();
     }
 }
+
+/// <summary>The rules the level rests on: matches, paths, explosions, refills, loss, magic unlocks.</summary>
+public class LevelRuleTests : LevelTest
+{
+    // Board 3-2: 1 at 5,3 with a bomb at 6,3 (chest 5,2 above, 3s at 7,4 and 9,4), 2s at 5,6 and
+    // 5,7, a lone 2 at 8,8; movers: 1 at 1,10 and 2 at 2,9.
+    [Theory]
+    [InlineData(1, 10, 4, 3, "4,3 5,3 6,3 7,4 5,2", "9,4 5,6")]   // a line with a bomb: its square and the chest go
+    [InlineData(2, 9, 4, 6, "4,6 5,6 5,7", "5,3 8,8")]            // a bent group of three
+    [InlineData(2, 9, 8, 9, "", "8,9 8,8 5,6")]                   // two of a kind stay
+    public void ConnectedGroupsOfThreeExplodeWithBombsAndChests(int c, int r, int to_c, int to_r, string exploded, string kept)
+    {
+        StartLevel(3, 2);
+        Move(c, r, to_c, to_r);
+        Assert.True(RunUntil(() => level.moving_object == null && !level.FindMovingBlock(), 5f));
+        PlayerLoop.Run(1f);
+        foreach (int[] cell in Cells(exploded))
+        {
+            Assert.Equal(0, TypeAt(cell[0], cell[1]));
+        }
+        foreach (int[] cell in Cells(kept))
+        {
+            Assert.NotEqual(0, TypeAt(cell[0], cell[1]));
+        }
+        AssertNoExceptions();
+    }
+
+    [Theory]
+    [InlineData(1, 10, 4, 4, true)]     // around the blocks in the way
+    [InlineData(2, 9, 10, 10, false)]   // a corner walled in by blocks
+    public void BlocksMoveOnlyWhereAFreePathLeads(int c, int r, int to_c, int to_r, bool moves)
+    {
+        StartLevel(3, 2);
+        int type = TypeAt(c, r);
+        Move(c, r, to_c, to_r);
+        PlayerLoop.Run(2f);
+        Assert.Equal(moves ? type : 0, TypeAt(to_c, to_r));
+        Assert.Equal(moves ? 0 : type, TypeAt(c, r));
+    }
+
+    [Fact]
+    public void ABoardWithNoMoveLeftRestarts()
+    {
+        StartLevel(3, 8);
+        Move(2, 9, 2, 10);
+        Assert.True(RunUntil(() => TypeAt(2, 10) == 1, 3f));
+        Assert.True(RunUntil(() => TypeAt(2, 9) == 1 && TypeAt(2, 10) == 0, 15f));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void NewBlocksTakeEachTypeByItsChance()
+    {
+        // Level 1-2 gives types 1 and 2 the chance 1 each.
+        StartLevel(1, 2);
+        Assert.True(RunUntil(() => level.CheckSimpleBlockCount() > 3, 5f));
+        Assert.Contains(level.blocks_array, b => b.block_type == 1 && !(b.column == 5 && b.row == 5));
+        Assert.Contains(level.blocks_array, b => b.block_type == 2 && !(b.column == 7 && b.row == 6));
+    }
+
+    [Fact]
+    public void MagicUnlocksFollowTheFurthestLevelReached()
+    {
+        // Saved progress reaches pack 4 level 1; playing 3-8 must not unlock the tile magic of 4-6.
+        int[] progress = new int[InsertHighScore.level_count];
+        for (int i = 0; i <= 30; i++)
+        {
+            progress[i] = 2;
+        }
+        StartLevel(3, 8, progress);
+        Assert.True(GameObject.Find("game teleport").transform.Find("N").renderer.enabled);
+        Assert.False(GameObject.Find("game tile").transform.Find("N").renderer.enabled);
+    }
+}
