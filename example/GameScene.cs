@@ -144,9 +144,9 @@ public static class GameScene
         }
         go.AddComponent(typeof(ShowWay));
         Tutorial tutorial = go.AddComponent(typeof(Tutorial)) as Tutorial;
-        tutorial.arrow = Asset("pf_arrow");
-        tutorial.arrow_hor = Asset("pf_arrow_hor");
-        tutorial.arrow_ring = Asset("pf_arrow_ring");
+        tutorial.arrow = Arrow("pf_arrow");
+        tutorial.arrow_hor = Arrow("pf_arrow_hor");
+        tutorial.arrow_ring = Arrow("pf_arrow_ring");
         go.active = true;
 
         GameObject game = new GameObject("Game");
@@ -288,14 +288,18 @@ public static class GameScene
     /// <summary>
     /// A block prefab: the Block with its collider (the prefab stands turned 270 degrees about x on
     /// the board when CreateBlock turns it, so its local z is up then) and the effects its code
-    /// instantiates without a null test.
+    /// instantiates without a null test. Items the hero takes have no collider: the board under
+    /// them takes the clicks and the hover that send the hero there.
     /// </summary>
     private static GameObject BlockPrefab(string name, int type, bool turned)
     {
         GameObject go = Asset(name);
-        BoxCollider box = go.AddComponent(typeof(BoxCollider)) as BoxCollider;
-        box.center = turned ? new Vector3(0f, 0f, 10f) : new Vector3(0f, 10f, 0f);
-        box.size = turned ? new Vector3(26f, 26f, 20f) : new Vector3(26f, 20f, 26f);
+        if (!BaseObj.BlockCanTake(type))
+        {
+            BoxCollider box = go.AddComponent(typeof(BoxCollider)) as BoxCollider;
+            box.center = turned ? new Vector3(0f, 0f, 10f) : new Vector3(0f, 10f, 0f);
+            box.size = turned ? new Vector3(26f, 26f, 20f) : new Vector3(26f, 20f, 26f);
+        }
         Block block = go.AddComponent(typeof(Block)) as Block;
         block.block_type = type;
         block.block_9_destroy_effect = Asset("fx_block_9_destroy");
@@ -369,7 +373,9 @@ public static class GameScene
         hero.portal_teleport_in = Asset("fx_portal_in");
         hero.portal_teleport_out = Asset("fx_portal_out");
         hero.door_in = Animation("hero_door_in", 8, false, false);
-        hero.door = DoorPrefab("hero_door", BaseObj.DOOR);
+        hero.door = Asset("hero_door");
+        hero.door.AddComponent(typeof(Block));
+        Sprite("hero_door_sprite", 16, 16, false, hero.door);
         hero.door_out = Animation("hero_door_out", 16, false, false);
         hero.secret_door_out = Animation("hero_secret_door_out", 16, false, false);
         hero.trace_effect = Asset("fx_trace");
@@ -462,6 +468,17 @@ public static class GameScene
         Hole hole = go.AddComponent(typeof(Hole)) as Hole;
         hole.height_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 20f), new Keyframe(0.5f, 0f));
         hole.move_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f));
+        return go;
+    }
+
+    /// <summary>A tutorial arrow: a picture that fades and plays its one-second animation.</summary>
+    private static GameObject Arrow(string name)
+    {
+        GameObject go = Asset(name);
+        GameObject arrow = Child(go, "arrow");
+        arrow.AddComponent(typeof(MeshRenderer));
+        arrow.AddComponent(typeof(FadeObject));
+        (arrow.AddComponent(typeof(Animation)) as Animation).clip = new AnimationClip(name, 1f);
         return go;
     }
 

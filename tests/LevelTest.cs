@@ -15,6 +15,17 @@ public abstract class LevelTest : GameTest
     /// </summary>
     protected Level StartLevel(int pack, int lev, int[] progress = null)
     {
+        NewPlayer(progress);
+        level = GameScene.Build(pack, lev);
+        Assert.True(RunUntil(() => level.blocks_array != null && !level.CheckFlyingBlock() && !Level.disable_mouse_reaction, 10f));
+        // The hero has come in by its door and stands.
+        Assert.True(RunUntil(() => Level.hero_script.transform.Find("hero_main(Clone)") != null, 10f));
+        return level;
+    }
+
+    /// <summary>A new player (with the saved level progress, if given), as the menu makes one.</summary>
+    protected static void NewPlayer(int[] progress = null)
+    {
         MegaGUI.current_player = "Tester";
         InsertHighScore.SetDefaultGameProgress();
         if (progress != null)
@@ -23,9 +34,6 @@ public abstract class LevelTest : GameTest
         }
         GameLoop.reset_level = false;
         Level.magic_cheat = false;
-        level = GameScene.Build(pack, lev);
-        Assert.True(RunUntil(() => level.blocks_array != null && !level.CheckFlyingBlock() && !Level.disable_mouse_reaction, 10f));
-        return level;
     }
 
     /// <summary>Points the mouse at the cell (at block height) and clicks it.</summary>

@@ -86,9 +86,10 @@ public class LevelRuleTests : LevelTest
     [Fact]
     public void NewBlocksTakeEachTypeByItsChance()
     {
-        // Level 1-2 gives types 1 and 2 the chance 1 each.
-        StartLevel(1, 2);
-        Assert.True(RunUntil(() => level.CheckSimpleBlockCount() > 3, 5f));
+        // Level 1-2 gives types 1 and 2 the chance 1 each (its tutorial holds the mouse).
+        NewPlayer();
+        level = GameScene.Build(1, 2);
+        Assert.True(RunUntil(() => level.blocks_array != null && level.CheckSimpleBlockCount() > 3, 5f));
         Assert.Contains(level.blocks_array, b => b.block_type == 1 && !(b.column == 5 && b.row == 5));
         Assert.Contains(level.blocks_array, b => b.block_type == 2 && !(b.column == 7 && b.row == 6));
     }
