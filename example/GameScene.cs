@@ -92,7 +92,7 @@ public static class GameScene
         point_light.transform.parent = cam.transform;
 
         // The HUD: score and secret counters, the magic buttons in front of the board.
-        Hud("gfont_scores", cam, new Vector3(-250f, 250f, 100f));
+        GameObject scores = Hud("gfont_scores", cam, new Vector3(-250f, 250f, 100f));
         Hud("gfont_secret_count", cam, new Vector3(250f, 250f, 100f));
         for (int i = 0; i < magic_buttons.Length; i++)
         {
@@ -101,7 +101,7 @@ public static class GameScene
 
         cam.AddComponent(typeof(FadeGUI));
         DialogueScript dialogue = cam.AddComponent(typeof(DialogueScript)) as DialogueScript;
-        SetDialogueFields(dialogue);
+        SetDialogueFields(dialogue, scores.transform);
         cam.AddComponent(typeof(MouseMapScroll2));
         TopDownCameraCharacterFollow follow = cam.AddComponent(typeof(TopDownCameraCharacterFollow)) as TopDownCameraCharacterFollow;
         follow.enabled = false;
@@ -156,7 +156,7 @@ public static class GameScene
         game.active = true;
     }
 
-    private static void Hud(string name, GameObject cam, Vector3 local)
+    private static GameObject Hud(string name, GameObject cam, Vector3 local)
     {
         GameObject go = new GameObject(name);
         go.active = false;
@@ -165,6 +165,7 @@ public static class GameScene
         go.transform.localRotation = Quaternion.identity;
         go.AddComponent(typeof(GText));
         go.active = true;
+        return go;
     }
 
     /// <summary>
@@ -204,7 +205,7 @@ public static class GameScene
         button.active = true;
     }
 
-    private static void SetDialogueFields(DialogueScript dialogue)
+    private static void SetDialogueFields(DialogueScript dialogue, Transform scores)
     {
         GUISkin skin = new GUISkin();
         string[] styles = { "labelBubble", "hint", "hint_medium", "hint_big", "bubbleButton", "bubbleButton2", "bubbleButton3", "lentaKrestik" };
@@ -218,6 +219,16 @@ public static class GameScene
         skin.button.normal.background = new Texture2D(128, 48);
         dialogue.fairy_gui_skin = skin;
         Art(dialogue);
+        // The curves, picture and particles of the letters that fly to the score.
+        dialogue.new_item_side_offset_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f));
+        dialogue.new_item_offset_in_curve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
+        dialogue.new_item_offset_out_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        dialogue.new_item_flyoffset_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+        dialogue.new_item_mat_template = new Material(Shader.Find("fairy/Particles/Additive"));
+        dialogue.new_item_particle_template = Asset("fx_letter_particles");
+        dialogue.target_to_fly_explosion = Asset("fx_letter_explosion");
+        dialogue.target_msg_pos_transform = scores;
+        dialogue.mini_bubble_template = Asset("pf_mini_bubble");
         dialogue.message_prefab = Prefab("pf_message", typeof(GText));
         dialogue.message_prefab_normal = Prefab("pf_message_normal", typeof(GText));
     }
@@ -226,6 +237,14 @@ public static class GameScene
 
     private static void RegisterPrefabs()
     {
+        RegisterBlockMaterials();
+        for (int i = 1; i <= 7; i++)
+        {
+            // Snow and ice over a block (ICE_BLOCK 0..6): a picture that melts away.
+            GameObject ice = Asset("pf_block_ice_" + i);
+            Sprite("ice", 1, 1, false, ice).AddComponent(typeof(FadeObject));
+            PlayerLoop.AddResource("_game_art/blocks/block_ice/" + i, ice);
+        }
         PlayerLoop.AddResource("_common_pf/pf_sound", SoundObject());
         PlayerLoop.AddResource("_game_art/background/green_tile_1/pf_highlight", HighlightPrefab());
         PlayerLoop.AddResource("_game_art/way/objects/pf_sphere_for_way", Asset("pf_sphere_for_way"));
@@ -313,11 +332,53 @@ public static class GameScene
         block.magic_add_effect_5 = MagicFly("fx_magic_add_5");
         block.magic_add_9_effect = MagicFly("fx_magic_add_9");
         block.deselect_effect = Asset("fx_deselect");
+        block.block_up_effect = Asset("fx_block_up");
         block.take_block_effect = Asset("fx_take_block");
         block.metal_block_sparks_effect = Asset("fx_metal_sparks");
         block.snow_destroy_effect = Asset("fx_snow_destroy");
         block.parachute = Parachute();
+        block.Set("block_main", BlockPicture("pf_block_main"));
+        block.block_main_bomb = BlockPicture("pf_block_main_bomb");
+        block.block_main_rocket = BlockPicture("pf_block_main_rocket");
+        block.block_main_dynamite = BlockPicture("pf_block_main_dynamite");
+        block.block_liquid = Animation("pf_block_liquid", 8, true, false);
+        block.block_from_newborn = Animation("pf_block_from_newborn", 8, false, false);
+        block.block_newborn = Animation("pf_block_newborn", 8, true, false);
+        block.block_over = Animation("pf_block_over", 8, true, false);
         return go;
+    }
+
+    /// <summary>
+    /// A block's resting picture: its shadow (the 64-pixel sheet), the main sprite with its
+    /// animations and the cut sprite with the emission glow, in the order Block finds them.
+    /// </summary>
+    private static GameObject BlockPicture(string name)
+    {
+        GameObject go = Asset(name);
+        Sprite("shadow", 8, 16, false, go).GetComponent<AnimatedTexture>().frame_size_x = 64;
+        Sprite("main", 8, 16, false, go);
+        Sprite("cut", 8, 16, true, go).AddComponent(typeof(ChangeEmmisionColor));
+        return go;
+    }
+
+    /// <summary>
+    /// The block materials ResLoader loads by path for the resting pictures (main, shadow and
+    /// liquid), each with its sheet: a blank 1024x1024 texture of 128-pixel frames.
+    /// </summary>
+    private static void RegisterBlockMaterials()
+    {
+        string[] kinds = { "bomb/Materials/mt_bomb_gB", "chain_light/Materials/mt_chain_light_gB", "rocket/Materials/mt_rocket_gA",
+            "dynamite/Materials/mt_dynamite_gA", "rainbow/Materials/mt_rainbow_gB", "chain_light/Materials_shadow/mt_chain_light_shadow",
+            "rainbow/Materials_shadow/mt_rainbow_shadow", "bomb_liquid/Materials/mt_bomb_liquid_gC",
+            "chain_light_liquid/Materials/mt_chain_light_liquid_gD", "rainbow_liquid/Materials/mt_rainbow_liquid_gE" };
+        for (int i = 1; i <= 9 + kinds.Length; i++)
+        {
+            string path = "_game_art/blocks/" + (i <= 9 ? "block_" + i + "/Materials/mt_block_" + i : kinds[i - 10]);
+            Material material = new Material(Shader.Find("fairy/Transparent/VertexLit"));
+            material.name = path.Substring(path.LastIndexOf('/') + 1);
+            material.mainTexture = new Texture2D(1024, 1024);
+            PlayerLoop.AddResource(path, material);
+        }
     }
 
     /// <summary>A door: a block whose main picture has the open (1) and close (2) animations.</summary>
@@ -501,6 +562,9 @@ public static class GameScene
         meteorit.Set("is_main", main);
         meteorit.Set("destroy_block", destroy_block);
         meteorit.Set("effect", Asset(name + "_effect"));
+        // Falls its 500 to 600 units in well under a second.
+        meteorit.Set("speed_min", 800f);
+        meteorit.Set("speed_max", 1000f);
         return go;
     }
 

@@ -36,12 +36,12 @@ public abstract class LevelTest : GameTest
         Level.magic_cheat = false;
     }
 
-    /// <summary>Points the mouse at the cell (at block height) and clicks it.</summary>
+    /// <summary>Points the mouse at the cell (at block height) for a moment and clicks it.</summary>
     protected static void ClickCell(int column, int row)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(BaseObj.CalcPosX(column), 10f, BaseObj.CalcPosY(row)));
         PlayerLoop.MoveMouse(p.x, p.y);
-        PlayerLoop.Frame();
+        PlayerLoop.Run(0.1f);
         PlayerLoop.Click(p.x, p.y);
         PlayerLoop.Frame();
         PlayerLoop.Frame();

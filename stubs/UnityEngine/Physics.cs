@@ -2,8 +2,9 @@
 // MeshCollider, Rigidbody, PhysicMaterial, RaycastHit) (UnityEngine), written for this game's
 // build; not Unity's code. Nothing is simulated: a rigidbody keeps its settings. Rays hit a
 // collider's world bounds (`bounds`: the axis-aligned box around the collider's shape placed by
-// its transform), on active objects with enabled colliders, within the layer mask; a ray that
-// starts inside a box does not hit it, as in Unity.
+// its transform; a sphere collider its own round shape), on active objects with enabled
+// colliders, within the layer mask; a ray that starts inside a box or sphere does not hit it, as
+// in Unity.
 using System;
 using System.Collections.Generic;
 
@@ -544,10 +545,14 @@ namespace UnityEngine
             return hits;
         }
 
-        /// <summary>The ray against the collider's world box.</summary>
+        /// <summary>The ray against the collider's world box (a sphere collider's sphere).</summary>
         internal static bool Hit(Collider collider, Ray ray, float distance, out RaycastHit hit)
         {
             hit = new RaycastHit();
+            if (collider is SphereCollider)
+            {
+                return HitSphere(collider, ray, distance, ref hit);
+            }
             Bounds box = collider.bounds;
             float t;
             Vector3 normal;
@@ -569,6 +574,31 @@ namespace UnityEngine
             {
                 hit.textureCoord = BoxCoord(box, hit.point, normal);
             }
+            return true;
+        }
+
+        /// <summary>The ray against the sphere inside the collider's world bounds; from inside it misses.</summary>
+        private static bool HitSphere(Collider collider, Ray ray, float distance, ref RaycastHit hit)
+        {
+            Bounds box = collider.bounds;
+            float radius = box.extents.x;
+            Vector3 to_origin = ray.origin - box.center;
+            float b = Vector3.Dot(to_origin, ray.direction);
+            float c = Vector3.Dot(to_origin, to_origin) - radius * radius;
+            float d = b * b - c;
+            if (c <= 0f || b > 0f || d < 0f)
+            {
+                return false;
+            }
+            float t = -b - Mathf.Sqrt(d);
+            if (t > distance)
+            {
+                return false;
+            }
+            hit.hit_collider = collider;
+            hit.point = ray.origin + ray.direction * t;
+            hit.normal = (hit.point - box.center).normalized;
+            hit.distance = t;
             return true;
         }
 
