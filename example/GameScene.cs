@@ -12,6 +12,9 @@ using UnityEngine;
 ///
 /// Build(pack, level) sets the level to launch, builds the loader (SceneManager) and the scene and
 /// returns the Level; Level.Start loads "_levels/pack{pack}-level{level}" on the first frame.
+/// Asset, BlockPrefab, AnimationPrefab and Sprite make further prefabs of the same kind for a
+/// caller to register with PlayerLoop.AddResource after Build and before the first frame (a path
+/// registered again replaces the scene's prefab).
 /// </summary>
 public static class GameScene
 {
@@ -55,14 +58,14 @@ public static class GameScene
         cursor.active = true;
         new GameObject("maine_base_direct_light").AddComponent(typeof(Light));
 
-        GameObject cam = BuildCamera();
-        BuildLevel(cam);
+        BuildCamera();
+        BuildLevel();
         return Level.instance;
     }
 
     // ---- scene objects ----
 
-    private static GameObject BuildCamera()
+    private static void BuildCamera()
     {
         GameObject cam = new GameObject("Main Camera");
         cam.active = false;
@@ -83,9 +86,9 @@ public static class GameScene
         back.transform.rotation = Quaternion.identity;
         BoxCollider plane = back.AddComponent(typeof(BoxCollider)) as BoxCollider;
         plane.size = new Vector3(4000f, 2f, 4000f);
-        back.AddComponent(typeof(BackgroundPlane));
-        (back.GetComponent(typeof(BackgroundPlane)) as BackgroundPlane).Set("select_highlight_effect", Asset("fx_select_highlight"));
-        (back.GetComponent(typeof(BackgroundPlane)) as BackgroundPlane).Set("select_highlight_effect_2", Asset("fx_select_highlight_2"));
+        BackgroundPlane background = back.AddComponent(typeof(BackgroundPlane)) as BackgroundPlane;
+        background.Set("select_highlight_effect", Asset("fx_select_highlight"));
+        background.Set("select_highlight_effect_2", Asset("fx_select_highlight_2"));
 
         GameObject point_light = new GameObject("maine_base_point_light");
         point_light.AddComponent(typeof(Light));
@@ -106,10 +109,9 @@ public static class GameScene
         TopDownCameraCharacterFollow follow = cam.AddComponent(typeof(TopDownCameraCharacterFollow)) as TopDownCameraCharacterFollow;
         follow.enabled = false;
         cam.active = true;
-        return cam;
     }
 
-    private static void BuildLevel(GameObject cam)
+    private static void BuildLevel()
     {
         GameObject go = new GameObject("Level");
         go.active = false;
@@ -310,7 +312,7 @@ public static class GameScene
     /// instantiates without a null test. Items the hero takes have no collider: the board under
     /// them takes the clicks and the hover that send the hero there.
     /// </summary>
-    private static GameObject BlockPrefab(string name, int type, bool turned)
+    public static GameObject BlockPrefab(string name, int type, bool turned)
     {
         GameObject go = Asset(name);
         if (!BaseObj.BlockCanTake(type))
@@ -327,6 +329,9 @@ public static class GameScene
         block.rainbow_destroy_effect = Asset("fx_rainbow_destroy");
         block.rocket_destroy_effect = Asset("fx_rocket_destroy");
         block.destroy_effect = Asset("fx_destroy");
+        block.destroy_snow_effect = Asset("fx_destroy_snow");
+        block.destroy_ice_effect = Asset("fx_destroy_ice");
+        block.destroy_frozen_effect = Asset("fx_destroy_frozen");
         block.magic_add_effect = MagicFly("fx_magic_add");
         block.magic_add_effect_4 = MagicFly("fx_magic_add_4");
         block.magic_add_effect_5 = MagicFly("fx_magic_add_5");
@@ -341,10 +346,10 @@ public static class GameScene
         block.block_main_bomb = BlockPicture("pf_block_main_bomb");
         block.block_main_rocket = BlockPicture("pf_block_main_rocket");
         block.block_main_dynamite = BlockPicture("pf_block_main_dynamite");
-        block.block_liquid = Animation("pf_block_liquid", 8, true, false);
-        block.block_from_newborn = Animation("pf_block_from_newborn", 8, false, false);
-        block.block_newborn = Animation("pf_block_newborn", 8, true, false);
-        block.block_over = Animation("pf_block_over", 8, true, false);
+        block.block_liquid = AnimationPrefab("pf_block_liquid", 8, true, false);
+        block.block_from_newborn = AnimationPrefab("pf_block_from_newborn", 8, false, false);
+        block.block_newborn = AnimationPrefab("pf_block_newborn", 8, true, false);
+        block.block_over = AnimationPrefab("pf_block_over", 8, true, false);
         return go;
     }
 
@@ -414,31 +419,31 @@ public static class GameScene
         box.center = new Vector3(0f, 0f, 15f);
         box.size = new Vector3(24f, 24f, 30f);
         Hero hero = go.AddComponent(typeof(Hero)) as Hero;
-        hero.hero_main = Animation("hero_main", 16, true, true);
-        hero.hero_enter = Animation("hero_enter", 8, false, false);
-        hero.hero_exit = Animation("hero_exit", 8, false, false);
-        hero.hero_stand_hold = Animation("hero_stand_hold", 8, false, false);
-        hero.hero_over = Animation("hero_over", 8, false, true);
-        hero.hero_press = Animation("hero_press", 8, false, false);
-        hero.hero_rotate_in_air = Animation("hero_rotate_in_air", 4, false, false);
-        hero.hero_rotate_in_land = Animation("hero_rotate_in_land", 40, false, false);
-        hero.hero_deselect = Animation("hero_deselect", 8, false, false);
-        hero.hero_move = Animation("hero_move", 8, true, false);
-        hero.hero_select_block = Animation("hero_select_block", 8, false, false);
-        hero.hero_select_block_stand = Animation("hero_select_block_stand", 8, true, false);
-        hero.hero_move_block = Animation("hero_move_block", 8, false, false);
-        hero.hero_teleport_in = Animation("hero_teleport_in", 8, false, false);
-        hero.hero_teleport_out = Animation("hero_teleport_out", 8, false, false);
-        hero.hero_find_exit = Animation("hero_find_exit", 8, false, false);
-        hero.hero_see_under = Animation("hero_see_under", 8, false, false);
+        hero.hero_main = AnimationPrefab("hero_main", 16, true, true);
+        hero.hero_enter = AnimationPrefab("hero_enter", 8, false, false);
+        hero.hero_exit = AnimationPrefab("hero_exit", 8, false, false);
+        hero.hero_stand_hold = AnimationPrefab("hero_stand_hold", 8, false, false);
+        hero.hero_over = AnimationPrefab("hero_over", 8, false, true);
+        hero.hero_press = AnimationPrefab("hero_press", 8, false, false);
+        hero.hero_rotate_in_air = AnimationPrefab("hero_rotate_in_air", 4, false, false);
+        hero.hero_rotate_in_land = AnimationPrefab("hero_rotate_in_land", 40, false, false);
+        hero.hero_deselect = AnimationPrefab("hero_deselect", 8, false, false);
+        hero.hero_move = AnimationPrefab("hero_move", 8, true, false);
+        hero.hero_select_block = AnimationPrefab("hero_select_block", 8, false, false);
+        hero.hero_select_block_stand = AnimationPrefab("hero_select_block_stand", 8, true, false);
+        hero.hero_move_block = AnimationPrefab("hero_move_block", 8, false, false);
+        hero.hero_teleport_in = AnimationPrefab("hero_teleport_in", 8, false, false);
+        hero.hero_teleport_out = AnimationPrefab("hero_teleport_out", 8, false, false);
+        hero.hero_find_exit = AnimationPrefab("hero_find_exit", 8, false, false);
+        hero.hero_see_under = AnimationPrefab("hero_see_under", 8, false, false);
         hero.portal_teleport_in = Asset("fx_portal_in");
         hero.portal_teleport_out = Asset("fx_portal_out");
-        hero.door_in = Animation("hero_door_in", 8, false, false);
+        hero.door_in = AnimationPrefab("hero_door_in", 8, false, false);
         hero.door = Asset("hero_door");
         hero.door.AddComponent(typeof(Block));
         Sprite("hero_door_sprite", 16, 16, false, hero.door);
-        hero.door_out = Animation("hero_door_out", 16, false, false);
-        hero.secret_door_out = Animation("hero_secret_door_out", 16, false, false);
+        hero.door_out = AnimationPrefab("hero_door_out", 16, false, false);
+        hero.secret_door_out = AnimationPrefab("hero_secret_door_out", 16, false, false);
         hero.trace_effect = Asset("fx_trace");
         hero.deselect_effect = Asset("fx_hero_deselect");
         hero.life_indicator = LifeIndicatorPrefab();
@@ -447,7 +452,7 @@ public static class GameScene
     }
 
     /// <summary>An animation prefab: a root holding one sprite, with the emission glow if asked.</summary>
-    private static GameObject Animation(string name, int cells, bool loop, bool emission)
+    public static GameObject AnimationPrefab(string name, int cells, bool loop, bool emission)
     {
         GameObject go = Asset(name);
         GameObject s = Sprite(name + "_sprite", cells, 16, loop, go);
@@ -468,12 +473,12 @@ public static class GameScene
         (body.AddComponent(typeof(BoxCollider)) as BoxCollider).size = new Vector3(10f, 10f, 10f);
         body.AddComponent(typeof(FadeController));
         fairy.fairy_in_game = in_game;
-        fairy.fairy_in = Animation("fairy_in", 8, false, false);
-        fairy.fairy_out = Animation("fairy_out", 8, false, false);
-        fairy.fairy_left = Animation("fairy_left", 8, false, false);
-        fairy.fairy_right = Animation("fairy_right", 8, false, false);
-        fairy.fairy_static_1 = Animation("fairy_static_1", 8, false, false);
-        fairy.fairy_static_2 = Animation("fairy_static_2", 8, false, false);
+        fairy.fairy_in = AnimationPrefab("fairy_in", 8, false, false);
+        fairy.fairy_out = AnimationPrefab("fairy_out", 8, false, false);
+        fairy.fairy_left = AnimationPrefab("fairy_left", 8, false, false);
+        fairy.fairy_right = AnimationPrefab("fairy_right", 8, false, false);
+        fairy.fairy_static_1 = AnimationPrefab("fairy_static_1", 8, false, false);
+        fairy.fairy_static_2 = AnimationPrefab("fairy_static_2", 8, false, false);
         return go;
     }
 
@@ -499,13 +504,13 @@ public static class GameScene
         box.center = new Vector3(0f, 15f, 0f);
         box.size = new Vector3(24f, 30f, 24f);
         Character character = go.AddComponent(typeof(Character)) as Character;
-        character.Set("character_static_1", Animation(name + "_static_1", 8, false, false));
-        character.Set("character_static_2", Animation(name + "_static_2", 8, false, false));
-        character.Set("character_magic", Animation(name + "_magic", 8, false, false));
-        character.Set("character_appear", Animation(name + "_appear", 8, false, false));
-        character.Set("character_disappear", Animation(name + "_disappear", 8, false, false));
-        character.door_in = Animation(name + "_door_in", 8, false, false);
-        character.door_out = Animation(name + "_door_out", 8, false, false);
+        character.Set("character_static_1", AnimationPrefab(name + "_static_1", 8, false, false));
+        character.Set("character_static_2", AnimationPrefab(name + "_static_2", 8, false, false));
+        character.Set("character_magic", AnimationPrefab(name + "_magic", 8, false, false));
+        character.Set("character_appear", AnimationPrefab(name + "_appear", 8, false, false));
+        character.Set("character_disappear", AnimationPrefab(name + "_disappear", 8, false, false));
+        character.door_in = AnimationPrefab(name + "_door_in", 8, false, false);
+        character.door_out = AnimationPrefab(name + "_door_out", 8, false, false);
         character.life_indicator = LifeIndicatorPrefab();
         character.magic_effect = Asset("fx_character_magic");
         character.note = Asset("pf_note");
@@ -579,7 +584,7 @@ public static class GameScene
     /// A prefab asset: out of the scene, its scripts get no calls; Instantiate makes scene copies.
     /// An effect with nothing the scripts read back is just this.
     /// </summary>
-    private static GameObject Asset(string name)
+    public static GameObject Asset(string name)
     {
         return PlayerLoop.Prefab(new GameObject(name));
     }

@@ -71,7 +71,7 @@ public static class Program
         PlayerLoop.Run(2f);
         Board(level, "the hero walks to the door");
         PlayerLoop.Run(8f);
-        Board(level, "level won and saved; the next level starts");
+        Board(level, "level won and saved; the game goes on to the next level (only 1-1 ships, so 1-1 again)");
         Console.WriteLine("saved score " + InsertHighScore.GetCurrentPlayerScore() + ", level progress " + PlayerPrefs.GetString("LevelProgress@" + MegaGUI.current_player));
         return 0;
     }

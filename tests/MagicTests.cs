@@ -108,7 +108,8 @@ public class MagicTests : LevelTest
     [Theory]
     [InlineData(4, 8, 8, 9, 7)]     // a rocket in the line sends three rockets at three other blocks
     [InlineData(4, 10, 5, 11, 5)]   // chain lightning strikes the other blocks of the line's type
-    public void RocketsAndChainLightningInALineExplodeMore(int c, int r, int to_c, int to_r, int gone)
+    [InlineData(4, 4, 6, 4, 4)]     // dynamite blasts the cross two cells out: 8,6 too
+    public void RocketsChainLightningAndDynamiteInALineExplodeMore(int c, int r, int to_c, int to_r, int gone)
     {
         StartLevel(3, 1);
         int count = level.blocks_array.Count;
