@@ -203,8 +203,8 @@ public class CardSelection : MonoBehaviour {
 			int rand = Random.Range(0, bulbs.Count);
 			BulbWithMagic currentBulb = bulbs[rand];
 			// A bulb that this gain will fill is removed from the pool first, so later matches go
-			// to other bulbs.
-			if (currentBulb.GetMana() + 20 >= 100)
+			// to other bulbs. The last one stays: Hard has 20 matches, three bulbs hold 15.
+			if (currentBulb.GetMana() + 20 >= 100 && bulbs.Count > 1)
 				bulbs.RemoveAt(rand);
 			
 			// Mana is added only after the magic reaches the bulb.

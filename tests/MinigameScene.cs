@@ -67,6 +67,7 @@ public static class MinigameScene
         MegaGUI.current_player = player;
         Screen.SetResolution(1024, 768, false); // an earlier test may have changed it
 
+        PlayerLoop.AddResource("_common_pf/pf_sound", Prefab("pf_sound", null, typeof(AudioSource), typeof(DestroySoundObject)));
         GameObject music = Obj("Music", null, Vector3.zero, typeof(SoundControl));
         music.active = true;
 
