@@ -25,7 +25,7 @@ public class CardTests : GameTest
     private List<BulbWithMagic> BuildScene(Difficulty difficulty, int minigame_number)
     {
         CardSelection.minigameNumber = minigame_number;
-        MinigameScene.Build("_Match2", -300f, -300f);
+        MinigameScene.Build("_Match2", -300f, -300f, 1000f);
         List<BulbWithMagic> bulbs = new List<BulbWithMagic>();
         for (int i = 0; i < 3; i++)
         {

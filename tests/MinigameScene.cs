@@ -59,9 +59,9 @@ public static class MinigameScene
 
     /// <summary>
     /// The scene as loaded by SceneManager under its prefab name, with an orthographic camera looking
-    /// down so that screen pixel (x, y) lies over world (x0 + x, z0 + y).
+    /// down from the height so that screen pixel (x, y) lies over world (x0 + x, z0 + y).
     /// </summary>
-    public static Camera Build(string scene_name, float x0, float z0, params Type[] camera_components)
+    public static Camera Build(string scene_name, float x0, float z0, float height, params Type[] camera_components)
     {
         typeof(SceneManager).GetField("current_scene_prefab_name", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, scene_name);
         MegaGUI.current_player = player;
@@ -71,12 +71,12 @@ public static class MinigameScene
         GameObject music = Obj("Music", null, Vector3.zero, typeof(SoundControl));
         music.active = true;
 
-        GameObject cam = Obj("Camera", "MainCamera", new Vector3(x0 + 512f, 1000f, z0 + 384f), typeof(Camera), typeof(AudioSource));
+        GameObject cam = Obj("Camera", "MainCamera", new Vector3(x0 + 512f, height, z0 + 384f), typeof(Camera), typeof(AudioSource));
         cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         Camera camera = cam.camera;
         camera.orthographic = true;
         camera.orthographicSize = 384f;
-        camera.farClipPlane = 3000f;
+        camera.farClipPlane = 2f * height;
         foreach (Type t in camera_components)
         {
             cam.AddComponent(t);

@@ -9,7 +9,7 @@ public class SokobanTests : GameTest
     /// <summary>Floor cells x 1..4, z 1..3; the given cubes and placements; one teleport slot per cube.</summary>
     private void BuildLevel(Vector2[] cubes, Vector2[] placements)
     {
-        MinigameScene.Build("_SokoBan", 0f, 0f);
+        MinigameScene.Build("_SokoBan", 0f, 0f, 1000f);
         for (int x = 1; x <= 4; x++)
         {
             for (int z = 1; z <= 3; z++)
