@@ -103,4 +103,26 @@ public static class MinigameScene
     {
         return PlayerLoop.log.Contains("Start lose dialogue!");
     }
+
+    /// <summary>A waypoint of an AISystem graph, linked to the given indices.</summary>
+    public static Waypoint Point(float x, float z, TypeLink type, string event_point, params int[] links)
+    {
+        Waypoint w = new Waypoint();
+        w.position = new Vector3(x, 0, z);
+        w.typePoint = type;
+        w.eventPoint = event_point;
+        w.linkPoint.AddRange(links);
+        return w;
+    }
+
+    /// <summary>The AISystem object with its template AI (fields set by the caller before activation).</summary>
+    public static AISystem AiSystem(string name, Type ai, GameObject model, int count, params Waypoint[] points)
+    {
+        GameObject go = Obj(name, null, Vector3.zero, typeof(AISystem), ai);
+        AISystem system = (AISystem)go.GetComponent(typeof(AISystem));
+        system.aiScript = Prefab(ai.Name, null); // the script asset, known by its name
+        system.prefabs.Add(new Prefab(model, count));
+        system.waypoints.AddRange(points);
+        return system;
+    }
 }
