@@ -1,7 +1,7 @@
 // NOT PART OF UNITY: the one non-Unity piece of this stand-in engine, written for this game's
 // build. A small player loop that does the host's part: it advances Time, runs one frame of the
-// behaviours (Start, OnMouse*, Update, coroutines, Invoke, LateUpdate, OnGUI, end-of-frame
-// destroys), and takes each frame's mouse and key input from its caller (the example or a test).
+// behaviours (Start, FixedUpdate, OnMouse*, Update, coroutines, Invoke, LateUpdate, OnGUI,
+// end-of-frame destroys), and takes each frame's mouse and key input from its caller (the example or a test).
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +18,7 @@ namespace UnityEngine
         private static readonly Dictionary<MonoBehaviour, int> gui_depths = new Dictionary<MonoBehaviour, int>();
         private static GameObject mouse_over;
         private static GameObject mouse_down_on;
+        private static float fixed_time;
 
         /// <summary>The seconds one frame lasts when Frame is called without a length.</summary>
         public static float frame_length = 1f / 30f;
@@ -76,6 +77,7 @@ namespace UnityEngine
                     Messages.Call(b, "Start", null, true);
                 }
             }
+            FixedSteps();
             MouseEvents();
             CallAll("Update");
             ResumeCoroutines(false);
@@ -193,6 +195,7 @@ namespace UnityEngine
             gui_depths.Clear();
             mouse_over = null;
             mouse_down_on = null;
+            fixed_time = 0f;
             log.Clear();
             Time.Reset();
             Input.Reset();
@@ -224,6 +227,18 @@ namespace UnityEngine
                 {
                     Messages.Call(b, method, null, false);
                 }
+            }
+        }
+
+        /// <summary>FixedUpdate once for each fixed time step that has passed (0, 1 or more a frame), with deltaTime the step.</summary>
+        private static void FixedSteps()
+        {
+            while (fixed_time + Time.fixedDeltaTime <= Time.time + 1e-5f)
+            {
+                fixed_time += Time.fixedDeltaTime;
+                Time.fixed_step = true;
+                CallAll("FixedUpdate");
+                Time.fixed_step = false;
             }
         }
 

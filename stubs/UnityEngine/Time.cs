@@ -11,8 +11,11 @@ namespace UnityEngine
         private static int frames;
         private static float scale = 1f;
 
+        /// <summary>Set by the player loop while it runs FixedUpdate, where deltaTime is the fixed step.</summary>
+        internal static bool fixed_step;
+
         public static float time { get { return scaled_time; } }
-        public static float deltaTime { get { return delta; } }
+        public static float deltaTime { get { return fixed_step ? fixedDeltaTime : delta; } }
         public static float smoothDeltaTime { get { return smooth_delta; } }
         public static float timeSinceLevelLoad { get { return scaled_time; } }
         public static float realtimeSinceStartup { get { return real_time; } }
