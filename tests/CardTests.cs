@@ -12,10 +12,10 @@ public class CardTests : GameTest
 
     private static GameObject WithRenderers(string name, int children)
     {
-        GameObject go = MinigameScene.Prefab(name, null);
+        GameObject go = MinigameStage.Prefab(name, null);
         for (int i = 0; i < children; i++)
         {
-            GameObject part = MinigameScene.Child(go, "part" + i, typeof(MeshRenderer), typeof(ParticleEmitter));
+            GameObject part = MinigameStage.Child(go, "part" + i, typeof(MeshRenderer), typeof(ParticleEmitter));
             part.renderer.materials = new[] { new Material(part.renderer.sharedMaterial), new Material(part.renderer.sharedMaterial) };
         }
         return go;
@@ -25,30 +25,30 @@ public class CardTests : GameTest
     private List<BulbWithMagic> BuildScene(Difficulty difficulty, int minigame_number)
     {
         CardSelection.minigameNumber = minigame_number;
-        MinigameScene.Build("_Match2", -300f, -300f, 1000f);
+        MinigameStage.Build("_Match2", -300f, -300f, 1000f);
         List<BulbWithMagic> bulbs = new List<BulbWithMagic>();
         for (int i = 0; i < 3; i++)
         {
-            GameObject bulb = MinigameScene.Obj("bulb" + i, null, new Vector3(-250, 0, 100 * i), typeof(BulbWithMagic));
-            MinigameScene.Child(bulb, "level", typeof(MeshRenderer), typeof(AnimatedTexture)).renderer.material.mainTexture = new Texture2D(512, 512);
+            GameObject bulb = MinigameStage.Obj("bulb" + i, null, new Vector3(-250, 0, 100 * i), typeof(BulbWithMagic));
+            MinigameStage.Child(bulb, "level", typeof(MeshRenderer), typeof(AnimatedTexture)).renderer.material.mainTexture = new Texture2D(512, 512);
             bulb.active = true;
             bulbs.Add((BulbWithMagic)bulb.GetComponent(typeof(BulbWithMagic)));
         }
-        GameObject line_bulb = MinigameScene.Obj("magic_bulb", null, new Vector3(600, 0, 400));
-        MinigameScene.Child(line_bulb, "in", typeof(MeshRenderer));
-        MinigameScene.Child(line_bulb, "line", typeof(MagicLineShaking));
+        GameObject line_bulb = MinigameStage.Obj("magic_bulb", null, new Vector3(600, 0, 400));
+        MinigameStage.Child(line_bulb, "in", typeof(MeshRenderer));
+        MinigameStage.Child(line_bulb, "line", typeof(MagicLineShaking));
         line_bulb.active = true;
 
-        GameObject go = MinigameScene.Obj("CardSelection", null, Vector3.zero, typeof(CardSelection), typeof(CardGenerator));
+        GameObject go = MinigameStage.Obj("CardSelection", null, Vector3.zero, typeof(CardSelection), typeof(CardGenerator));
         CardSelection selection = (CardSelection)go.GetComponent(typeof(CardSelection));
         selection.revealCurve = selection.scaleCurve = selection.flyCurve = selection.speedCurve = Linear();
         selection.magicFlyCurve = selection.magicSpeedCurve = Linear();
-        selection.particlePoof = MinigameScene.Prefab("poof", null);
+        selection.particlePoof = MinigameStage.Prefab("poof", null);
         selection.flyinMagic = WithRenderers("magic", 3);
         selection.crumblePrefab = WithRenderers("crumble", 2).transform;
         CardGenerator generator = (CardGenerator)go.GetComponent(typeof(CardGenerator));
         generator.difficulty = difficulty;
-        generator.parentPrefab = MinigameScene.Prefab("card_parent", null);
+        generator.parentPrefab = MinigameStage.Prefab("card_parent", null);
         GameObject card = WithRenderers("card", 0);
         card.tag = "Cards";
         card.AddComponent(typeof(MeshRenderer));
@@ -124,7 +124,7 @@ public class CardTests : GameTest
         PlayAllPairs();
         Assert.Empty(GameObject.FindGameObjectsWithTag("Cards"));
         Assert.True(PuzzlePicture.mapVisible);
-        Assert.True(MinigameScene.Passed(13));
+        Assert.True(MinigameStage.Passed(13));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -138,7 +138,7 @@ public class CardTests : GameTest
         PlayAllPairs();
         Assert.Empty(GameObject.FindGameObjectsWithTag("Cards"));
         Assert.True(PuzzlePicture.mapVisible);
-        Assert.True(MinigameScene.Passed(14));
+        Assert.True(MinigameStage.Passed(14));
         Assert.All(bulbs, b => Assert.True(b.GetMana() >= 100f));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
@@ -152,7 +152,7 @@ public class CardTests : GameTest
         Assert.True(RunUntil(() => Game.paused, 200f));
         Assert.False(CardSelection.canSelect);
         PlayerLoop.Run(2.1f);
-        Assert.True(MinigameScene.LoseDialogueStarted());
+        Assert.True(MinigameStage.LoseDialogueStarted());
         Assert.False(PuzzlePicture.mapVisible);
     }
 }

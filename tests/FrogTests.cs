@@ -30,24 +30,24 @@ public class FrogTests : GameTest
 
     private void BuildScene(int frogs, int to_victory, int killed_to_lose, int clicks, float magic)
     {
-        Camera cam = MinigameScene.Build("_Frog", -312f, -384f, 1000f, typeof(CameraPipe));
-        GameObject model = MinigameScene.Prefab("frog", "frog");
-        GameObject body = MinigameScene.Child(model, "body", typeof(Animation));
+        Camera cam = MinigameStage.Build("_Frog", -312f, -384f, 1000f, typeof(CameraPipe));
+        GameObject model = MinigameStage.Prefab("frog", "frog");
+        GameObject body = MinigameStage.Child(model, "body", typeof(Animation));
         Animation anim = (Animation)body.GetComponent(typeof(Animation));
         foreach (string name in new[] { "jump", "swim", "idle", "hole", "oil" })
         {
             Clip(anim, name);
         }
-        GameObject ground = MinigameScene.Obj("ground", null, new Vector3(200, -5, 0), typeof(BoxCollider));
+        GameObject ground = MinigameStage.Obj("ground", null, new Vector3(200, -5, 0), typeof(BoxCollider));
         ((BoxCollider)ground.collider).size = new Vector3(1000, 10, 600);
         ground.active = true;
 
-        AISystem level = MinigameScene.AiSystem("frogs", typeof(FrogMiniGameAI), model, frogs,
-            MinigameScene.Point(0, 0, TypeLink.freePointEvent, "hole", 1),
-            MinigameScene.Point(100, 0, TypeLink.nLink, "empty", 0, 2),
-            MinigameScene.Point(200, 0, TypeLink.nLink, "empty", 1, 3),
-            MinigameScene.Point(300, 0, TypeLink.nLink, "empty", 2, 4),
-            MinigameScene.Point(400, 0, TypeLink.freePointEvent, "oil", 3));
+        AISystem level = MinigameStage.AiSystem("frogs", typeof(FrogMiniGameAI), model, frogs,
+            MinigameStage.Point(0, 0, TypeLink.freePointEvent, "hole", 1),
+            MinigameStage.Point(100, 0, TypeLink.nLink, "empty", 0, 2),
+            MinigameStage.Point(200, 0, TypeLink.nLink, "empty", 1, 3),
+            MinigameStage.Point(300, 0, TypeLink.nLink, "empty", 2, 4),
+            MinigameStage.Point(400, 0, TypeLink.freePointEvent, "oil", 3));
         level.waypoints[0].property.Add(new PropertyEvent("Radius", 20f));
         level.waypoints[4].property.Add(new PropertyEvent("Radius", 50f));
         FrogMiniGameAI template = (FrogMiniGameAI)level.GetComponent(typeof(FrogMiniGameAI));
@@ -60,11 +60,11 @@ public class FrogTests : GameTest
         template.speed = 10;
         template.lenghtJump = 2;
         template.lagTime = 0.1f;
-        template.shadow = MinigameScene.Prefab("shadow", null, typeof(MeshRenderer));
-        template.ripples = MinigameScene.Prefab("ripples", null, typeof(ParticleEmitter));
+        template.shadow = MinigameStage.Prefab("shadow", null, typeof(MeshRenderer));
+        template.ripples = MinigameStage.Prefab("ripples", null, typeof(ParticleEmitter));
         level.gameObject.active = true;
 
-        GameObject bar = MinigameScene.Obj("magic_line", null, Vector3.zero, typeof(MagicLine));
+        GameObject bar = MinigameStage.Obj("magic_line", null, Vector3.zero, typeof(MagicLine));
         bar.active = true;
         line = (MagicLine)bar.GetComponent(typeof(MagicLine));
         pipe = (CameraPipe)cam.GetComponent(typeof(CameraPipe));
@@ -77,7 +77,7 @@ public class FrogTests : GameTest
         settings.countToVictory = to_victory;
         settings.countKilledToGameOver = killed_to_lose;
         pipe.levels.Add(settings);
-        GameObject text = MinigameScene.Obj("score", null, Vector3.zero, typeof(GText));
+        GameObject text = MinigameStage.Obj("score", null, Vector3.zero, typeof(GText));
         text.active = true;
         pipe.gtext_score = (GText)text.GetComponent(typeof(GText));
         cam.gameObject.active = true;
@@ -115,7 +115,7 @@ public class FrogTests : GameTest
         Assert.True(line.CountMagic < 100f); // each horn costs magic
         Assert.True(RunUntil(() => frog == null, 2f)); // gone into the hole
         Assert.True(PuzzlePicture.mapVisible);
-        Assert.True(MinigameScene.Passed(7));
+        Assert.True(MinigameStage.Passed(7));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -127,7 +127,7 @@ public class FrogTests : GameTest
         Assert.True(ScareUntil(-60f, () => frog == null));
         Assert.Equal(0, pipe.Score);
         PlayerLoop.Run(2.1f);
-        Assert.True(MinigameScene.LoseDialogueStarted());
+        Assert.True(MinigameStage.LoseDialogueStarted());
         Assert.False(PuzzlePicture.mapVisible);
     }
 

@@ -14,24 +14,24 @@ public class GlowwormTests : GameTest
 
     private static GameObject Model(string tag)
     {
-        return MinigameScene.Prefab(tag, tag, typeof(MeshRenderer));
+        return MinigameStage.Prefab(tag, tag, typeof(MeshRenderer));
     }
 
     private void BuildScene(int blue, int red, int total_blue, int total_red)
     {
-        Camera cam = MinigameScene.Build("_Glowworm", -512f, -384f, 1000f, typeof(MainGlowworm));
-        GameObject ground = MinigameScene.Obj("ground", null, new Vector3(0, -5, 0), typeof(BoxCollider));
+        Camera cam = MinigameStage.Build("_Glowworm", -512f, -384f, 1000f, typeof(MainGlowworm));
+        GameObject ground = MinigameStage.Obj("ground", null, new Vector3(0, -5, 0), typeof(BoxCollider));
         ((BoxCollider)ground.collider).size = new Vector3(1200, 10, 900);
         ground.active = true;
 
-        AISystem level = MinigameScene.AiSystem("glowworms", typeof(GlowwormAI), Model("blue_glow"), blue,
-            MinigameScene.Point(-50, -50, TypeLink.nLink, "empty", 3, 1),
-            MinigameScene.Point(50, -50, TypeLink.nLink, "empty", 0, 2),
-            MinigameScene.Point(50, 50, TypeLink.nLink, "empty", 1, 3),
-            MinigameScene.Point(-50, 50, TypeLink.nLink, "empty", 2, 0),
-            MinigameScene.Point(400, 300, TypeLink.freePointEvent, "bottle"),
-            MinigameScene.Point(400, -300, TypeLink.freePointEvent, "bottle"),
-            MinigameScene.Point(-400, 0, TypeLink.freePointEvent, "respawn"));
+        AISystem level = MinigameStage.AiSystem("glowworms", typeof(GlowwormAI), Model("blue_glow"), blue,
+            MinigameStage.Point(-50, -50, TypeLink.nLink, "empty", 3, 1),
+            MinigameStage.Point(50, -50, TypeLink.nLink, "empty", 0, 2),
+            MinigameStage.Point(50, 50, TypeLink.nLink, "empty", 1, 3),
+            MinigameStage.Point(-50, 50, TypeLink.nLink, "empty", 2, 0),
+            MinigameStage.Point(400, 300, TypeLink.freePointEvent, "bottle"),
+            MinigameStage.Point(400, -300, TypeLink.freePointEvent, "bottle"),
+            MinigameStage.Point(-400, 0, TypeLink.freePointEvent, "respawn"));
         level.prefabs.Add(new Prefab(Model("red_glow"), red));
         level.waypoints[4].property.AddRange(new[] { new PropertyEvent("Radius", 5f), new PropertyEvent("Colour", "blue") });
         level.waypoints[5].property.AddRange(new[] { new PropertyEvent("Radius", 5f), new PropertyEvent("Colour", "red") });
@@ -41,20 +41,20 @@ public class GlowwormTests : GameTest
         template.distanceToMouse = 50;
         level.gameObject.active = true;
 
-        GameObject bar = MinigameScene.Obj("magic_line", null, Vector3.zero, typeof(MagicLine));
+        GameObject bar = MinigameStage.Obj("magic_line", null, Vector3.zero, typeof(MagicLine));
         bar.active = true;
         line = (MagicLine)bar.GetComponent(typeof(MagicLine));
-        GameObject effect = MinigameScene.Obj("click_effect", null, Vector3.zero, typeof(TrailRenderer), typeof(ParticleEmitter));
+        GameObject effect = MinigameStage.Obj("click_effect", null, Vector3.zero, typeof(TrailRenderer), typeof(ParticleEmitter));
         effect.active = true;
-        GameObject text = MinigameScene.Obj("score", null, Vector3.zero, typeof(GText));
+        GameObject text = MinigameStage.Obj("score", null, Vector3.zero, typeof(GText));
         text.active = true;
-        MinigameScene.Obj("paint", null, Vector3.zero, typeof(MagicPaint)).active = true;
+        MinigameStage.Obj("paint", null, Vector3.zero, typeof(MagicPaint)).active = true;
 
         main = (MainGlowworm)cam.GetComponent(typeof(MainGlowworm));
         main.magicLine = line;
         main.clickEffect = effect;
         main.gtext_score = (GText)text.GetComponent(typeof(GText));
-        main.combo = MinigameScene.Prefab("combo", null);
+        main.combo = MinigameStage.Prefab("combo", null);
         LevelGlowGame settings = new LevelGlowGame();
         settings.level = level;
         settings.countMagic = 100;
@@ -123,7 +123,7 @@ public class GlowwormTests : GameTest
         Assert.InRange(Vector3.Distance(blue.transform.position, new Vector3(400, 0, 300)), 0f, 20f);
         Assert.InRange(Vector3.Distance(red.transform.position, new Vector3(400, 0, -300)), 0f, 20f);
         Assert.True(PuzzlePicture.mapVisible);
-        Assert.True(MinigameScene.Passed(9));
+        Assert.True(MinigameStage.Passed(9));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 

@@ -19,7 +19,7 @@ public class MailTests : GameTest
 
     private static GameObject Flat(string name, Vector3 pos, params System.Type[] components)
     {
-        GameObject go = MinigameScene.Obj(name, null, pos, components);
+        GameObject go = MinigameStage.Obj(name, null, pos, components);
         go.transform.rotation = Quaternion.Euler(270, 0, 0); // lying flat, forward up
         return go;
     }
@@ -30,11 +30,11 @@ public class MailTests : GameTest
         GameObject piece = Flat(name, pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(MiniShadowController), logic);
         piece.renderer.material.mainTexture = new Texture2D(8, 8);
         ((BoxCollider)piece.collider).size = new Vector3(90, 60, 1);
-        GameObject shadow = MinigameScene.Obj(name + "_shadow", null, pos, typeof(MeshRenderer));
+        GameObject shadow = MinigameStage.Obj(name + "_shadow", null, pos, typeof(MeshRenderer));
         shadow.active = true;
         ((MiniShadowController)piece.GetComponent(typeof(MiniShadowController))).shadow_transform = shadow.transform;
-        MinigameScene.Child(piece, "oreol", typeof(MeshRenderer));
-        GameObject handle = MinigameScene.Child(piece, name.Contains("marka") ? "marka_rotator" : "postcode_rotator", typeof(BoxCollider), typeof(ColliderTransponder));
+        MinigameStage.Child(piece, "oreol", typeof(MeshRenderer));
+        GameObject handle = MinigameStage.Child(piece, name.Contains("marka") ? "marka_rotator" : "postcode_rotator", typeof(BoxCollider), typeof(ColliderTransponder));
         handle.transform.localPosition = new Vector3(0, 0, 1);
         ((BoxCollider)handle.collider).size = new Vector3(50, 30, 1);
         MailMinigameGenericDragLogic drag = (MailMinigameGenericDragLogic)piece.GetComponent(logic);
@@ -49,19 +49,19 @@ public class MailTests : GameTest
     private void BuildScene(int minigame_number)
     {
         MailManager.minigameNumber = minigame_number;
-        MinigameScene.Build("_Mail", 0f, 0f, 3000f); // above pieces lifted while dragged
-        GameObject cursor = MinigameScene.Obj("_customCursor", null, Vector3.zero, typeof(MouseCursor));
+        MinigameStage.Build("_Mail", 0f, 0f, 3000f); // above pieces lifted while dragged
+        GameObject cursor = MinigameStage.Obj("_customCursor", null, Vector3.zero, typeof(MouseCursor));
         ((MonoBehaviour)cursor.GetComponent(typeof(MouseCursor))).enabled = false;
         cursor.active = true;
         MouseCursor.I = (MouseCursor)cursor.GetComponent(typeof(MouseCursor));
 
-        GameObject go = MinigameScene.Obj("MailManager", null, Vector3.zero, typeof(MailManager));
+        GameObject go = MinigameStage.Obj("MailManager", null, Vector3.zero, typeof(MailManager));
         MailManager manager = (MailManager)go.GetComponent(typeof(MailManager));
         manager.konvert_markaslideoff_curve = manager.konvert_rotation_curve = manager.konvert_scale_curve = Linear();
         manager.konvert_shadow_offset_curve = manager.dragobject_scale_curve = manager.dragobject_shadow_offset_curve = Linear();
         manager.dragobject_oreol_alpha_curve = Linear();
-        manager.land_fx = MinigameScene.Prefab("land_fx", null);
-        manager.icon_find_effect = MinigameScene.Prefab("icon_fx", null);
+        manager.land_fx = MinigameStage.Prefab("land_fx", null);
+        manager.icon_find_effect = MinigameStage.Prefab("icon_fx", null);
         manager.marka_list = new Transform[6];
         manager.slot_list = new Transform[6];
         manager.konvert_list = new LetterLogic[6];
@@ -69,12 +69,12 @@ public class MailTests : GameTest
         for (int i = 0; i < 6; i++)
         {
             float x = 100 + 160 * i;
-            GameObject shadow = MinigameScene.Obj("konvert_shadow" + i, null, new Vector3(x, -200, 500));
-            MinigameScene.Child(shadow, "konvert_fx", typeof(ParticleEmitter));
+            GameObject shadow = MinigameStage.Obj("konvert_shadow" + i, null, new Vector3(x, -200, 500));
+            MinigameStage.Child(shadow, "konvert_fx", typeof(ParticleEmitter));
             shadow.active = true;
-            envelopes[i] = MinigameScene.Obj("Konvert" + i, null, new Vector3(x, 0, 500), typeof(BoxCollider), typeof(LetterLogic));
+            envelopes[i] = MinigameStage.Obj("Konvert" + i, null, new Vector3(x, 0, 500), typeof(BoxCollider), typeof(LetterLogic));
             ((BoxCollider)envelopes[i].collider).size = new Vector3(140, 1, 100);
-            MinigameScene.Child(envelopes[i], "pf_KonvertTop", typeof(MeshRenderer));
+            MinigameStage.Child(envelopes[i], "pf_KonvertTop", typeof(MeshRenderer));
             LetterLogic letter = (LetterLogic)envelopes[i].GetComponent(typeof(LetterLogic));
             letter.shadow_transform = shadow.transform;
             envelopes[i].active = true;
@@ -97,7 +97,7 @@ public class MailTests : GameTest
             codes[i] = Piece("postcode" + i, typeof(PostCodeDragLogic), i, new Vector3(x, 15, 330), envelopes[i], code_slot);
             manager.marka_list[i] = stamps[i].transform;
 
-            GameObject icon = MinigameScene.Obj("icon" + i, null, new Vector3(x, 0, 700), typeof(MeshRenderer), typeof(LetterIconScript));
+            GameObject icon = MinigameStage.Obj("icon" + i, null, new Vector3(x, 0, 700), typeof(MeshRenderer), typeof(LetterIconScript));
             icon.renderer.material.mainTexture = new Texture2D(8, 8);
             icon.active = true;
             icons[i] = manager.icons[i] = (LetterIconScript)icon.GetComponent(typeof(LetterIconScript));
@@ -157,7 +157,7 @@ public class MailTests : GameTest
         }
         Assert.All(stamps, s => Assert.True(Landed(s)));
         Assert.True(PuzzlePicture.mapVisible);
-        Assert.True(MinigameScene.Passed(10));
+        Assert.True(MinigameStage.Passed(10));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -182,7 +182,7 @@ public class MailTests : GameTest
             Drag(codes[i], 80 + 160 * i, 475);
         }
         Assert.True(PuzzlePicture.mapVisible);
-        Assert.True(MinigameScene.Passed(11));
+        Assert.True(MinigameStage.Passed(11));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 

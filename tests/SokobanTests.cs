@@ -9,35 +9,35 @@ public class SokobanTests : GameTest
     /// <summary>Floor cells x 1..4, z 1..3; the given cubes and placements; one teleport slot per cube.</summary>
     private void BuildLevel(Vector2[] cubes, Vector2[] placements)
     {
-        MinigameScene.Build("_SokoBan", 0f, 0f, 1000f);
+        MinigameStage.Build("_SokoBan", 0f, 0f, 1000f);
         for (int x = 1; x <= 4; x++)
         {
             for (int z = 1; z <= 3; z++)
             {
-                MinigameScene.Obj("floor", "floor", new Vector3(x * 100, 0, z * 100)).active = true;
+                MinigameStage.Obj("floor", "floor", new Vector3(x * 100, 0, z * 100)).active = true;
             }
         }
         foreach (Vector2 c in cubes)
         {
-            GameObject cube = MinigameScene.Obj("cube", "cube", new Vector3(c.x * 100 + 10, 0, c.y * 100 - 10), typeof(BoxCollider), typeof(MovableCube));
+            GameObject cube = MinigameStage.Obj("cube", "cube", new Vector3(c.x * 100 + 10, 0, c.y * 100 - 10), typeof(BoxCollider), typeof(MovableCube));
             ((BoxCollider)cube.collider).size = new Vector3(100, 100, 100);
             MovableCube mc = (MovableCube)cube.GetComponent(typeof(MovableCube));
-            mc.pushedEffect = MinigameScene.Prefab("pushed", null).transform;
-            mc.placedEffect = MinigameScene.Prefab("placed", null).transform;
-            MinigameScene.Child(cube, "glow", typeof(ParticleEmitter));
+            mc.pushedEffect = MinigameStage.Prefab("pushed", null).transform;
+            mc.placedEffect = MinigameStage.Prefab("placed", null).transform;
+            MinigameStage.Child(cube, "glow", typeof(ParticleEmitter));
             cube.active = true;
-            GameObject slot = MinigameScene.Obj("teleport", "teleport", new Vector3(700, 0, 100 + 100 * (int)c.y), typeof(MeshRenderer));
+            GameObject slot = MinigameStage.Obj("teleport", "teleport", new Vector3(700, 0, 100 + 100 * (int)c.y), typeof(MeshRenderer));
             slot.active = true;
         }
         foreach (Vector2 p in placements)
         {
-            MinigameScene.Obj("placement", "placement", new Vector3(p.x * 100, 0, p.y * 100), typeof(ParticleEmitter)).active = true;
+            MinigameStage.Obj("placement", "placement", new Vector3(p.x * 100, 0, p.y * 100), typeof(ParticleEmitter)).active = true;
         }
-        GameObject go = MinigameScene.Obj("Game", null, Vector3.zero, typeof(AudioSource), typeof(Game));
+        GameObject go = MinigameStage.Obj("Game", null, Vector3.zero, typeof(AudioSource), typeof(Game));
         game = (Game)go.GetComponent(typeof(Game));
-        game.player = MinigameScene.Prefab("player", null, typeof(Player)).transform;
-        game.pushArrow = MinigameScene.Prefab("push_arrow", "arrow", typeof(MeshRenderer), typeof(PushArrow)).transform;
-        game.blockedArrow = MinigameScene.Prefab("blocked_arrow", "arrow_blocked", typeof(MeshRenderer), typeof(PushArrow)).transform;
+        game.player = MinigameStage.Prefab("player", null, typeof(Player)).transform;
+        game.pushArrow = MinigameStage.Prefab("push_arrow", "arrow", typeof(MeshRenderer), typeof(PushArrow)).transform;
+        game.blockedArrow = MinigameStage.Prefab("blocked_arrow", "arrow_blocked", typeof(MeshRenderer), typeof(PushArrow)).transform;
         go.active = true;
         Assert.True(RunUntil(() => Time.timeSinceLevelLoad > 4.1f, 5f)); // the pieces fly in first
     }
@@ -61,7 +61,7 @@ public class SokobanTests : GameTest
         Assert.True(RunUntil(() => cube.tag == "Untagged", 1f));
         Assert.True(RunUntil(() => PuzzlePicture.mapVisible, 1f));
         Assert.True(RunUntil(() => cube.transform.position == new Vector3(700, 10, 300), 1f)); // teleported to its slot
-        Assert.True(MinigameScene.Passed(12));
+        Assert.True(MinigameStage.Passed(12));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -80,7 +80,7 @@ public class SokobanTests : GameTest
         }
         BuildLevel(cubes, new[] { new Vector2(1, 1) });
         PlayerLoop.Run(2.5f);
-        Assert.Equal(lost, MinigameScene.LoseDialogueStarted());
+        Assert.Equal(lost, MinigameStage.LoseDialogueStarted());
         Assert.False(PuzzlePicture.mapVisible);
     }
 }

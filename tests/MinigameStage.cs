@@ -8,7 +8,7 @@ using UnityEngine;
 /// loss calls into (PuzzlePicture, and GenericMinigameLogic / DialogueScript awake only, so
 /// their singletons are set as in the scene; their own Start belongs to other jobs).
 /// </summary>
-public static class MinigameScene
+public static class MinigameStage
 {
     public const string player = "Tester";
 
