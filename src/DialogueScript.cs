@@ -512,7 +512,6 @@ public class DialogueScript : BaseObj {
 			Level.paused = true;
 		}
 		is_enabled = true;
-		dialogue_line_current = ReplaceNameTagInDialogueLine(dialogue_line_current);
 		dialogue_screen_number = 0;
 		// A "#" row is skipped, so the dialogue opens on its second row and the second speaker's
 		// portrait is chosen below because the screen number becomes odd.
@@ -525,6 +524,7 @@ public class DialogueScript : BaseObj {
 				SendEvents();
 			}
 		}
+		dialogue_line_current = ReplaceNameTagInDialogueLine(dialogue_line_current);
 		// Speaker tags are read from whichever row is shown first, after the "#" skip, so the tags
 		// must sit on that row.
 		dialogue_line_current = GetPersonTagsInFirstLineInDialogue(dialogue_line_current);
