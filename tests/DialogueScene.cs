@@ -68,6 +68,7 @@ public static class DialogueScene
             skin.customStyles[i].normal.background = Texture("tx_" + names[i]);
         }
         skin.button.normal.background = Texture("tx_button");
+        // The bubble labels are as tall as the bubble lets them (MaxHeight 250), so its button sits at a known place.
         skin.FindStyle("labelBubble").fixedHeight = 250f;
         skin.FindStyle("labelBubble2").fixedHeight = 250f;
         return skin;
