@@ -1,0 +1,148 @@
+using System.Security.Principal;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 4: the main menu (MegaGUI) with its windows, the map and its flags.</summary>
+public class MenuTests : GameTest
+{
+    private static readonly int[][] flags =
+    {
+        new[] { 1, 1 }, new[] { 1, 2 }, new[] { 1, 3 }, new[] { 1, 4 }, new[] { 2, 1 }, new[] { 2, 2 }, new[] { 2, 3 }
+    };
+
+    /// <summary>Side flag of pack 7 level 1 for 10 coins, shown once pack 1 level 2 is reached.</summary>
+    private static readonly int[][] side_flags = { new[] { 7, 1, 10, 1, 2 } };
+
+    /// <summary>A player who has played up to the level index given (levels before it done with a star).</summary>
+    private static void ReturningPlayer(string name, int last_level, int coins)
+    {
+        MegaGUI.current_player = name;
+        InsertHighScore.SetPlayersList(new[] { name });
+        InsertHighScore.SetLastActivePlayer(name);
+        InsertHighScore.SetFirstLaunchFlag(true);
+        InsertHighScore.SetDefaultGameProgress();
+        int[] progress = new int[InsertHighScore.level_count];
+        for (int i = 0; i < last_level; i++)
+        {
+            progress[i] = 2;
+        }
+        progress[last_level] = 1;
+        InsertHighScore.SetLevelProgress(progress);
+        InsertHighScore.SetViewedIntroFlag(true);
+        InsertHighScore.SetHidden0Result(2);
+        InsertHighScore.SetAlreadyViewedMap(true);
+        InsertHighScore.SetAlreadyViewedMap2(true);
+        InsertHighScore.SetAlreadyViewedMap3(true);
+        InsertHighScore.SetAlreadyViewedMap4(true);
+        InsertHighScore.SetAlreadyViewedMap5(true);
+        InsertHighScore.SetCoins(coins);
+    }
+
+    private static bool Shown(Transform target)
+    {
+        return target.localPosition == WindowClips.shown;
+    }
+
+    private static bool Loaded(string scene)
+    {
+        return PlayerLoop.log.Contains("try load " + scene);
+    }
+
+    /// <summary>Opens the map from the title screen.</summary>
+    private static void Play(MenuScene menu)
+    {
+        PlayerLoop.Run(1f);
+        SceneParts.ClickObject(menu.Button("play").gameObject);
+        PlayerLoop.Run(2f);
+        Assert.Equal(-1114f, Camera.main.transform.position.z);
+    }
+
+    private static string FlagTexture(MenuScene menu, string flag)
+    {
+        return menu.FlagButton(flag).transform.parent.renderer.material.mainTexture.name;
+    }
+
+    [Fact]
+    public void WelcomeNameMakesTheFirstProfileAndPlayStartsTheIntro()
+    {
+        MenuScene menu = new MenuScene(flags, side_flags);
+        Assert.True(RunUntil(() => Shown(menu.target_3), 8f));
+        // OK under the name field, which holds the account name.
+        SceneParts.ClickInWindow(menu.target_3, 70f, 93f);
+        PlayerLoop.Run(1f);
+        string account = WindowsIdentity.GetCurrent().Name;
+        account = account.Substring(account.IndexOf('\\') + 1);
+        string expected = account.Length > 6 ? account.Substring(0, 6) : account;
+        Assert.Equal(expected, PlayerPrefs.GetString("PlayersList"));
+        Assert.Equal(expected, PlayerPrefs.GetString("Active"));
+        Assert.False(Shown(menu.target_3));
+
+        SceneParts.ClickObject(menu.Button("play").gameObject);
+        Assert.True(RunUntil(() => Loaded("_Intro_start"), 2f));
+        Assert.Equal(1, PlayerPrefs.GetInt("ViewedIntro@" + expected));
+        Assert.True(SceneParts.NoExceptions());
+
+        // The next run starts with that player and no welcome window.
+        PlayerLoop.Reset();
+        PlayerPrefs.folder = PlayerPrefs.folder;
+        menu = new MenuScene(flags, side_flags);
+        PlayerLoop.Run(8f);
+        Assert.Equal(expected, MegaGUI.current_player);
+        Assert.False(Shown(menu.target_3));
+    }
+
+    [Theory]
+    [InlineData(3, "flag_1_4", "_Game_scene")]
+    [InlineData(2, "flag_1_3", "_FindObject")]
+    [InlineData(11, "flag_2_2", "_Glowworm")]
+    public void TheCurrentFlagLaunchesTheSceneOfItsLevel(int last_level, string flag, string scene)
+    {
+        ReturningPlayer("Ann", last_level, 0);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        Play(menu);
+        Assert.Equal("star", FlagTexture(menu, "flag_1_1"));
+        Assert.Equal("red", FlagTexture(menu, "flag_2_3"));
+        SceneParts.ClickObject(menu.FlagButton(flag));
+        Assert.True(RunUntil(() => Loaded(scene), 2f));
+        Assert.True(SceneParts.NoExceptions());
+    }
+
+    [Fact]
+    public void ADoneFlagAsksAndReplaysItsLevel()
+    {
+        ReturningPlayer("Ann", 11, 0);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        Play(menu);
+        SceneParts.ClickObject(menu.FlagButton("flag_1_3"));
+        PlayerLoop.Run(0.5f);
+        Assert.True(Shown(menu.target_2));
+        // Yes of the are-you-sure window.
+        SceneParts.ClickInWindow(menu.target_2, 70f, 113f);
+        Assert.True(RunUntil(() => Loaded("_FindObject"), 2f));
+        Assert.True(SceneParts.NoExceptions());
+    }
+
+    [Theory]
+    [InlineData(15, 5, "_Game_scene")]
+    [InlineData(9, 9, null)]
+    public void ASideFlagIsBoughtWithCoinsAndLaunched(int coins, int coins_after, string scene)
+    {
+        ReturningPlayer("Ann", 2, coins);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        Play(menu);
+        Assert.Equal("disabled", FlagTexture(menu, "flag_s_7_1"));
+        SceneParts.ClickObject(menu.FlagButton("flag_s_7_1"));
+        PlayerLoop.Run(0.5f);
+        // The are-you-sure window, or the one saying the coins are too few, with its button there.
+        Assert.True(Shown(menu.target_2));
+        SceneParts.ClickInWindow(menu.target_2, 70f, 113f);
+        PlayerLoop.Run(0.5f);
+        Assert.Equal(coins_after, InsertHighScore.GetCoins());
+        int[] side;
+        InsertHighScore.GetLevelProgressSide(out side);
+        Assert.Equal(scene == null ? 0 : 1, side[0]);
+        Assert.Equal(scene == null ? "disabled" : "green", FlagTexture(menu, "flag_s_7_1"));
+        Assert.Equal(scene != null, RunUntil(() => Loaded(scene), 2f));
+        Assert.True(SceneParts.NoExceptions());
+    }
+}
