@@ -2317,6 +2317,7 @@ public class MegaGUI : MonoBehaviour {
 			// reachable with at least two players, so index 0 exists.
 			current_player_num = 0;
 			current_player = (string)player_list[0];
+			InsertHighScore.SetLastActivePlayer(current_player);
 			gfh.RewriteText(gt.hello + current_player + "!");
 			UpdatePL(InsertHighScore.GetLastLevelEasy());
 		}

@@ -145,4 +145,116 @@ public class MenuTests : GameTest
         Assert.Equal(scene != null, RunUntil(() => Loaded(scene), 2f));
         Assert.True(SceneParts.NoExceptions());
     }
+
+    /// <summary>Clicks in the window and lets the click's two frames run.</summary>
+    private static void Click(Transform target, float x, float y, float width = 623f, float height = 417f)
+    {
+        SceneParts.ClickInWindow(target, x, y, width, height);
+        PlayerLoop.Run(0.1f);
+    }
+
+    [Theory]
+    [InlineData(true, 30f, 0)]
+    [InlineData(false, 50f, 1)]
+    public void OptionsAreSavedOnOkAndPutBackOnCancel(bool ok, float music, int dialogues)
+    {
+        ReturningPlayer("Ann", 3, 0);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        PlayerLoop.Run(1f);
+        SceneParts.ClickObject(menu.Button("options").gameObject);
+        PlayerLoop.Run(0.5f);
+        Assert.True(Shown(menu.target));
+        // Music slider at 30 %, then the dialogue and the custom cursor toggles.
+        Click(menu.target, 193f + 225f * 0.3f, 177f);
+        Click(menu.target, 200f, 245f);
+        Click(menu.target, 200f, 305f);
+        Assert.Equal(0, PlayerPrefs.GetInt("CustomCursor"));
+        Click(menu.target, ok ? 230f : 387f, 350f);
+        PlayerLoop.Run(1f);
+        Assert.False(Shown(menu.target));
+        Assert.Equal(music, InsertHighScore.GetOptionsMusicVolume());
+        Assert.Equal(dialogues, PlayerPrefs.GetInt("ShowDialogues@Ann"));
+        Assert.Equal(0, PlayerPrefs.GetInt("CustomCursor"));
+        Assert.Equal(dialogues == 1, GameSettings.flag_show_dialogues);
+        Assert.True(SceneParts.NoExceptions());
+    }
+
+    [Fact]
+    public void HelpPagesTurnWithinTheirThirteenPagesAndClose()
+    {
+        ReturningPlayer("Ann", 3, 0);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        PlayerLoop.Run(1f);
+        SceneParts.ClickObject(menu.Button("help").gameObject);
+        PlayerLoop.Run(0.5f);
+        Assert.True(Shown(menu.target));
+        Click(menu.target, 236f, 624f, 1024f, 768f);
+        for (int i = 0; i < 14; i++)
+        {
+            Click(menu.target, 396f, 624f, 1024f, 768f);
+        }
+        Click(menu.target, 769f, 633f, 1024f, 768f);
+        PlayerLoop.Run(0.5f);
+        Assert.False(Shown(menu.target));
+        Assert.True(SceneParts.NoExceptions());
+    }
+
+    [Fact]
+    public void ExitAsksFirstAndQuitsOnYes()
+    {
+        ReturningPlayer("Ann", 3, 0);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        PlayerLoop.Run(1f);
+        SceneParts.ClickObject(menu.Button("exit").gameObject);
+        PlayerLoop.Run(0.5f);
+        Click(menu.target_2, 209f, 113f);
+        PlayerLoop.Run(0.5f);
+        Assert.False(Shown(menu.target_2));
+        Assert.False(Application.quit_requested);
+        SceneParts.ClickObject(menu.Button("exit").gameObject);
+        PlayerLoop.Run(0.5f);
+        Click(menu.target_2, 70f, 113f);
+        Assert.True(Application.quit_requested);
+    }
+
+    [Fact]
+    public void PlayersAreAddedChosenAndDeleted()
+    {
+        ReturningPlayer("Ann", 3, 0);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        PlayerLoop.Run(1f);
+        SceneParts.ClickObject(menu.Button("change players").gameObject);
+        PlayerLoop.Run(0.5f);
+        // New, then a name typed over the default one and OK.
+        Click(menu.target, 231f, 352f);
+        PlayerLoop.Run(0.2f);
+        Assert.True(Shown(menu.target_3));
+        PlayerLoop.Type("\b\b\b\b\b\bBob");
+        PlayerLoop.Run(0.2f);
+        Click(menu.target_3, 70f, 93f);
+        PlayerLoop.Run(0.5f);
+        Assert.Equal("Ann|Bob", PlayerPrefs.GetString("PlayersList"));
+        Assert.Equal("Bob", PlayerPrefs.GetString("Active"));
+        Assert.Equal(0, InsertHighScore.GetLastLevelEasy());
+
+        // Ann's slot, then Bob's and Ann's delete buttons: Ann goes, Bob stays.
+        Click(menu.target, 85f, 104f);
+        Assert.Equal("Ann", MegaGUI.current_player);
+        Assert.Equal(3, InsertHighScore.GetLastLevelEasy());
+        Click(menu.target, 188f, 104f);
+        PlayerLoop.Run(0.5f);
+        Click(menu.target_2, 70f, 113f);
+        PlayerLoop.Run(0.5f);
+        Assert.Equal("Bob", PlayerPrefs.GetString("PlayersList"));
+        Assert.Equal("Bob", MegaGUI.current_player);
+        Assert.False(PlayerPrefs.HasKey("LevelProgress@Ann"));
+        Assert.True(SceneParts.NoExceptions());
+
+        // The next run goes on with Bob, not with the deleted Ann.
+        PlayerLoop.Reset();
+        PlayerPrefs.folder = PlayerPrefs.folder;
+        new MenuScene(flags, side_flags);
+        PlayerLoop.Run(1f);
+        Assert.Equal("Bob", MegaGUI.current_player);
+    }
 }

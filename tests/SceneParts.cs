@@ -119,11 +119,11 @@ public static class SceneParts
         PlayerLoop.Click(p.x, p.y);
     }
 
-    /// <summary>Clicks the point (x, y) of the 623x417 window the game centres on the target.</summary>
-    public static void ClickInWindow(Transform target, float x, float y)
+    /// <summary>Clicks the point (x, y) of the window (623x417 unless given) the game centres on the target.</summary>
+    public static void ClickInWindow(Transform target, float x, float y, float width = 623f, float height = 417f)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(target.position);
-        ClickGui(p.x - 623f * 0.5f + x, Screen.height - p.y - 417f * 0.5f + y);
+        ClickGui(p.x - width * 0.5f + x, Screen.height - p.y - height * 0.5f + y);
     }
 
     public static GameObject Inactive(string name)

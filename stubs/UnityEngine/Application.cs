@@ -32,6 +32,7 @@ namespace UnityEngine
         private static string level_name = "_LOADER";
         private static RuntimePlatform runtime_platform = RuntimePlatform.WindowsPlayer;
         private static bool cancel_asked;
+        private static bool quitting;
 
         /// <summary>NOT PART OF UNITY: set once Quit has gone through (not cancelled).</summary>
         public static bool quit_requested;
@@ -73,22 +74,35 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationQuit to the scripts of active objects; unless one calls CancelQuit, the quit is recorded.</summary>
         public static void Quit()
         {
+            // A Quit called from OnApplicationQuit joins the quit under way, as in Unity.
+            if (quitting)
+            {
+                return;
+            }
             Debug.Log("Application.Quit");
             bool outer_cancel = cancel_asked;
             cancel_asked = false;
-            foreach (GameObject go in Scene.Objects())
+            quitting = true;
+            try
             {
-                if (!go.active_self)
+                foreach (GameObject go in Scene.Objects())
                 {
-                    continue;
-                }
-                foreach (Component c in go.components.ToArray())
-                {
-                    if (c is MonoBehaviour && !c.is_destroyed)
+                    if (!go.active_self)
                     {
-                        Messages.Call(c, "OnApplicationQuit", null, false);
+                        continue;
+                    }
+                    foreach (Component c in go.components.ToArray())
+                    {
+                        if (c is MonoBehaviour && !c.is_destroyed)
+                        {
+                            Messages.Call(c, "OnApplicationQuit", null, false);
+                        }
                     }
                 }
+            }
+            finally
+            {
+                quitting = false;
             }
             bool cancelled = cancel_asked;
             cancel_asked = outer_cancel;
