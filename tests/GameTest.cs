@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,8 @@ public abstract class GameTest : IDisposable
         Application.dataPath = Path.Combine(folder, "Data");
         Application.loadedLevelName = "_LOADER";
         UnityEngine.Random.seed = 1;
+        // A scene load that an earlier test left under way would hold back every later LoadLevel.
+        typeof(SceneManager).GetField("start_cor", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 
     public void Dispose()
