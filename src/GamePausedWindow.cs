@@ -709,10 +709,9 @@ public class GamePausedWindow : MonoBehaviour
             Level.paused = false;
             Game.paused = false;
             game_paused_window_enabled = false;
-            // Note that OK writes custom_cursor_toggle, which is only read from storage when the
-            // options open. The live toggle above changes GameSettings.flag_show_cursor instead.
+            // The cursor is saved as the live toggle above left it.
             InsertHighScore.SetOptionsFromDisc(
-                sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);
+                sound_volume, music_volume, fullscreen_toggle, GameSettings.flag_show_cursor, brightness_value);
             MusicButton.max_volume = music_volume;
             MusicButton.max_volume_sounds = sound_volume;
             MusicButton mb = camera.GetComponentInChildren<MusicButton>();
