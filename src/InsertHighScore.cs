@@ -41,7 +41,7 @@ public class InsertHighScore : MonoBehaviour
     private static string[] prefs_keys = {
          "PlayerArtefacts", "LevelProgress", "LevelProgressSide", "HasArtefacts", "OpenRewards", "PlayerGems", "PlayerCoins", "PlayerScore", "PlayerTotalScore", 
          "ShowDialogues", "AlreadyViewedArts", "AlreadyViewedRews", "AlreadyViewedMap", "LastArt", "ViewedIntro", "LevelProgressFairyRallyShown",
-         "ViewedGemDoor_1", "ViewedGemDoor_2", "ViewedGemDoor_3", "ViewedGemDoor_4", "GameComplete", "CurrentMana", "MinigameTutorialShown",
+         "ViewedGemDoor_0", "ViewedGemDoor_1", "ViewedGemDoor_2", "ViewedGemDoor_3", "GameComplete", "CurrentMana", "MinigameTutorialShown",
          "GladeItemsShown", "Hidden0Result", "GladeObjects", "GladeObjectPrices", "LastLevel", "LastPack", "AlreadyViewedMap2", "AlreadyViewedMap3",
          "LevelCoinsCollected", "PlayerGemsOld", "GladeTutorialShown", "ShowDialoguesTips", "MinigamesPassed", "AlreadyViewedMap4",
          "AlreadyViewedMap5", "ShowDialogueTips", "GladeItemsShownForText", "ExtraContent"
@@ -968,11 +968,11 @@ public class InsertHighScore : MonoBehaviour
             {
             }
         }
-        // Deletes coin records for packs 0–14 and levels 0–9. Keys outside that range are not
+        // Deletes coin records for packs 0–14 and levels 0–10. Keys outside that range are not
         // removed.
         for (int i = 0; i < 15; i++)
         {
-            for (int j = 0; j < 10; j++)
+            for (int j = 0; j <= 10; j++)
             {
                 full_key = "LevelCoinsCollected|"+i+"|"+j+"@" + player_name;
                 if (PlayerPrefs.HasKey(full_key))
