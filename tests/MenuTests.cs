@@ -225,19 +225,24 @@ public class MenuTests : GameTest
         PlayerLoop.Run(1f);
         SceneParts.ClickObject(menu.Button("change players").gameObject);
         PlayerLoop.Run(0.5f);
-        // New, then a name typed over the default one and OK.
+        // New, then a name typed over the default one: OK does nothing for a name taken, and a
+        // new name is cut to six letters.
         Click(menu.target, 231f, 352f);
         PlayerLoop.Run(0.2f);
         Assert.True(Shown(menu.target_3));
-        PlayerLoop.Type("\b\b\b\b\b\bBob");
+        PlayerLoop.Type("\b\b\b\b\b\bAnn");
+        PlayerLoop.Run(0.2f);
+        Click(menu.target_3, 70f, 93f);
+        Assert.Equal("Ann", PlayerPrefs.GetString("PlayersList"));
+        PlayerLoop.Type("\b\b\bRoberta");
         PlayerLoop.Run(0.2f);
         Click(menu.target_3, 70f, 93f);
         PlayerLoop.Run(0.5f);
-        Assert.Equal("Ann|Bob", PlayerPrefs.GetString("PlayersList"));
-        Assert.Equal("Bob", PlayerPrefs.GetString("Active"));
+        Assert.Equal("Ann|Robert", PlayerPrefs.GetString("PlayersList"));
+        Assert.Equal("Robert", PlayerPrefs.GetString("Active"));
         Assert.Equal(0, InsertHighScore.GetLastLevelEasy());
 
-        // Ann's slot, then Bob's and Ann's delete buttons: Ann goes, Bob stays.
+        // Ann's slot, then Ann's delete button: Ann goes, Robert stays.
         Click(menu.target, 85f, 104f);
         Assert.Equal("Ann", MegaGUI.current_player);
         Assert.Equal(3, InsertHighScore.GetLastLevelEasy());
@@ -245,16 +250,47 @@ public class MenuTests : GameTest
         PlayerLoop.Run(0.5f);
         Click(menu.target_2, 70f, 113f);
         PlayerLoop.Run(0.5f);
-        Assert.Equal("Bob", PlayerPrefs.GetString("PlayersList"));
-        Assert.Equal("Bob", MegaGUI.current_player);
+        Assert.Equal("Robert", PlayerPrefs.GetString("PlayersList"));
+        Assert.Equal("Robert", MegaGUI.current_player);
         Assert.False(PlayerPrefs.HasKey("LevelProgress@Ann"));
         Assert.True(SceneParts.NoExceptions());
 
-        // The next run goes on with Bob, not with the deleted Ann.
+        // The next run goes on with Robert, not with the deleted Ann.
         PlayerLoop.Reset();
         PlayerPrefs.folder = PlayerPrefs.folder;
         new MenuScene(flags, side_flags);
         PlayerLoop.Run(1f);
-        Assert.Equal("Bob", MegaGUI.current_player);
+        Assert.Equal("Robert", MegaGUI.current_player);
+    }
+
+    [Fact]
+    public void ASideFlagStaysHiddenUntilItsLevelIsReachedAndBackLeavesTheMap()
+    {
+        ReturningPlayer("Ann", 2, 15);
+        MenuScene menu = new MenuScene(flags, new int[][] { new[] { 7, 1, 10, 1, 4 } });
+        Play(menu);
+        GameObject flag = menu.FlagButton("flag_s_7_1");
+        Assert.Equal(0f, flag.transform.parent.renderer.material.color.a);
+        SceneParts.ClickObject(flag);
+        PlayerLoop.Run(0.5f);
+        Assert.False(Shown(menu.target_2));
+        SceneParts.ClickObject(menu.Button("map back").gameObject);
+        PlayerLoop.Run(1.5f);
+        Assert.Equal(0f, Camera.main.transform.position.z);
+        Assert.Equal(15, InsertHighScore.GetCoins());
+        Assert.True(SceneParts.NoExceptions());
+    }
+
+    [Fact]
+    public void FlagsShowAsMinigamesExactlyWhereTheirLevelLeadsToOne()
+    {
+        MegaGUI gui = SceneParts.Inactive("gui").AddComponent(typeof(MegaGUI)) as MegaGUI;
+        for (int pack = 1; pack <= 6; pack++)
+        {
+            for (int level = 0; level < 10; level++)
+            {
+                Assert.Equal(MegaGUI.GetNextLevelSceneName(pack, level, false) != "_Game_scene", gui.CheckIfFlagMustBeBlue(pack, level));
+            }
+        }
     }
 }
