@@ -546,13 +546,14 @@ public class MusicControl : MonoBehaviour {
 	/// resume.
 	/// </summary>
 	void OnApplicationPause(bool pause) {
-		is_pause = pause;
+		is_pause = false;
 		
 		if(pause == true) {
 			SetMusicAndSoundVolume(0f,0f);
 		}else{
 			SetMusicAndSoundVolume();
 		}
+		is_pause = pause;
 	}
 	
 }
