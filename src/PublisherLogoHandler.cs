@@ -64,11 +64,10 @@ public class PublisherLogoHandler : MonoBehaviour
             // change.
             logo_data = UnXmlMe(logo_data, stream);
 
-            // After LoadNextScene the method keeps running, so a null logo_data still reaches the
-            // .Length call below.
             if (logo_data == null)
             {
                 LoadNextScene();
+                yield break;
             }
 
             len = logo_data.Logos.Length;
@@ -107,10 +106,14 @@ public class PublisherLogoHandler : MonoBehaviour
                 }
             }
 
-            // With no logo entries, nothing here triggers the scene change.
+            // With no logo entries the next scene loads at once.
             if (len > 0)
             {
                 StartShowingLogos();
+            }
+            else
+            {
+                LoadNextScene();
             }
 
         }
