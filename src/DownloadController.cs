@@ -98,14 +98,14 @@ public class DownloadController : MonoBehaviour
 			alpha_1 = 0.0f;
 			alpha_1_2 = 1.0f;
 			
-			screen_plane_1.material.color = new Color(screen_plane_1.material.color.r,screen_plane_1.material.color.b,screen_plane_1.material.color.g,alpha_1_2);
+			screen_plane_1.material.color = new Color(screen_plane_1.material.color.r,screen_plane_1.material.color.g,screen_plane_1.material.color.b,alpha_1_2);
 			// The back plane takes over the picture the front plane showed, so the old picture
 			// stays visible under the new one.
 			screen_plane_1.material.mainTexture = screen_plane_1_2.material.mainTexture;
 			
 			
 			
-			screen_plane_1_2.material.color = new Color(screen_plane_1_2.material.color.r,screen_plane_1_2.material.color.b,screen_plane_1_2.material.color.g,alpha_1);
+			screen_plane_1_2.material.color = new Color(screen_plane_1_2.material.color.r,screen_plane_1_2.material.color.g,screen_plane_1_2.material.color.b,alpha_1);
 			screen_plane_1_2.material.mainTexture = screens_1[id1];
 			
 			yield return new WaitForSeconds(screen_delay);
@@ -120,10 +120,10 @@ public class DownloadController : MonoBehaviour
 			alpha_2_2 = 1.0f;
 			
 			
-			screen_plane_2.material.color = new Color(screen_plane_2.material.color.r,screen_plane_2.material.color.b,screen_plane_2.material.color.g,alpha_2_2);
+			screen_plane_2.material.color = new Color(screen_plane_2.material.color.r,screen_plane_2.material.color.g,screen_plane_2.material.color.b,alpha_2_2);
 			screen_plane_2.material.mainTexture = screen_plane_2_2.material.mainTexture;
 			
-			screen_plane_2_2.material.color = new Color(screen_plane_2_2.material.color.r,screen_plane_2_2.material.color.b,screen_plane_2_2.material.color.g,alpha_2);
+			screen_plane_2_2.material.color = new Color(screen_plane_2_2.material.color.r,screen_plane_2_2.material.color.g,screen_plane_2_2.material.color.b,alpha_2);
 			screen_plane_2_2.material.mainTexture = screens_2[id2];
 			
 		}
@@ -143,14 +143,14 @@ public class DownloadController : MonoBehaviour
 		{
 			alpha_1_2 -= screen_appear_speed*Level.game_delta_time;
 			if(alpha_1_2 < 0.0f)alpha_1_2 = 0.0f;
-			screen_plane_1.material.color = new Color(screen_plane_1.material.color.r,screen_plane_1.material.color.b,screen_plane_1.material.color.g,alpha_1_2);
+			screen_plane_1.material.color = new Color(screen_plane_1.material.color.r,screen_plane_1.material.color.g,screen_plane_1.material.color.b,alpha_1_2);
 			
 		}
 		else if(alpha_1 < 1.0f)
 		{
 			alpha_1 += screen_appear_speed*Level.game_delta_time;
 			if(alpha_1 > 1.0f)alpha_1 = 1.0f;
-			screen_plane_1_2.material.color = new Color(screen_plane_1_2.material.color.r,screen_plane_1_2.material.color.b,screen_plane_1_2.material.color.g,alpha_1);
+			screen_plane_1_2.material.color = new Color(screen_plane_1_2.material.color.r,screen_plane_1_2.material.color.g,screen_plane_1_2.material.color.b,alpha_1);
 		}
 		
 		
@@ -159,14 +159,14 @@ public class DownloadController : MonoBehaviour
 		{
 			alpha_2_2 -= screen_appear_speed*Level.game_delta_time;
 			if(alpha_2_2 < 0.0f)alpha_2_2 = 0.0f;
-			screen_plane_2.material.color = new Color(screen_plane_2.material.color.r,screen_plane_2.material.color.b,screen_plane_2.material.color.g,alpha_2_2);
+			screen_plane_2.material.color = new Color(screen_plane_2.material.color.r,screen_plane_2.material.color.g,screen_plane_2.material.color.b,alpha_2_2);
 			
 		}
 		else if(alpha_2 < 1.0f)
 		{
 			alpha_2 += screen_appear_speed*Level.game_delta_time;
 			if(alpha_2 > 1.0f)alpha_2 = 1.0f;
-			screen_plane_2_2.material.color = new Color(screen_plane_2_2.material.color.r,screen_plane_2_2.material.color.b,screen_plane_2_2.material.color.g,alpha_2);
+			screen_plane_2_2.material.color = new Color(screen_plane_2_2.material.color.r,screen_plane_2_2.material.color.g,screen_plane_2_2.material.color.b,alpha_2);
 		}
 		
 		

@@ -95,3 +95,105 @@ public class LogoTests : SceneTest
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 }
+
+/// <summary>Job 27: the download page opens the address of screenbranding/url.txt on the first quit.</summary>
+public class DownloadTests : GameTest
+{
+    DownloadController page;
+
+    /// <summary>The page: the camera, the exit and download buttons (N/H/P quads and the pressable child) and two slideshows.</summary>
+    void BuildPage(string url_txt)
+    {
+        if (url_txt != null)
+        {
+            Directory.CreateDirectory(Path.Combine(Application.dataPath, "screenbranding"));
+            File.WriteAllText(Path.Combine(Application.dataPath, "screenbranding", "url.txt"), url_txt);
+        }
+        Application.last_url = null;
+        Application.quit_requested = false;
+        new GameObject("Camera").AddComponent(typeof(Camera)).tag = "MainCamera";
+        GameObject go = new GameObject("download_page");
+        go.active = false;
+        page = go.AddComponent(typeof(DownloadController)) as DownloadController;
+        page.button3d_scripts = new[] { Button("exit", 0f), Button("download", 3f) };
+        page.screens_1 = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4) };
+        page.screens_2 = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4) };
+        page.screen_plane_1 = Plane();
+        page.screen_plane_1_2 = Plane();
+        page.screen_plane_2 = Plane();
+        page.screen_plane_2_2 = Plane();
+        go.active = true;
+    }
+
+    static UIControl3D Button(string purpose, float y)
+    {
+        GameObject button = new GameObject("btn_" + purpose);
+        button.transform.position = new Vector3(0f, y, 10f);
+        foreach (string quad in new[] { "N", "H", "P" })
+        {
+            new GameObject(quad).AddComponent(typeof(MeshRenderer)).transform.parent = button.transform;
+        }
+        GameObject hit = new GameObject("button");
+        hit.transform.parent = button.transform;
+        hit.transform.localPosition = Vector3.zero;
+        hit.AddComponent(typeof(BoxCollider));
+        UIControl3D control = hit.AddComponent(typeof(UIControl3D)) as UIControl3D;
+        control.purpose_in_menu = purpose;
+        return control;
+    }
+
+    static Renderer Plane()
+    {
+        Renderer plane = new GameObject("screen").AddComponent(typeof(MeshRenderer)) as Renderer;
+        plane.material.color = new Color(1f, 0.5f, 0.25f, 1f);
+        return plane;
+    }
+
+    static void Press(UIControl3D button)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(button.transform.position);
+        PlayerLoop.Click(p.x, p.y);
+        PlayerLoop.Frame();
+    }
+
+    [Fact]
+    public void SlideshowRunsAndFirstQuitOpensTheBrandedAddress()
+    {
+        BuildPage("http://shop.example/talde-via");
+        PlayerLoop.Frame();
+        Assert.Same(page.screens_1[0], page.screen_plane_1.material.mainTexture);
+        PlayerLoop.Run(3.1f);
+        Assert.Same(page.screens_1[1], page.screen_plane_1_2.material.mainTexture);
+        PlayerLoop.Run(3f);
+        Assert.Same(page.screens_2[1], page.screen_plane_2_2.material.mainTexture);
+
+        Press(page.button3d_scripts[0]);
+        Assert.Equal("http://shop.example/talde-via", Application.last_url);
+        Assert.True(Application.quit_requested);
+    }
+
+    [Theory]
+    [InlineData(null, 0, "www.lanvomex.com")]
+    [InlineData("http://shop.example/full", 1, "http://shop.example/full")]
+    public void DefaultAddressAndDownloadButton(string url_txt, int button, string opened)
+    {
+        BuildPage(url_txt);
+        PlayerLoop.Frame();
+        Press(page.button3d_scripts[button]);
+        Assert.Equal(opened, Application.last_url);
+        Assert.True(Application.quit_requested);
+    }
+
+    [Fact]
+    public void SlideFadesChangeOnlyTheAlphaOfTintedScreens()
+    {
+        BuildPage(null);
+        for (int i = 0; i < 12; i++)
+        {
+            PlayerLoop.Frame();
+            Color c = page.screen_plane_1.material.color;
+            Assert.Equal(new[] { 1f, 0.5f, 0.25f }, new[] { c.r, c.g, c.b });
+        }
+        Assert.Equal(0f, page.screen_plane_2.material.color.a);
+    }
+}
