@@ -149,10 +149,16 @@ public class DownloadTests : GameTest
         return plane;
     }
 
+    /// <summary>Clicks the object where the main camera shows it (the screen size may differ between tests).</summary>
+    internal static void Click(Transform target)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(target.position);
+        PlayerLoop.Click(p.x, p.y);
+    }
+
     static void Press(UIControl3D button)
     {
-        Vector3 p = Camera.main.WorldToScreenPoint(button.transform.position);
-        PlayerLoop.Click(p.x, p.y);
+        Click(button.transform);
         PlayerLoop.Frame();
     }
 

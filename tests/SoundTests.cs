@@ -193,7 +193,7 @@ public class SoundTests : GameTest, IDisposable
     {
         InsertHighScore.SetSoundAndMusicVolume(80f, 60f);
         Level.music_control = BuildMusic().GetComponent(typeof(MusicControl)) as MusicControl;
-        new GameObject("Camera").AddComponent(typeof(Camera));
+        new GameObject("Camera").AddComponent(typeof(Camera)).tag = "MainCamera";
         GameObject button = new GameObject("btn_music");
         button.transform.position = new Vector3(0f, 0f, 10f);
         foreach (string quad in new[] { "N", "H", "P" })
@@ -214,7 +214,7 @@ public class SoundTests : GameTest, IDisposable
         float[][] steps = { new[] { 40f, 30f }, new[] { 0f, 0f }, new[] { 80f, 60f } };
         foreach (float[] step in steps)
         {
-            PlayerLoop.Click(512f, 384f);
+            DownloadTests.Click(hit.transform);
             Assert.True(RunUntil(() => Mathf.Abs(PlayerPrefs.GetFloat("MusicVolume") - step[0]) < 0.01f, 1f));
             Assert.Equal(step[1], PlayerPrefs.GetFloat("SoundVolume"), 3);
             Assert.Equal(step[0] / 100f, Source("music_menu").volume, 3);
