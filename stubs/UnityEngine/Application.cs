@@ -1,6 +1,6 @@
 // Stand-in for Unity's Application and RuntimePlatform (UnityEngine), written for this game's
 // build; not Unity's code. The player is a Windows player that is playing, not the editor. Quit
-// sends OnApplicationQuit and records the request; OpenURL and ExternalCall only log;
+// sends OnApplicationQuit at the end of the frame and records the quit; OpenURL and ExternalCall only log;
 // CaptureScreenshot writes a real PNG of the (blank) screen.
 using System;
 using System.IO;
@@ -32,7 +32,7 @@ namespace UnityEngine
         private static string level_name = "_LOADER";
         private static RuntimePlatform runtime_platform = RuntimePlatform.WindowsPlayer;
         private static bool cancel_asked;
-        private static bool quitting;
+        private static bool quit_pending;
 
         /// <summary>NOT PART OF UNITY: set once Quit has gone through (not cancelled).</summary>
         public static bool quit_requested;
@@ -71,20 +71,27 @@ namespace UnityEngine
             get { return true; }
         }
 
-        /// <summary>Sends OnApplicationQuit to the scripts of active objects; unless one calls CancelQuit, the quit is recorded.</summary>
+        /// <summary>Asks to quit; the player quits at the end of the frame (see ProcessQuit).</summary>
         public static void Quit()
         {
-            // A Quit called from OnApplicationQuit joins the quit under way, as in Unity.
-            if (quitting)
-            {
-                return;
-            }
             Debug.Log("Application.Quit");
-            bool outer_cancel = cancel_asked;
-            cancel_asked = false;
-            quitting = true;
-            try
+            if (!quit_requested)
             {
+                quit_pending = true;
+            }
+        }
+
+        /// <summary>
+        /// End of frame: sends OnApplicationQuit to the scripts of active objects; a script that
+        /// calls CancelQuit stops the quit, and a Quit it asks for then is the next try. Else the
+        /// quit is recorded in quit_requested.
+        /// </summary>
+        internal static void ProcessQuit()
+        {
+            while (quit_pending && !quit_requested)
+            {
+                quit_pending = false;
+                cancel_asked = false;
                 foreach (GameObject go in Scene.Objects())
                 {
                     if (!go.active_self)
@@ -99,21 +106,23 @@ namespace UnityEngine
                         }
                     }
                 }
+                if (cancel_asked)
+                {
+                    Debug.Log("Application.Quit cancelled");
+                }
+                else
+                {
+                    quit_requested = true;
+                }
             }
-            finally
-            {
-                quitting = false;
-            }
-            bool cancelled = cancel_asked;
-            cancel_asked = outer_cancel;
-            if (cancelled)
-            {
-                Debug.Log("Application.Quit cancelled");
-            }
-            else
-            {
-                quit_requested = true;
-            }
+            quit_pending = false;
+        }
+
+        internal static void Reset()
+        {
+            quit_pending = false;
+            quit_requested = false;
+            last_url = null;
         }
 
         public static void CancelQuit()

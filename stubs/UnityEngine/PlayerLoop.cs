@@ -84,6 +84,7 @@ namespace UnityEngine
             CallOnGUI();
             ResumeCoroutines(true);
             RunDestroys();
+            Application.ProcessQuit();
         }
 
         /// <summary>Queues input for the frame after those already queued.</summary>
@@ -196,6 +197,7 @@ namespace UnityEngine
             log.Clear();
             Time.Reset();
             Input.Reset();
+            Application.Reset();
         }
 
         // ---- the engine's side ----
