@@ -100,13 +100,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>As Unity: the children first, then the object itself, so its OnEnable finds them active.</summary>
         public void SetActiveRecursively(bool state)
         {
-            SetActive(state);
             foreach (Transform child in transform.children.ToArray())
             {
                 child.gameObject.SetActiveRecursively(state);
             }
+            SetActive(state);
         }
 
         internal void Attach(Component c)
