@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Test-only builders of the scene objects the glade, artefact and reward jobs look up, built as
 /// the scenes hold them. A top-down orthographic camera maps one screen pixel to one world unit:
-/// screen (x, y) sees world (x - 512, z = y - 384).
+/// screen (x, y) sees world x - 512, z y - 384 (a 1024x768 screen).
 /// </summary>
 public static class Scenes
 {
@@ -113,7 +113,8 @@ public static class Scenes
 
     /// <summary>
     /// The glade: items "1".."n" (objects and shop buttons, the button of item i priced prices[i-1]),
-    /// the ground (300 around the centre), the trash at (200, 0, 200), exit at (250, 0, -300).
+    /// the ground (300 around the centre), the trash at (200, 0, 200), exit at (250, 0, -300), the
+    /// frog paths without frogs.
     /// </summary>
     public static GladeLogic Glade(params int[] prices)
     {
@@ -123,6 +124,7 @@ public static class Scenes
         On(follow);
         On(Obj("Scores", null, Vector3.zero, typeof(GText)));
         On(Obj("_Objects_girl", null, new Vector3(-150f, 0f, 150f)));
+        // The pause window (a job of its own) is there for GladeLogic to find, but not run.
         GameObject window = Obj("gamepausedwindow", null, Vector3.zero, typeof(GamePausedWindow));
         Get<GamePausedWindow>(window).enabled = false;
         On(window);
