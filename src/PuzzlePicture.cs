@@ -428,7 +428,7 @@ public class PuzzlePicture : MonoBehaviour
         renderer.material.mainTexture = Resources.Load("_minigames/PuzzleMap/" + psd.LAYER[0].PNG.NAME + "_dxt5", typeof(Texture2D)) as Texture2D;
         Texture2D[] textures = new Texture2D[psd.LAYER.Count];
 
-        for (int i = 0; i < textures.Length - 1; i++)
+        for (int i = 0; i < textures.Length; i++)
         {
             textures[i] = Resources.Load("_minigames/PuzzleMap/" + psd.LAYER[i].PNG.NAME + "_32b", typeof(Texture2D)) as Texture2D;
         }

@@ -27,13 +27,7 @@ public class HiddenTests : GameTest
         hidden.stickEffect = MinigameScene.Prefab("pf_stick_effect");
         host.active = true;
 
-        help = MinigameScene.Button("help_button", new Vector3(960f, 60f, -100f));
-        (help.AddComponent(typeof(BoxCollider)) as BoxCollider).size = new Vector3(60f, 60f, 10f);
-        HelpButton button = help.AddComponent(typeof(HelpButton)) as HelpButton;
-        button.messages = new[] { new MessageSender { receiver = host.transform, text = "Hint" } };
-        button.clickEffect = button.fullEffect = MinigameScene.Prefab("pf_help_effect").transform;
-        (help.AddComponent(typeof(HintNew)) as HintNew).hint = MinigameScene.Prefab("pf_hint_use");
-        help.active = true;
+        help = MinigameScene.HelpButton(host);
 
         GameObject game = MinigameScene.Begin("Minigame");
         Minigame minigame = game.AddComponent(typeof(Minigame)) as Minigame;
@@ -42,15 +36,9 @@ public class HiddenTests : GameTest
         s.itemsToFind1 = s.itemsToFind2 = s.itemsToFind3 = items;
         s.hintPrefab = MinigameScene.Prefab("pf_hint");
         s.stickPrefab = MinigameScene.Prefab("pf_stick");
-        s.mats = new Materials[3];
-        for (int i = 0; i < 3; i++)
-        {
-            s.mats[i] = new Materials { transparent = new Material(Shader.Find("Transparent/Diffuse")), opaque = new Material(Shader.Find("Diffuse")) };
-        }
+        s.mats = MinigameScene.Materials(3);
         s.flyCurve = s.spreadCurve = s.positionCurve = MinigameScene.Linear();
-        GameObject particles = new GameObject("pf_particles");
-        particles.AddComponent(typeof(ParticleEmitter));
-        s.particleSystem = PlayerLoop.Prefab(particles).transform;
+        s.particleSystem = MinigameScene.Particles();
         s.clickEffect = s.finishEffect = s.overclickEffect = MinigameScene.Prefab("pf_effect").transform;
         for (int i = 0; i < 6; i++)
         {
@@ -76,13 +64,6 @@ public class HiddenTests : GameTest
         PlayerLoop.AddResource("_levels/pack3-level5", new GameObject("pack3-level5"));
     }
 
-    private static void ClickOn(GameObject go)
-    {
-        Vector3 p = MinigameScene.ScreenOf(go);
-        PlayerLoop.Click(p.x, p.y);
-        PlayerLoop.Run(1.2f);
-    }
-
     [Fact]
     public void HintShowsAnItemFindingAllWinsAndTheWinDialogueSavesAndRoutesOn()
     {
@@ -93,7 +74,7 @@ public class HiddenTests : GameTest
         Assert.Equal(3, items.Length);
         Assert.Equal(3, hidden.toFindList.Count);
 
-        ClickOn(help);
+        MinigameScene.ClickOn(help);
         Assert.NotNull(GameObject.Find("pf_hint_use(Clone)"));
         Assert.True(RunUntil(() => GameObject.Find("pf_hint(Clone)") != null, 3f));
         Vector3 hint = GameObject.Find("pf_hint(Clone)").transform.position;
@@ -101,7 +82,7 @@ public class HiddenTests : GameTest
 
         foreach (HiddenObject item in items)
         {
-            ClickOn(item.gameObject);
+            MinigameScene.ClickOn(item.gameObject);
         }
         Assert.All(hidden.toFindList.Values, left => Assert.Equal(0, left));
         Assert.True(RunUntil(() => PuzzlePicture.mapVisible, 6f));
@@ -183,7 +164,7 @@ public class HiddenTests : GameTest
         Assert.False(Game.paused);
         foreach (HiddenObject item in (HiddenObject[])Object.FindObjectsOfType(typeof(HiddenObject)))
         {
-            ClickOn(item.gameObject);
+            MinigameScene.ClickOn(item.gameObject);
         }
         Assert.True(RunUntil(() => DialogueScript.I.CheckStartedDialogue() == 4, 5f));
         Assert.NotNull(GameObject.Find("pf_stick(Clone)"));

@@ -18,7 +18,7 @@ public static class MinigameScene
         {
             InsertHighScore.SetDefaultGameProgress();
         }
-        Game.paused = true;
+        Game.paused = false;
         Application.loadedLevelName = scene;
         GameObject cam = Begin("Main Camera");
         cam.tag = "MainCamera";
@@ -110,6 +110,38 @@ public static class MinigameScene
         return PlayerLoop.Prefab(new GameObject(name));
     }
 
+    /// <summary>The hint button (HelpButton with its hover hint, HintNew) that sends "Hint" to the minigame.</summary>
+    public static GameObject HelpButton(GameObject receiver)
+    {
+        GameObject help = Button("help_button", new Vector3(960f, 60f, -100f));
+        (help.AddComponent(typeof(BoxCollider)) as BoxCollider).size = new Vector3(60f, 60f, 10f);
+        HelpButton button = help.AddComponent(typeof(HelpButton)) as HelpButton;
+        button.messages = new[] { new MessageSender { receiver = receiver.transform, text = "Hint" } };
+        button.clickEffect = button.fullEffect = Prefab("pf_help_effect").transform;
+        (help.AddComponent(typeof(HintNew)) as HintNew).hint = Prefab("pf_hint_use");
+        help.active = true;
+        return help;
+    }
+
+    /// <summary>The transparent and opaque material pair of each minigame variant.</summary>
+    public static Materials[] Materials(int count)
+    {
+        Materials[] mats = new Materials[count];
+        for (int i = 0; i < count; i++)
+        {
+            mats[i] = new Materials { transparent = new Material(Shader.Find("Transparent/Diffuse")), opaque = new Material(Shader.Find("Diffuse")) };
+        }
+        return mats;
+    }
+
+    /// <summary>The particle system prefab a found item falls apart into.</summary>
+    public static Transform Particles()
+    {
+        GameObject particles = new GameObject("pf_particles");
+        particles.AddComponent(typeof(ParticleEmitter));
+        return PlayerLoop.Prefab(particles).transform;
+    }
+
     /// <summary>A 3D button group (inactive) with its N, H, P, fx and cut parts.</summary>
     public static GameObject Button(string name, Vector3 position)
     {
@@ -133,6 +165,14 @@ public static class MinigameScene
     public static Vector3 ScreenOf(GameObject go)
     {
         return camera.WorldToScreenPoint(go.collider.bounds.center);
+    }
+
+    /// <summary>Clicks an object's centre and lets 1.2 seconds pass, more than the minigames' click-rate limit.</summary>
+    public static void ClickOn(GameObject go)
+    {
+        Vector3 p = ScreenOf(go);
+        PlayerLoop.Click(p.x, p.y);
+        PlayerLoop.Run(1.2f);
     }
 
     /// <summary>
