@@ -104,6 +104,50 @@ public class HiddenTests : GameTest
         Assert.Equal(new[] { 2, 1, 0 }, new[] { progress[24], progress[25], progress[26] });
     }
 
+    [Fact]
+    public void TheHintButtonRestsForItsWaitTimeAfterAHint()
+    {
+        RouteHidden3();
+        Build(3, 3);
+        PlayerLoop.Run(0.5f);
+        MinigameScene.ClickOn(help);
+        PlayerLoop.Run(1f);
+        MinigameScene.ClickOn(help);
+        PlayerLoop.Run(1f);
+        Assert.Single(Object.FindObjectsOfType(typeof(Transform)), t => t.name == "pf_hint(Clone)");
+        PlayerLoop.Run(8f);
+        MinigameScene.ClickOn(help);
+        PlayerLoop.Run(1f);
+        Assert.Equal(2, System.Array.FindAll((Transform[])Object.FindObjectsOfType(typeof(Transform)), t => t.name == "pf_hint(Clone)").Length);
+    }
+
+    [Fact]
+    public void PreviewsBeyondSixWaitAndTakeTheSlotOfAFoundItem()
+    {
+        RouteHidden3();
+        Build(3, 8);
+        PlayerLoop.Frame();
+        Preview waiting = null;
+        Preview shown = null;
+        foreach (Preview p in hidden.previewsScale.Values)
+        {
+            waiting = p.shown ? waiting : waiting ?? p;
+            shown = p.shown ? shown ?? p : shown;
+        }
+        Assert.Equal(6, System.Linq.Enumerable.Count(hidden.previewsScale.Values, p => p.pr_transform.renderer.enabled));
+        string waiting_item = waiting.pr_transform.name.Replace("_preview", "");
+        MinigameScene.ClickOn(GameObject.Find(waiting_item));
+        Assert.Equal(1, hidden.toFindList[waiting_item]);
+
+        string found = shown.pr_transform.name.Replace("_preview", "");
+        MinigameScene.ClickOn(GameObject.Find(found));
+        Assert.Equal(0, hidden.toFindList[found]);
+        Assert.True(RunUntil(() => waiting.shown, 6f));
+        Assert.True(waiting.pr_transform.renderer.enabled);
+        Assert.Equal(shown.slotRect, waiting.slotRect);
+        Assert.Equal(shown.slotRect.center.x, waiting.pr_transform.renderer.bounds.center.x, 2);
+    }
+
     [Theory]
     [InlineData(MinigameDifficultyMode.First, true)]
     [InlineData(MinigameDifficultyMode.Second, false)]

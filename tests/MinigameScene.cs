@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Builds the objects a minigame scene holds and its scripts look up by name, as the scene would
 /// hold them (fields set while inactive): the main camera over the 1024x768 picture, the loader
-/// scene with the minigame scene opened as current, "Music", "GlobalGo" with the
-/// game text, "Language", "gamepausedwindow" with the dialogue, the cursor, the exit button,
+/// scene with the minigame scene opened as current, "Music", "GlobalGo" with the game text,
+/// "Language", "gamepausedwindow" with the dialogue, the cursor, the exit button,
 /// GenericMinigameLogic and the puzzle map. The player profile is the one the menu makes.
 /// </summary>
 public static class MinigameScene
@@ -230,14 +230,15 @@ public static class MinigameScene
     /// <summary>The menu fairy: its pose prefabs hold the "fairy" and "glow" parts it turns.</summary>
     private static GameObject FairyPrefab()
     {
-        GameObject pose = new GameObject("pf_fairy_pose");
+        GameObject pose = Begin("pf_fairy_pose");
         pose.AddComponent(typeof(AnimationControl));
         new GameObject("fairy").transform.parent = pose.transform;
         new GameObject("glow").transform.parent = pose.transform;
-        PlayerLoop.Prefab(pose);
-        GameObject fairy = new GameObject("pf_fairy");
+        PlayerLoop.Prefab(pose).active = true;
+        GameObject fairy = Begin("pf_fairy");
         Fairy f = fairy.AddComponent(typeof(Fairy)) as Fairy;
         f.fairy_left = f.fairy_right = f.fairy_static_1 = f.fairy_static_2 = f.fairy_out = f.fairy_in = pose;
-        return PlayerLoop.Prefab(fairy);
+        PlayerLoop.Prefab(fairy).active = true;
+        return fairy;
     }
 }
