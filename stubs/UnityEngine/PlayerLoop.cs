@@ -86,6 +86,7 @@ namespace UnityEngine
             CallOnGUI();
             ResumeCoroutines(true);
             RunDestroys();
+            Application.ProcessQuit();
         }
 
         /// <summary>Queues input for the frame after those already queued.</summary>
@@ -199,6 +200,7 @@ namespace UnityEngine
             log.Clear();
             Time.Reset();
             Input.Reset();
+            Application.Reset();
         }
 
         // ---- the engine's side ----
