@@ -7,8 +7,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a new run of the stand-in (no objects, time 0, no input) with its own
-/// PlayerPrefs file and data folder, so no test sees another's saves.
+/// Base of every test: a new run, as if the player had just started: the stand-in has no objects,
+/// time 0 and no input, the game's static fields hold their starting values, and the test has
+/// its own PlayerPrefs file and data folder, so no test sees another's state or saves.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -23,8 +24,30 @@ public abstract class GameTest : IDisposable
         Application.dataPath = Path.Combine(folder, "Data");
         Application.loadedLevelName = "_LOADER";
         UnityEngine.Random.seed = 1;
-        // A scene load that an earlier test left under way would hold back every later LoadLevel.
-        typeof(SceneManager).GetField("start_cor", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        ResetGameStatics();
+    }
+
+    /// <summary>Clears every static field of the game's classes and runs their static initializers again.</summary>
+    private static void ResetGameStatics()
+    {
+        foreach (Type type in typeof(SceneManager).Assembly.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition)
+            {
+                continue;
+            }
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly)
+                {
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                }
+            }
+            if (type.TypeInitializer != null)
+            {
+                type.TypeInitializer.Invoke(null, null);
+            }
+        }
     }
 
     public void Dispose()

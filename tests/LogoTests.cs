@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Job 2: publisher logos from screenbranding/logo.xml, then the ShowLogo scene.</summary>
-public class LogoTests : SceneTest
+public class LogoTests : GameTest
 {
     const string png = "iVBORw0KGgoAAAANSUhEUgAAAAQAAAACCAYAAAB/qH1jAAAAEklEQVR4nGP4z8DwHxkzoAsAAA8hD/EEN8afAAAAAElFTkSuQmCC";
 

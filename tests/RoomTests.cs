@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Job 26: the intro, the story room and the end room.</summary>
-public class RoomTests : SceneTest
+public class RoomTests : GameTest
 {
     static GameObject Child(GameObject parent, string name)
     {

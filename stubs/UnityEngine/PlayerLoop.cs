@@ -198,6 +198,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            Screen.Reset();
         }
 
         // ---- the engine's side ----

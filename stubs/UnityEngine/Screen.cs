@@ -76,6 +76,16 @@ namespace UnityEngine
         }
 
         /// <summary>Changes the screen size at once (Unity waits for the end of the frame).</summary>
+        /// <summary>The player's starting screen, for a new run of the player loop.</summary>
+        internal static void Reset()
+        {
+            screen_width = 1024;
+            screen_height = 768;
+            full_screen = false;
+            showCursor = true;
+            lockCursor = false;
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             SetResolution(width, height, fullscreen, 0);
