@@ -201,6 +201,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            Screen.Reset();
         }
 
         // ---- the engine's side ----
