@@ -65,7 +65,6 @@ public static class MinigameStage
     {
         typeof(SceneManager).GetField("current_scene_prefab_name", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, scene_name);
         MegaGUI.current_player = player;
-        Screen.SetResolution(1024, 768, false); // an earlier test may have changed it
 
         PlayerLoop.AddResource("_common_pf/pf_sound", Prefab("pf_sound", null, typeof(AudioSource), typeof(DestroySoundObject)));
         GameObject music = Obj("Music", null, Vector3.zero, typeof(SoundControl));
