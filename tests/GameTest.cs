@@ -1,13 +1,15 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a new run of the stand-in (no objects, time 0, no input) with its own
-/// PlayerPrefs file and data folder, so no test sees another's saves.
+/// Base of every test: a new run, as if the player had just started: the stand-in has no objects,
+/// time 0 and no input, the game's static fields hold their starting values, and the test has
+/// its own PlayerPrefs file and data folder, so no test sees another's state or saves.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -22,6 +24,30 @@ public abstract class GameTest : IDisposable
         Application.dataPath = Path.Combine(folder, "Data");
         Application.loadedLevelName = "_LOADER";
         UnityEngine.Random.seed = 1;
+        ResetGameStatics();
+    }
+
+    /// <summary>Clears every static field of the game's classes and runs their static initializers again.</summary>
+    private static void ResetGameStatics()
+    {
+        foreach (Type type in typeof(SceneManager).Assembly.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition)
+            {
+                continue;
+            }
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly)
+                {
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                }
+            }
+            if (type.TypeInitializer != null)
+            {
+                type.TypeInitializer.Invoke(null, null);
+            }
+        }
     }
 
     public void Dispose()
