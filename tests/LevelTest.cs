@@ -32,8 +32,6 @@ public abstract class LevelTest : GameTest
         {
             InsertHighScore.SetLevelProgress(progress);
         }
-        GameLoop.reset_level = false;
-        Level.magic_cheat = false;
     }
 
     /// <summary>Points the mouse at the cell (at block height) for a moment and clicks it.</summary>

@@ -49,7 +49,7 @@ public class MagicTests : LevelTest
     [InlineData("game impuls", 6, 9, "moved 6,9 7,9")]
     [InlineData("game tile", 1, 5, "tile 1,5")]
     [InlineData("game earthquake", -1, -1, "moved")]
-    [InlineData("game gift", -1, -1, "more 10")]
+    [InlineData("game gift", -1, -1, "gifts 5")]
     public void EachSpellTakesManaAndChangesTheBoard(string purpose, int c, int r, string expect)
     {
         StartMagicLevel();
@@ -64,6 +64,7 @@ public class MagicTests : LevelTest
         {
             ClickCell(c, r);
         }
+        int falling_gifts = level.blocks_array.FindAll(b => b.is_gift).Count;
         PlayerLoop.Run(6f);
         string[] words = expect.Split(' ');
         int[][] cells = Cells(string.Join(" ", words, 1, words.Length - 1));
@@ -76,10 +77,12 @@ public class MagicTests : LevelTest
                 }
                 break;
             case "more":
-                // More blocks of the type (10: the gift types 10 to 13) than before.
-                int low = int.Parse(words[1]);
-                int high = low == 10 ? 13 : low;
-                Assert.True(level.blocks_array.FindAll(b => b.block_type >= low && b.block_type <= high).Count > System.Array.FindAll(was, w => w[2] >= low && w[2] <= high).Length);
+                int type = int.Parse(words[1]);
+                Assert.True(level.blocks_array.FindAll(b => b.block_type == type).Count > System.Array.FindAll(was, w => w[2] == type).Length);
+                break;
+            case "gifts":
+                // Gift blocks fall in on parachutes; once down they play as any block.
+                Assert.Equal(int.Parse(words[1]), falling_gifts);
                 break;
             case "hero":
                 Assert.Equal(cells[0][0], Level.hero_script.column);
