@@ -16,12 +16,7 @@ public class FindDifferencesTests : GameTest
     /// </summary>
     private void Build()
     {
-        FindDifferencesLogic.number_photo = 1;
-        GenericMinigameLogic.difficulty_mode = MinigameDifficultyMode.Second;
-        GenericMinigameLogic.tutorial_P = GenericMinigameLogic.win_P = 1;
-        GenericMinigameLogic.tutorial_L = GenericMinigameLogic.win_L = 6;
-        GenericMinigameLogic.tutorial_D = 5;
-        GenericMinigameLogic.win_D = 7;
+        Assert.Equal("_FindDiff", MegaGUI.GetNextLevelSceneName(6, 4));
         GameSettings.pack_to_launch = 6;
         GameSettings.level_to_launch = 4;
         MinigameScene.Build("_FindDiff", MinigameType.FindDifferences);

@@ -39,13 +39,8 @@ public class FindObjectTests : GameTest
     [Fact]
     public void HintShowsAFrogFindingAllWinsAndTheWinDialogueSavesAndRoutesOn()
     {
-        // What the menu sets for the frogs after pack 4 level 4.
-        FindObject.minigameNumber = 2;
-        GenericMinigameLogic.difficulty_mode = MinigameDifficultyMode.Second;
-        GenericMinigameLogic.tutorial_P = GenericMinigameLogic.win_P = 1;
-        GenericMinigameLogic.tutorial_L = GenericMinigameLogic.win_L = 5;
-        GenericMinigameLogic.tutorial_D = 6;
-        GenericMinigameLogic.win_D = 5;
+        // The menu routes to the frogs after pack 4 level 4.
+        Assert.Equal("_FindObject", MegaGUI.GetNextLevelSceneName(4, 4));
         GameSettings.pack_to_launch = 4;
         GameSettings.level_to_launch = 4;
         PlayerLoop.AddResource("_levels/pack4-level5", new GameObject("pack4-level5"));

@@ -49,15 +49,10 @@ public class HiddenTests : GameTest
         game.active = true;
     }
 
-    /// <summary>The statics the menu sets when it routes to hidden-object minigame 3 after pack 3 level 4.</summary>
+    /// <summary>The menu routes to hidden-object minigame 3 after pack 3 level 4.</summary>
     private static void RouteHidden3()
     {
-        GenericMinigameLogic.difficulty_mode = MinigameDifficultyMode.Second;
-        GenericMinigameLogic.tutorial_P = GenericMinigameLogic.win_P = GenericMinigameLogic.lose_P = 1;
-        GenericMinigameLogic.tutorial_L = GenericMinigameLogic.win_L = GenericMinigameLogic.lose_L = 7;
-        GenericMinigameLogic.tutorial_D = 3;
-        GenericMinigameLogic.win_D = 5;
-        GenericMinigameLogic.lose_D = 7;
+        Assert.Equal("_Hidden", MegaGUI.GetNextLevelSceneName(3, 4));
         GameSettings.pack_to_launch = 3;
         GameSettings.level_to_launch = 4;
         // Only asked whether it exists; the level data is shipped with the match-3 level.
