@@ -264,6 +264,7 @@ public static class GameScene
         PlayerLoop.AddResource("_game_art/blocks/door/new_pf/pf_door", DoorPrefab("pf_door", BaseObj.DOOR));
         PlayerLoop.AddResource("_game_art/blocks/door/new_pf/pf_door_open_with_key_1", DoorPrefab("pf_door_open_with_key_1", BaseObj.DOOR_CLOSED_WITH_KEY_1));
         PlayerLoop.AddResource("_game_art/blocks/door/new_pf/pf_secret_door", DoorPrefab("pf_secret_door", BaseObj.DOOR));
+        PlayerLoop.AddResource("_game_art/items/artefact/pf_artefact", ArtefactPrefab());
         PlayerLoop.AddResource("_game_art/items/keys/pf_key_2", BlockPrefab("pf_key_2", BaseObj.ITEM_KEY_1, false));
         PlayerLoop.AddResource("_game_art/items/coine_1/pf_coine_1", BlockPrefab("pf_coine_1", BaseObj.ITEM_COIN, false));
         PlayerLoop.AddResource("_game_art/items/coine_2/pf_coine_2", BlockPrefab("pf_coine_2", BaseObj.ITEM_COIN, false));
@@ -309,13 +310,13 @@ public static class GameScene
     /// <summary>
     /// A block prefab: the Block with its collider (the prefab stands turned 270 degrees about x on
     /// the board when CreateBlock turns it, so its local z is up then) and the effects its code
-    /// instantiates without a null test. Items the hero takes have no collider: the board under
-    /// them takes the clicks and the hover that send the hero there.
+    /// instantiates without a null test. Items the hero takes and the artefact it opens have no
+    /// collider: the board under them takes the clicks and the hover that send the hero there.
     /// </summary>
     public static GameObject BlockPrefab(string name, int type, bool turned)
     {
         GameObject go = Asset(name);
-        if (!BaseObj.BlockCanTake(type))
+        if (!BaseObj.BlockCanTake(type) && type != BaseObj.ARTEFACT)
         {
             BoxCollider box = go.AddComponent(typeof(BoxCollider)) as BoxCollider;
             box.center = turned ? new Vector3(0f, 0f, 10f) : new Vector3(0f, 10f, 0f);
@@ -384,6 +385,20 @@ public static class GameScene
             material.mainTexture = new Texture2D(1024, 1024);
             PlayerLoop.AddResource(path, material);
         }
+    }
+
+    /// <summary>
+    /// An artefact (map codes 144..158): a block with ArtefactLogic and its resting, shining and
+    /// opening animations.
+    /// </summary>
+    private static GameObject ArtefactPrefab()
+    {
+        GameObject go = BlockPrefab("pf_artefact", BaseObj.ARTEFACT, false);
+        ArtefactLogic artefact = go.AddComponent(typeof(ArtefactLogic)) as ArtefactLogic;
+        artefact.Set("artefact_main", AnimationPrefab("artefact_main", 8, true, false));
+        artefact.Set("artefact_static", AnimationPrefab("artefact_static", 8, false, false));
+        artefact.Set("artefact_open", AnimationPrefab("artefact_open", 16, false, false));
+        return go;
     }
 
     /// <summary>A door: a block whose main picture has the open (1) and close (2) animations.</summary>

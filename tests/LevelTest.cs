@@ -16,6 +16,12 @@ public abstract class LevelTest : GameTest
     protected Level StartLevel(int pack, int lev, int[] progress = null)
     {
         NewPlayer(progress);
+        return EnterLevel(pack, lev);
+    }
+
+    /// <summary>The current player's game on the level, run until its blocks have landed.</summary>
+    protected Level EnterLevel(int pack, int lev)
+    {
         level = GameScene.Build(pack, lev);
         Assert.True(RunUntil(() => level.blocks_array != null && !level.CheckFlyingBlock() && !Level.disable_mouse_reaction, 10f));
         // The hero has come in by its door and stands.
