@@ -105,6 +105,12 @@ public static class GameScene
         cam.AddComponent(typeof(FadeGUI));
         DialogueScript dialogue = cam.AddComponent(typeof(DialogueScript)) as DialogueScript;
         SetDialogueFields(dialogue, scores.transform);
+        // The pause window draws the dialogue's GUI too; its three windows wait above the screen.
+        GamePausedWindow pause = cam.AddComponent(typeof(GamePausedWindow)) as GamePausedWindow;
+        pause.fairy_gui_skin = dialogue.fairy_gui_skin;
+        pause.target = WindowTarget("target", cam);
+        pause.target_2 = WindowTarget("target_2", cam);
+        pause.target_3 = WindowTarget("target_3", cam);
         cam.AddComponent(typeof(MouseMapScroll2));
         TopDownCameraCharacterFollow follow = cam.AddComponent(typeof(TopDownCameraCharacterFollow)) as TopDownCameraCharacterFollow;
         follow.enabled = false;
@@ -207,6 +213,17 @@ public static class GameScene
         button.active = true;
     }
 
+    /// <summary>A window's target under the camera, with the show ("Take 001") and hide ("Take 002") clips.</summary>
+    private static Transform WindowTarget(string name, GameObject cam)
+    {
+        GameObject go = Child(cam, name);
+        go.transform.localPosition = new Vector3(0f, 400f, 100f);
+        Animation anim = go.AddComponent(typeof(Animation)) as Animation;
+        anim.AddClip(new AnimationClip("Take 001", 1f), "Take 001");
+        anim.AddClip(new AnimationClip("Take 002", 1f), "Take 002");
+        return go.transform;
+    }
+
     private static void SetDialogueFields(DialogueScript dialogue, Transform scores)
     {
         GUISkin skin = new GUISkin();
@@ -218,6 +235,8 @@ public static class GameScene
             skin.customStyles[i].name = styles[i];
             skin.customStyles[i].normal.background = new Texture2D(256, 128);
         }
+        // The bubble's label is as tall as the bubble lets it (MaxHeight 250), its button under it.
+        skin.customStyles[0].fixedHeight = 250f;
         skin.button.normal.background = new Texture2D(128, 48);
         dialogue.fairy_gui_skin = skin;
         Art(dialogue);
@@ -537,13 +556,20 @@ public static class GameScene
         return go;
     }
 
-    /// <summary>A tutorial arrow: a picture that fades and plays its one-second animation.</summary>
+    /// <summary>
+    /// A tutorial arrow: a picture that plays its one-second animation and fades in to stay (its
+    /// fade runs from maximum 0 to minimum 1; Tutorial's ClearArrows swaps them to fade it out).
+    /// </summary>
     private static GameObject Arrow(string name)
     {
         GameObject go = Asset(name);
         GameObject arrow = Child(go, "arrow");
         arrow.AddComponent(typeof(MeshRenderer));
-        arrow.AddComponent(typeof(FadeObject));
+        FadeObject fade = arrow.AddComponent(typeof(FadeObject)) as FadeObject;
+        fade.minimum = 1f;
+        fade.maximum = 0f;
+        fade.flipflop = false;
+        fade.speed = 2f;
         (arrow.AddComponent(typeof(Animation)) as Animation).clip = new AnimationClip(name, 1f);
         return go;
     }

@@ -46,9 +46,10 @@ public static class Program
     }
 
     /// <summary>
-    /// Level 1-1 as a player would play it: a move that matches nothing (new blocks arrive), the
-    /// move that matches three and opens the wall, then the hero walks to the door and the level is
-    /// won, saved and followed by the next one.
+    /// Level 1-1 as a player would play it: it is the tutorial level, so the player presses the
+    /// fairy's Next and makes the moves she asks for: two moves that match nothing (the newborn on
+    /// 15,15 arrives), the move that matches three and frees the hero, then the hero walks to the
+    /// door and the level is won, saved and followed by the next one.
     /// </summary>
     private static int PlayLevel()
     {
@@ -56,18 +57,20 @@ public static class Program
         MegaGUI.current_player = "Player";
         InsertHighScore.SetDefaultGameProgress();
         Level level = GameScene.Build(1, 1);
-        PlayerLoop.Run(3f);
-        Board(level, "level 1-1 loaded");
-        Click(9, 13);
-        Click(9, 15);
-        PlayerLoop.Run(2f);
-        Board(level, "moved the block at 9,13 to 9,15: no match, new blocks arrive");
-        Click(10, 14);
-        Click(12, 12);
-        PlayerLoop.Run(3f);
-        Board(level, "moved the block at 10,14 to 12,12: three in a row explode");
-        Click(10, 10);
-        Click(15, 12);
+        PlayerLoop.Run(6f);
+        Board(level, "level 1-1 loaded, the fairy's tutorial starts: " + Fairy());
+        ClickFairyNext();
+        Console.WriteLine("fairy: " + Fairy());
+        int[][] moves = { new[] { 18, 12, 13, 18 }, new[] { 15, 13, 20, 14 }, new[] { 15, 15, 19, 15 } };
+        foreach (int[] m in moves)
+        {
+            Click(m[0], m[1]);
+            Click(m[2], m[3]);
+            PlayerLoop.Run(3f);
+            Board(level, "moved the block at " + m[0] + "," + m[1] + " to " + m[2] + "," + m[3] + "; fairy: " + Fairy());
+        }
+        Click(20, 16);
+        Click(22, 14);
         PlayerLoop.Run(2f);
         Board(level, "the hero walks to the door");
         PlayerLoop.Run(8f);
@@ -84,6 +87,21 @@ public static class Program
         PlayerLoop.Frame();
         PlayerLoop.Click(p.x, p.y);
         PlayerLoop.Run(0.1f);
+    }
+
+    /// <summary>The phrase of the tutorial dialogue (pack 1 level 1 dialogue 2) the fairy shows.</summary>
+    private static string Fairy()
+    {
+        return Level.dialogue_script.gt.dialogue_phrases_pack1_text[16 + Level.dialogue_script.dialogue_screen_number];
+    }
+
+    /// <summary>Clicks the Next button under the fairy's bubble, which stands left of her.</summary>
+    private static void ClickFairyNext()
+    {
+        Camera cam = Camera.main;
+        Vector3 fairy = cam.WorldToScreenPoint(Level.hero_script.GetFairy().transform.position);
+        PlayerLoop.Click(fairy.x - 230f * cam.pixelWidth / 1024f, fairy.y - 59f * cam.pixelHeight / 768f);
+        PlayerLoop.Run(0.2f);
     }
 
     /// <summary>The board as text: block types, D a door, H the hero, . an empty tile.</summary>

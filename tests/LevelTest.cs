@@ -45,6 +45,22 @@ public abstract class LevelTest : GameTest
         PlayerLoop.Frame();
     }
 
+    /// <summary>
+    /// Clicks the button under the fairy's bubble: the bubble stands left of the fairy (mode 2) or
+    /// right of it (mode 4), raised by 35% of its height, laid out for 1024x768 and scaled to the camera.
+    /// </summary>
+    protected static void ClickFairyButton(bool left)
+    {
+        Camera cam = Camera.main;
+        Vector3 fairy = cam.WorldToScreenPoint(Level.hero_script.GetFairy().transform.position);
+        float sx = cam.pixelWidth / 1024f;
+        float sy = cam.pixelHeight / 768f;
+        float x = fairy.x + ((left ? -430f : 30f) + 200f) * sx;
+        float y = fairy.y + (400f * 0.35f - 250f + 75f - 24f) * sy;
+        PlayerLoop.Click(x, y);
+        PlayerLoop.Run(0.2f);
+    }
+
     /// <summary>Selects the block or hero on the first cell and sends it to the second.</summary>
     protected static void Move(int column, int row, int to_column, int to_row)
     {

@@ -7,21 +7,27 @@ public class LevelTests : LevelTest
     [Fact]
     public void MovesMatchWalkToTheDoorWinSaveAndPlayTheNextLevel()
     {
+        // Level 1-1 is the tutorial level: the player makes the moves its fairy asks for.
         StartLevel(1, 1);
-        Assert.Equal(4, TypeAt(12, 9));
-        Assert.Equal(BaseObj.DOOR, TypeAt(15, 12));
+        Assert.Equal(3, TypeAt(18, 12));
+        Assert.Equal(BaseObj.DOOR, TypeAt(22, 14));
+        Assert.True(RunUntil(() => Level.dialogue_script.CheckStartedDialogue() != 0, 10f));
+        PlayerLoop.Run(1f);
+        ClickFairyButton(true);
 
         // No match: the block lands and the newborn waiting on 15,15 arrives.
-        Move(9, 13, 9, 15);
-        Assert.True(RunUntil(() => TypeAt(9, 15) == 3 && TypeAt(15, 15) == 1, 5f));
+        Move(18, 12, 13, 18);
+        Assert.True(RunUntil(() => TypeAt(13, 18) == 3 && TypeAt(15, 15) == 1, 5f));
+        Move(15, 13, 20, 14);
+        Assert.True(RunUntil(() => TypeAt(20, 14) == 2, 5f));
 
-        // Three of type 1 in row 12 explode; the wall in column 13 opens.
-        Move(10, 14, 12, 12);
-        Assert.True(RunUntil(() => TypeAt(11, 12) + TypeAt(12, 12) + TypeAt(13, 12) == 0, 5f));
+        // Three of type 1 in row 15 explode; the hero is free.
+        Move(15, 15, 19, 15);
+        Assert.True(RunUntil(() => TypeAt(19, 15) + TypeAt(20, 15) + TypeAt(21, 15) == 0, 5f));
         Assert.Equal(30, Level.this_level_score);
 
-        // The hero walks through the gap to the door and the level is won.
-        Move(10, 10, 15, 12);
+        // The hero walks to the door and the level is won.
+        Move(20, 16, 22, 14);
         Assert.True(RunUntil(() => level.level_num == 2, 20f));
         Assert.Equal(1030, InsertHighScore.GetCurrentPlayerScore());
         int[] progress;
