@@ -96,8 +96,9 @@ public class LevelRuleTests : LevelTest
         NewPlayer();
         level = GameScene.Build(1, 2);
         Assert.True(RunUntil(() => level.blocks_array != null && level.CheckSimpleBlockCount() > 3, 5f));
-        Assert.Contains(level.blocks_array, b => b.block_type == 1 && !(b.column == 5 && b.row == 5));
-        Assert.Contains(level.blocks_array, b => b.block_type == 2 && !(b.column == 7 && b.row == 6));
+        // The first five new blocks are all of type 1 here; they match, and the next ones take type 2 too.
+        Assert.True(RunUntil(() => level.blocks_array.Exists(b => b.block_type == 2 && !(b.column == 10 && b.row == 12)), 5f));
+        Assert.Contains(level.blocks_array, b => b.block_type == 1 && !(b.column == 11 && b.row == 18));
     }
 
     [Fact]
