@@ -2,7 +2,6 @@
 // for this game's build; not Unity's code. No art is shipped, so nothing moves: a state keeps its
 // clip's name and length and reckons its time from Time.time and its speed. A Once/Clamp state
 // stops (and rewinds) when its length has run; ClampForever, Loop and PingPong keep playing.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -38,22 +37,11 @@ namespace UnityEngine
         Mix = 2
     }
 
-    public enum AnimationBlendMode
-    {
-        Blend = 0,
-        Additive = 1
-    }
-
     public sealed class AnimationClip : Object
     {
         private float clip_length = 1f;
 
-        public float frameRate = 30f;
         public WrapMode wrapMode = WrapMode.Default;
-
-        public AnimationClip()
-        {
-        }
 
         /// <summary>Not Unity's: a clip without art gets its length from whoever builds it.</summary>
         public AnimationClip(string name, float length)
@@ -68,13 +56,10 @@ namespace UnityEngine
             get { return clip_length; }
             set { clip_length = value < 0f ? 0f : value; }
         }
-
-        public Bounds localBounds { get; set; }
     }
 
     public sealed class AnimationState
     {
-        internal Animation owner;
         private bool state_enabled;
         private float base_time;
         private float anchor_time;
@@ -85,21 +70,17 @@ namespace UnityEngine
         public AnimationClip clip;
         public float weight;
         public int layer;
-        public AnimationBlendMode blendMode = AnimationBlendMode.Blend;
 
-        internal AnimationState(Animation owner, AnimationClip clip, string name, WrapMode wrap_mode)
+        internal AnimationState(AnimationClip clip, string name, WrapMode wrap_mode)
         {
-            this.owner = owner;
             this.clip = clip;
             this.name = name;
             state_wrap_mode = wrap_mode;
         }
 
-        internal AnimationState Copy(Animation new_owner)
+        internal AnimationState Copy()
         {
-            AnimationState copy = (AnimationState)MemberwiseClone();
-            copy.owner = new_owner;
-            return copy;
+            return (AnimationState)MemberwiseClone();
         }
 
         public float length
@@ -143,16 +124,6 @@ namespace UnityEngine
             }
         }
 
-        public float normalizedTime
-        {
-            get
-            {
-                float l = length;
-                return l > 0f ? time / l : 0f;
-            }
-            set { time = value * length; }
-        }
-
         public float speed
         {
             get { return state_speed; }
@@ -163,16 +134,6 @@ namespace UnityEngine
                 anchor_time = Time.time;
                 state_speed = value;
             }
-        }
-
-        public float normalizedSpeed
-        {
-            get
-            {
-                float l = length;
-                return l > 0f ? state_speed / l : 0f;
-            }
-            set { speed = value * length; }
         }
 
         public WrapMode wrapMode
@@ -259,8 +220,6 @@ namespace UnityEngine
         private WrapMode wrap_mode = WrapMode.Default;
 
         public bool playAutomatically = true;
-        public bool animatePhysics;
-        public Bounds localBounds;
 
         /// <summary>The default clip; setting one also adds it as a state, so Play() can play it.</summary>
         public AnimationClip clip
@@ -321,11 +280,6 @@ namespace UnityEngine
             return new List<AnimationState>(states).GetEnumerator();
         }
 
-        public int GetClipCount()
-        {
-            return states.Count;
-        }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null)
@@ -335,21 +289,7 @@ namespace UnityEngine
             }
             RemoveState(newName);
             WrapMode mode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrap_mode;
-            states.Add(new AnimationState(this, clip, newName, mode));
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            states.RemoveAll(s => ReferenceEquals(s.clip, clip));
-            if (ReferenceEquals(default_clip, clip))
-            {
-                default_clip = null;
-            }
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            RemoveState(clipName);
+            states.Add(new AnimationState(clip, newName, mode));
         }
 
         private void RemoveState(string name)
@@ -499,11 +439,6 @@ namespace UnityEngine
             Play(animation, mode);
         }
 
-        public void Blend(string animation)
-        {
-            Blend(animation, 1f, 0.3f);
-        }
-
         public void Blend(string animation, float targetWeight)
         {
             Blend(animation, targetWeight, 0.3f);
@@ -551,24 +486,9 @@ namespace UnityEngine
             return state;
         }
 
-        public AnimationState CrossFadeQueued(string animation)
-        {
-            return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength)
-        {
-            return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
         public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
         {
             return PlayQueued(animation, queue, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode)
-        {
-            return PlayQueued(animation, queue, mode);
         }
 
         public bool IsPlaying(string name)
@@ -576,16 +496,6 @@ namespace UnityEngine
             Refresh();
             AnimationState state = GetState(name);
             return state != null && state.enabled;
-        }
-
-        /// <summary>Stops and rewinds every state, and drops the queue.</summary>
-        public void Stop()
-        {
-            queue.Clear();
-            foreach (AnimationState s in states)
-            {
-                s.Stop();
-            }
         }
 
         public void Stop(string name)
@@ -598,32 +508,6 @@ namespace UnityEngine
             }
         }
 
-        public void Rewind()
-        {
-            foreach (AnimationState s in states)
-            {
-                s.time = 0f;
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState state = GetState(name);
-            if (state != null)
-            {
-                state.time = 0f;
-            }
-        }
-
-        /// <summary>Nothing to pose without art.</summary>
-        public void Sample()
-        {
-        }
-
-        public void SyncLayer(int layer)
-        {
-        }
-
         /// <summary>A copy gets its own states, all at rest; like a new instance in Unity it then plays its
         /// default clip when playAutomatically is set and its object is active.</summary>
         internal override void AfterClone(Object original)
@@ -631,7 +515,7 @@ namespace UnityEngine
             List<AnimationState> copies = new List<AnimationState>();
             foreach (AnimationState s in states)
             {
-                AnimationState copy = s.Copy(this);
+                AnimationState copy = s.Copy();
                 copy.Stop();
                 copies.Add(copy);
             }

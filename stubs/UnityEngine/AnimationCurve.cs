@@ -90,62 +90,6 @@ namespace UnityEngine
             }
         }
 
-        public int length
-        {
-            get { return m_Keys.Count; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
-        }
-
-        /// <summary>
-        /// Adds a key with smooth tangents (the slope between its neighbours, or to its one
-        /// neighbour). Returns its index, or -1 when a key already sits at that time.
-        /// </summary>
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index < 0)
-            {
-                return index;
-            }
-            float slope = 0f;
-            bool hasPrev = index > 0;
-            bool hasNext = index < m_Keys.Count - 1;
-            if (hasPrev && hasNext)
-            {
-                slope = Slope(m_Keys[index - 1], m_Keys[index + 1]);
-            }
-            else if (hasPrev)
-            {
-                slope = Slope(m_Keys[index - 1], m_Keys[index]);
-            }
-            else if (hasNext)
-            {
-                slope = Slope(m_Keys[index], m_Keys[index + 1]);
-            }
-            m_Keys[index] = new Keyframe(time, value, slope, slope);
-            return index;
-        }
-
-        /// <summary>Adds the key as given. Returns its index, or -1 when a key already sits at that time.</summary>
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < m_Keys.Count && m_Keys[index].time == key.time)
-            {
-                return -1;
-            }
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
         /// <summary>The curve's value at time.</summary>
         public float Evaluate(float time)
         {
@@ -197,12 +141,6 @@ namespace UnityEngine
             float h01 = -2f * t3 + 3f * t2;
             float h11 = t3 - t2;
             return h00 * k0.value + h10 * m0 + h01 * k1.value + h11 * m1;
-        }
-
-        private static float Slope(Keyframe a, Keyframe b)
-        {
-            float dt = b.time - a.time;
-            return dt == 0f ? 0f : (b.value - a.value) / dt;
         }
 
         private void SortKeys()

@@ -7,13 +7,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode
-    {
-        Logarithmic = 0,
-        Linear = 1,
-        Custom = 2
-    }
-
     public sealed class AudioListener : Behaviour
     {
         private static float listener_volume = 1f;
@@ -74,19 +67,9 @@ namespace UnityEngine
         private float source_pitch = 1f;
         private bool source_loop;
 
-        public bool mute;
         public bool playOnAwake = true;
         public bool ignoreListenerVolume;
         public bool ignoreListenerPause;
-        public bool bypassEffects;
-        public int priority = 128;
-        public float minDistance = 1f;
-        public float maxDistance = 500f;
-        public float panLevel = 1f;
-        public float pan;
-        public float spread;
-        public float dopplerLevel = 1f;
-        public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 
         /// <summary>The clips given to PlayOneShot, with their volume scale, in order.</summary>
         internal List<KeyValuePair<AudioClip, float>> one_shots = new List<KeyValuePair<AudioClip, float>>();

@@ -2,20 +2,10 @@
 // Nothing is drawn, but the projection is real: the camera looks along its transform's forward,
 // perspective through fieldOfView and aspect or orthographic through orthographicSize, onto its
 // pixel rectangle of the screen (kept as a fraction of the screen, as Unity keeps `rect`).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public sealed class Camera : Behaviour
     {
         private static readonly List<Camera> cameras = new List<Camera>();
@@ -29,8 +19,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float depth;
-        public Color backgroundColor = new Color(0.192157f, 0.3019608f, 0.4745098f, 0.01960784f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public int cullingMask = -1;
 
         public Camera()
@@ -106,13 +94,6 @@ namespace UnityEngine
             set { farClipPlane = value; }
         }
 
-        /// <summary>The part of the screen drawn into, as fractions of the screen size.</summary>
-        public Rect rect
-        {
-            get { return viewport_rect; }
-            set { viewport_rect = value; }
-        }
-
         public Rect pixelRect
         {
             get
@@ -150,11 +131,6 @@ namespace UnityEngine
                 return r.height > 0f ? r.width / r.height : 1f;
             }
             set { custom_aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            custom_aspect = -1f;
         }
 
         // ---- projection ----

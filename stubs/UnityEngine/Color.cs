@@ -61,29 +61,14 @@ namespace UnityEngine
             get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); }
         }
 
-        public static Color cyan
-        {
-            get { return new Color(0f, 1f, 1f, 1f); }
-        }
-
         public static Color magenta
         {
             get { return new Color(1f, 0f, 1f, 1f); }
         }
 
-        public static Color gray
-        {
-            get { return new Color(0.5f, 0.5f, 0.5f, 1f); }
-        }
-
         public static Color grey
         {
             get { return new Color(0.5f, 0.5f, 0.5f, 1f); }
-        }
-
-        public static Color clear
-        {
-            get { return new Color(0f, 0f, 0f, 0f); }
         }
 
         /// <summary>Luminance: 0.299 r + 0.587 g + 0.114 b.</summary>
@@ -103,36 +88,6 @@ namespace UnityEngine
                 a.a + (b.a - a.a) * t);
         }
 
-        public static Color operator +(Color a, Color b)
-        {
-            return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        }
-
-        public static Color operator -(Color a, Color b)
-        {
-            return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        }
-
-        public static Color operator *(Color a, Color b)
-        {
-            return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        }
-
-        public static Color operator *(Color a, float f)
-        {
-            return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        }
-
-        public static Color operator *(float f, Color a)
-        {
-            return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        }
-
-        public static Color operator /(Color a, float f)
-        {
-            return new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-        }
-
         /// <summary>Approximate, as in Unity: compares the colours as Vector4s.</summary>
         public static bool operator ==(Color lhs, Color rhs)
         {
@@ -147,11 +102,6 @@ namespace UnityEngine
         public static implicit operator Vector4(Color c)
         {
             return new Vector4(c.r, c.g, c.b, c.a);
-        }
-
-        public static implicit operator Color(Vector4 v)
-        {
-            return new Color(v.x, v.y, v.z, v.w);
         }
 
         public override bool Equals(object other)

@@ -52,11 +52,9 @@ namespace UnityEngine
         public Animation animation { get { return go.animation; } }
         public AudioSource audio { get { return go.audio; } }
         public Camera camera { get { return go.camera; } }
-        public Light light { get { return go.light; } }
         public Rigidbody rigidbody { get { return go.rigidbody; } }
         public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
         public GUIText guiText { get { return go.guiText; } }
-        public GUITexture guiTexture { get { return go.guiTexture; } }
 
         public Component GetComponent(Type type)
         {
@@ -78,11 +76,6 @@ namespace UnityEngine
             return go.GetComponents(type);
         }
 
-        public T[] GetComponents<T>() where T : Component
-        {
-            return go.GetComponents<T>();
-        }
-
         public Component GetComponentInChildren(Type type)
         {
             return go.GetComponentInChildren(type);
@@ -96,11 +89,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type)
         {
             return go.GetComponentsInChildren(type);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return go.GetComponentsInChildren(type, includeInactive);
         }
 
         public T[] GetComponentsInChildren<T>() where T : Component
@@ -133,29 +121,9 @@ namespace UnityEngine
             go.SendMessage(methodName, value, options);
         }
 
-        public void BroadcastMessage(string methodName)
-        {
-            go.BroadcastMessage(methodName);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            go.BroadcastMessage(methodName, parameter);
-        }
-
         public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             go.BroadcastMessage(methodName, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            go.BroadcastMessage(methodName, parameter, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            go.SendMessageUpwards(methodName, value, options);
         }
 
         internal override void DestroyNow()

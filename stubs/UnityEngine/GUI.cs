@@ -4,7 +4,6 @@
 // GUI.matrix, falls in the control's rect moved by the open groups, areas, windows and scroll
 // views (and inside each of them). A hit control uses the event, so nothing else takes that
 // click. The player loop calls BeginOnGUI before each script's OnGUI.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -104,7 +103,6 @@ namespace UnityEngine
             if (!Input.GetMouseButton(0))
             {
                 slider_dragging = false;
-                GUIUtility.hot_control = 0;
             }
         }
 
@@ -217,11 +215,6 @@ namespace UnityEngine
             Label(position, GUIContent.Temp(image), skin.label);
         }
 
-        public static void Label(Rect position, GUIContent content)
-        {
-            Label(position, content, skin.label);
-        }
-
         public static void Label(Rect position, string text, GUIStyle style)
         {
             Label(position, GUIContent.Temp(text), style);
@@ -238,29 +231,14 @@ namespace UnityEngine
             NoteTooltip(position, content);
         }
 
-        public static void Box(Rect position, string text)
-        {
-            Box(position, GUIContent.Temp(text), skin.box);
-        }
-
         public static void Box(Rect position, Texture image)
         {
             Box(position, GUIContent.Temp(image), skin.box);
         }
 
-        public static void Box(Rect position, GUIContent content)
-        {
-            Box(position, content, skin.box);
-        }
-
         public static void Box(Rect position, string text, GUIStyle style)
         {
             Box(position, GUIContent.Temp(text), style);
-        }
-
-        public static void Box(Rect position, Texture image, GUIStyle style)
-        {
-            Box(position, GUIContent.Temp(image), style);
         }
 
         public static void Box(Rect position, GUIContent content, GUIStyle style)
@@ -280,11 +258,6 @@ namespace UnityEngine
             return Button(position, GUIContent.Temp(text), skin.button);
         }
 
-        public static bool Button(Rect position, Texture image)
-        {
-            return Button(position, GUIContent.Temp(image), skin.button);
-        }
-
         public static bool Button(Rect position, GUIContent content)
         {
             return Button(position, content, skin.button);
@@ -295,37 +268,12 @@ namespace UnityEngine
             return Button(position, GUIContent.Temp(text), style);
         }
 
-        public static bool Button(Rect position, Texture image, GUIStyle style)
-        {
-            return Button(position, GUIContent.Temp(image), style);
-        }
-
         /// <summary>True when this frame's click falls in the rect and GUI.enabled is set.</summary>
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
         {
             NextControl();
             NoteTooltip(position, content);
             return TakeClick(position);
-        }
-
-        public static bool RepeatButton(Rect position, string text)
-        {
-            return RepeatButton(position, GUIContent.Temp(text), skin.button);
-        }
-
-        public static bool RepeatButton(Rect position, Texture image)
-        {
-            return RepeatButton(position, GUIContent.Temp(image), skin.button);
-        }
-
-        public static bool RepeatButton(Rect position, GUIContent content)
-        {
-            return RepeatButton(position, content, skin.button);
-        }
-
-        public static bool RepeatButton(Rect position, string text, GUIStyle style)
-        {
-            return RepeatButton(position, GUIContent.Temp(text), style);
         }
 
         public static bool RepeatButton(Rect position, Texture image, GUIStyle style)
@@ -352,24 +300,9 @@ namespace UnityEngine
             return Toggle(position, value, GUIContent.Temp(text), skin.toggle);
         }
 
-        public static bool Toggle(Rect position, bool value, Texture image)
-        {
-            return Toggle(position, value, GUIContent.Temp(image), skin.toggle);
-        }
-
-        public static bool Toggle(Rect position, bool value, GUIContent content)
-        {
-            return Toggle(position, value, content, skin.toggle);
-        }
-
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style)
         {
             return Toggle(position, value, GUIContent.Temp(text), style);
-        }
-
-        public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style)
-        {
-            return Toggle(position, value, GUIContent.Temp(image), style);
         }
 
         /// <summary>The value, flipped when this frame's click falls in the rect.</summary>
@@ -396,7 +329,6 @@ namespace UnityEngine
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
         {
             NextControl();
-            int id = control_count;
             Rect absolute = ToAbsolute(position);
             float result = value;
             if (TakeClick(position))
@@ -404,7 +336,6 @@ namespace UnityEngine
                 slider_dragging = true;
                 slider_rect = absolute;
                 slider_matrix = gui_matrix;
-                GUIUtility.hot_control = id;
                 result = SliderValue(absolute, leftValue, rightValue);
             }
             else if (enabled && slider_dragging && Input.GetMouseButton(0) && slider_rect == absolute && slider_matrix == gui_matrix)
@@ -426,21 +357,6 @@ namespace UnityEngine
         }
 
         // ---- TextField ----
-
-        public static string TextField(Rect position, string text)
-        {
-            return TextField(position, text, -1, skin.textField);
-        }
-
-        public static string TextField(Rect position, string text, int maxLength)
-        {
-            return TextField(position, text, maxLength, skin.textField);
-        }
-
-        public static string TextField(Rect position, string text, GUIStyle style)
-        {
-            return TextField(position, text, -1, style);
-        }
 
         /// <summary>The text plus this frame's typed characters (Input.inputString), when the field has the focus
         /// or no named control has it; backspace removes a character, return is ignored.</summary>
@@ -494,11 +410,6 @@ namespace UnityEngine
             BeginGroup(position, GUIContent.none, GUIStyle.none);
         }
 
-        public static void BeginGroup(Rect position, GUIStyle style)
-        {
-            BeginGroup(position, GUIContent.none, style);
-        }
-
         public static void BeginGroup(Rect position, GUIContent content, GUIStyle style)
         {
             NextControl();
@@ -517,37 +428,6 @@ namespace UnityEngine
         }
 
         // ---- windows: the function is called at once, its content placed in the window's rect ----
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
-        {
-            return Window(id, clientRect, func, GUIContent.Temp(text), skin.window);
-        }
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image)
-        {
-            return Window(id, clientRect, func, GUIContent.Temp(image), skin.window);
-        }
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content)
-        {
-            return Window(id, clientRect, func, content, skin.window);
-        }
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style)
-        {
-            return Window(id, clientRect, func, GUIContent.Temp(text), style);
-        }
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image, GUIStyle style)
-        {
-            return Window(id, clientRect, func, GUIContent.Temp(image), style);
-        }
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content, GUIStyle style)
-        {
-            DoWindow(id, clientRect, func, content, style);
-            return clientRect;
-        }
 
         internal static void DoWindow(int id, Rect rect, WindowFunction func, GUIContent content, GUIStyle style)
         {
@@ -580,20 +460,11 @@ namespace UnityEngine
         {
         }
 
-        public static void BringWindowToBack(int windowID)
-        {
-        }
-
         // ---- control names and keyboard focus ----
 
         public static void SetNextControlName(string name)
         {
             next_control_name = name ?? "";
-        }
-
-        public static string GetNameOfFocusedControl()
-        {
-            return focused_control_name;
         }
 
         public static void FocusControl(string name)

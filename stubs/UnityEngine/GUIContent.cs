@@ -9,10 +9,6 @@ namespace UnityEngine
 
         public Texture image;
 
-        public GUIContent()
-        {
-        }
-
         public GUIContent(string text)
         {
             this.text = text;
@@ -33,26 +29,6 @@ namespace UnityEngine
         {
             this.text = text;
             this.tooltip = tooltip;
-        }
-
-        public GUIContent(Texture image, string tooltip)
-        {
-            this.image = image;
-            this.tooltip = tooltip;
-        }
-
-        public GUIContent(string text, Texture image, string tooltip)
-        {
-            this.text = text;
-            this.image = image;
-            this.tooltip = tooltip;
-        }
-
-        public GUIContent(GUIContent src)
-        {
-            text = src.text;
-            image = src.image;
-            tooltip = src.tooltip;
         }
 
         public static GUIContent none

@@ -23,11 +23,8 @@ namespace UnityEngine
             Width,
             Height,
             MinWidth,
-            MaxWidth,
             MinHeight,
-            MaxHeight,
-            ExpandWidth,
-            ExpandHeight
+            MaxHeight
         }
 
         internal readonly Kind kind;
@@ -132,11 +129,8 @@ namespace UnityEngine
         public float width;
         public float height;
         public float min_width;
-        public float max_width;
         public float min_height;
         public float max_height;
-        public int expand_width;
-        public int expand_height;
 
         public static LayoutSizes From(GUILayoutOption[] options)
         {
@@ -144,11 +138,8 @@ namespace UnityEngine
             s.width = -1f;
             s.height = -1f;
             s.min_width = -1f;
-            s.max_width = -1f;
             s.min_height = -1f;
             s.max_height = -1f;
-            s.expand_width = -1;
-            s.expand_height = -1;
             if (options == null)
             {
                 return s;
@@ -164,11 +155,8 @@ namespace UnityEngine
                     case GUILayoutOption.Kind.Width: s.width = o.value; break;
                     case GUILayoutOption.Kind.Height: s.height = o.value; break;
                     case GUILayoutOption.Kind.MinWidth: s.min_width = o.value; break;
-                    case GUILayoutOption.Kind.MaxWidth: s.max_width = o.value; break;
                     case GUILayoutOption.Kind.MinHeight: s.min_height = o.value; break;
                     case GUILayoutOption.Kind.MaxHeight: s.max_height = o.value; break;
-                    case GUILayoutOption.Kind.ExpandWidth: s.expand_width = o.value != 0f ? 1 : 0; break;
-                    case GUILayoutOption.Kind.ExpandHeight: s.expand_height = o.value != 0f ? 1 : 0; break;
                 }
             }
             return s;
@@ -176,10 +164,6 @@ namespace UnityEngine
 
         public float ClampWidth(float w)
         {
-            if (max_width >= 0f && w > max_width)
-            {
-                w = max_width;
-            }
             if (min_width >= 0f && w < min_width)
             {
                 w = min_width;
@@ -294,7 +278,7 @@ namespace UnityEngine
             }
             else
             {
-                bool stretch = s.expand_width >= 0 ? s.expand_width == 1 : style.stretchWidth && !g.horizontal;
+                bool stretch = style.stretchWidth && !g.horizontal;
                 float left = g.WidthLeft;
                 w = stretch && left >= 0f ? left : style.CalcSize(content).x;
             }
@@ -310,7 +294,7 @@ namespace UnityEngine
             }
             else
             {
-                bool stretch = s.expand_height >= 0 ? s.expand_height == 1 : style.stretchHeight;
+                bool stretch = style.stretchHeight;
                 float left = g.horizontal ? (g.height < 0f ? -1f : Mathf.Max(0f, g.height - g.padding.vertical)) : g.HeightLeft;
                 h = stretch && left >= 0f ? left : style.CalcHeight(content, w);
             }
@@ -336,11 +320,6 @@ namespace UnityEngine
             return new GUILayoutOption(GUILayoutOption.Kind.MinWidth, minWidth);
         }
 
-        public static GUILayoutOption MaxWidth(float maxWidth)
-        {
-            return new GUILayoutOption(GUILayoutOption.Kind.MaxWidth, maxWidth);
-        }
-
         public static GUILayoutOption MinHeight(float minHeight)
         {
             return new GUILayoutOption(GUILayoutOption.Kind.MinHeight, minHeight);
@@ -349,16 +328,6 @@ namespace UnityEngine
         public static GUILayoutOption MaxHeight(float maxHeight)
         {
             return new GUILayoutOption(GUILayoutOption.Kind.MaxHeight, maxHeight);
-        }
-
-        public static GUILayoutOption ExpandWidth(bool expand)
-        {
-            return new GUILayoutOption(GUILayoutOption.Kind.ExpandWidth, expand ? 1f : 0f);
-        }
-
-        public static GUILayoutOption ExpandHeight(bool expand)
-        {
-            return new GUILayoutOption(GUILayoutOption.Kind.ExpandHeight, expand ? 1f : 0f);
         }
 
         // ---- Label, Box ----
@@ -371,11 +340,6 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] options)
         {
             Label(GUIContent.Temp(text), GUI.skin.label, options);
-        }
-
-        public static void Label(GUIContent content, params GUILayoutOption[] options)
-        {
-            Label(content, GUI.skin.label, options);
         }
 
         public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options)
@@ -393,29 +357,9 @@ namespace UnityEngine
             GUI.Label(ControlRect(content, style, options), content, style);
         }
 
-        public static void Box(Texture image, params GUILayoutOption[] options)
-        {
-            Box(GUIContent.Temp(image), GUI.skin.box, options);
-        }
-
         public static void Box(string text, params GUILayoutOption[] options)
         {
             Box(GUIContent.Temp(text), GUI.skin.box, options);
-        }
-
-        public static void Box(GUIContent content, params GUILayoutOption[] options)
-        {
-            Box(content, GUI.skin.box, options);
-        }
-
-        public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            Box(GUIContent.Temp(image), style, options);
-        }
-
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            Box(GUIContent.Temp(text), style, options);
         }
 
         public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
@@ -425,24 +369,9 @@ namespace UnityEngine
 
         // ---- Button, RepeatButton ----
 
-        public static bool Button(Texture image, params GUILayoutOption[] options)
-        {
-            return Button(GUIContent.Temp(image), GUI.skin.button, options);
-        }
-
         public static bool Button(string text, params GUILayoutOption[] options)
         {
             return Button(GUIContent.Temp(text), GUI.skin.button, options);
-        }
-
-        public static bool Button(GUIContent content, params GUILayoutOption[] options)
-        {
-            return Button(content, GUI.skin.button, options);
-        }
-
-        public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return Button(GUIContent.Temp(image), style, options);
         }
 
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
@@ -455,29 +384,9 @@ namespace UnityEngine
             return GUI.Button(ControlRect(content, style, options), content, style);
         }
 
-        public static bool RepeatButton(Texture image, params GUILayoutOption[] options)
-        {
-            return RepeatButton(GUIContent.Temp(image), GUI.skin.button, options);
-        }
-
         public static bool RepeatButton(string text, params GUILayoutOption[] options)
         {
             return RepeatButton(GUIContent.Temp(text), GUI.skin.button, options);
-        }
-
-        public static bool RepeatButton(GUIContent content, params GUILayoutOption[] options)
-        {
-            return RepeatButton(content, GUI.skin.button, options);
-        }
-
-        public static bool RepeatButton(Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return RepeatButton(GUIContent.Temp(image), style, options);
-        }
-
-        public static bool RepeatButton(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return RepeatButton(GUIContent.Temp(text), style, options);
         }
 
         public static bool RepeatButton(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
@@ -486,26 +395,6 @@ namespace UnityEngine
         }
 
         // ---- Toggle, TextField ----
-
-        public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options)
-        {
-            return Toggle(value, GUIContent.Temp(image), GUI.skin.toggle, options);
-        }
-
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
-        {
-            return Toggle(value, GUIContent.Temp(text), GUI.skin.toggle, options);
-        }
-
-        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options)
-        {
-            return Toggle(value, content, GUI.skin.toggle, options);
-        }
-
-        public static bool Toggle(bool value, Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return Toggle(value, GUIContent.Temp(image), style, options);
-        }
 
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options)
         {
@@ -522,16 +411,6 @@ namespace UnityEngine
             return TextField(text, -1, GUI.skin.textField, options);
         }
 
-        public static string TextField(string text, int maxLength, params GUILayoutOption[] options)
-        {
-            return TextField(text, maxLength, GUI.skin.textField, options);
-        }
-
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return TextField(text, -1, style, options);
-        }
-
         public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options)
         {
             Rect r = ControlRect(GUIContent.Temp(text), style, options);
@@ -546,11 +425,6 @@ namespace UnityEngine
             Current.Advance(0f);
         }
 
-        public static void Space(float pixels)
-        {
-            Current.Advance(pixels);
-        }
-
         // ---- horizontal and vertical groups ----
 
         public static void BeginHorizontal(params GUILayoutOption[] options)
@@ -563,21 +437,6 @@ namespace UnityEngine
             BeginGroup(true, GUIContent.none, style, options);
         }
 
-        public static void BeginHorizontal(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginGroup(true, GUIContent.Temp(text), style, options);
-        }
-
-        public static void BeginHorizontal(Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginGroup(true, GUIContent.Temp(image), style, options);
-        }
-
-        public static void BeginHorizontal(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginGroup(true, content, style, options);
-        }
-
         public static void EndHorizontal()
         {
             EndGroup("EndHorizontal");
@@ -586,26 +445,6 @@ namespace UnityEngine
         public static void BeginVertical(params GUILayoutOption[] options)
         {
             BeginGroup(false, GUIContent.none, GUIStyle.none, options);
-        }
-
-        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginGroup(false, GUIContent.none, style, options);
-        }
-
-        public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginGroup(false, GUIContent.Temp(text), style, options);
-        }
-
-        public static void BeginVertical(Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginGroup(false, GUIContent.Temp(image), style, options);
-        }
-
-        public static void BeginVertical(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginGroup(false, content, style, options);
         }
 
         public static void EndVertical()
@@ -636,7 +475,7 @@ namespace UnityEngine
             {
                 g.width = g.sizes.ClampWidth(style.fixedWidth);
             }
-            else if (!parent.horizontal && g.sizes.expand_width != 0 && parent.WidthLeft >= 0f)
+            else if (!parent.horizontal && parent.WidthLeft >= 0f)
             {
                 g.width = g.sizes.ClampWidth(parent.WidthLeft);
             }
@@ -673,34 +512,9 @@ namespace UnityEngine
             BeginArea(screenRect, GUIContent.none, GUIStyle.none);
         }
 
-        public static void BeginArea(Rect screenRect, string text)
-        {
-            BeginArea(screenRect, GUIContent.Temp(text), GUIStyle.none);
-        }
-
-        public static void BeginArea(Rect screenRect, Texture image)
-        {
-            BeginArea(screenRect, GUIContent.Temp(image), GUIStyle.none);
-        }
-
-        public static void BeginArea(Rect screenRect, GUIContent content)
-        {
-            BeginArea(screenRect, content, GUIStyle.none);
-        }
-
-        public static void BeginArea(Rect screenRect, GUIStyle style)
-        {
-            BeginArea(screenRect, GUIContent.none, style);
-        }
-
         public static void BeginArea(Rect screenRect, string text, GUIStyle style)
         {
             BeginArea(screenRect, GUIContent.Temp(text), style);
-        }
-
-        public static void BeginArea(Rect screenRect, Texture image, GUIStyle style)
-        {
-            BeginArea(screenRect, GUIContent.Temp(image), style);
         }
 
         /// <summary>A group at the rect (in the current group's coordinates) in which layout starts afresh.</summary>
@@ -736,16 +550,6 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options)
         {
             return BeginScrollView(scrollPosition, alwaysShowHorizontal, alwaysShowVertical, GUI.skin.horizontalScrollbar, GUI.skin.verticalScrollbar, GUI.skin.scrollView, options);
-        }
-
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return BeginScrollView(scrollPosition, false, false, GUI.skin.horizontalScrollbar, GUI.skin.verticalScrollbar, style, options);
-        }
-
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options)
-        {
-            return BeginScrollView(scrollPosition, false, false, horizontalScrollbar, verticalScrollbar, GUI.skin.scrollView, options);
         }
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, GUIStyle background, params GUILayoutOption[] options)
@@ -785,24 +589,9 @@ namespace UnityEngine
             return Window(id, screenRect, func, GUIContent.Temp(text), GUI.skin.window, options);
         }
 
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, Texture image, params GUILayoutOption[] options)
-        {
-            return Window(id, screenRect, func, GUIContent.Temp(image), GUI.skin.window, options);
-        }
-
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options)
-        {
-            return Window(id, screenRect, func, content, GUI.skin.window, options);
-        }
-
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options)
         {
             return Window(id, screenRect, func, GUIContent.Temp(text), style, options);
-        }
-
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return Window(id, screenRect, func, GUIContent.Temp(image), style, options);
         }
 
         /// <summary>Calls func(id) at once with its content placed in the window; returns the window's rect.</summary>

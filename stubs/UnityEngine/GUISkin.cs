@@ -8,7 +8,6 @@ namespace UnityEngine
     [Serializable]
     public sealed class GUISkin : ScriptableObject
     {
-        public Font font;
         public GUIStyle box = new GUIStyle("box", 4, 4, 2, 2);
         public GUIStyle button = new GUIStyle("button", 6, 6, 2, 2);
         public GUIStyle toggle = new GUIStyle("toggle", 15, 0, 2, 2);

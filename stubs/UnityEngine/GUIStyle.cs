@@ -6,39 +6,12 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextAnchor
-    {
-        UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
-        MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8
-    }
-
-    public enum FontStyle
-    {
-        Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3
-    }
-
     public enum ImagePosition
     {
         ImageLeft = 0,
         ImageAbove = 1,
         ImageOnly = 2,
         TextOnly = 3
-    }
-
-    public enum TextClipping
-    {
-        Overflow = 0,
-        Clip = 1
     }
 
     [Serializable]
@@ -69,16 +42,6 @@ namespace UnityEngine
         public int vertical
         {
             get { return top + bottom; }
-        }
-
-        public Rect Add(Rect rect)
-        {
-            return new Rect(rect.x - left, rect.y - top, rect.width + horizontal, rect.height + vertical);
-        }
-
-        public Rect Remove(Rect rect)
-        {
-            return new Rect(rect.x + left, rect.y + top, rect.width - horizontal, rect.height - vertical);
         }
 
         internal RectOffset Copy()
@@ -120,24 +83,17 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
         public GUIStyleState hover = new GUIStyleState();
         public GUIStyleState active = new GUIStyleState();
-        public GUIStyleState focused = new GUIStyleState();
         public GUIStyleState onNormal = new GUIStyleState();
         public GUIStyleState onHover = new GUIStyleState();
         public GUIStyleState onActive = new GUIStyleState();
-        public GUIStyleState onFocused = new GUIStyleState();
         public RectOffset border = new RectOffset();
         public RectOffset margin = new RectOffset();
         public RectOffset padding = new RectOffset();
         public RectOffset overflow = new RectOffset();
-        public Font font;
         public int fontSize;
-        public FontStyle fontStyle = FontStyle.Normal;
-        public TextAnchor alignment = TextAnchor.UpperLeft;
         public bool wordWrap;
-        public TextClipping clipping = TextClipping.Overflow;
         public ImagePosition imagePosition = ImagePosition.ImageLeft;
         public Vector2 contentOffset;
-        public Vector2 clipOffset;
         public float fixedWidth;
         public float fixedHeight;
         public bool stretchWidth = true;
@@ -157,24 +113,17 @@ namespace UnityEngine
             normal = other.normal.Copy();
             hover = other.hover.Copy();
             active = other.active.Copy();
-            focused = other.focused.Copy();
             onNormal = other.onNormal.Copy();
             onHover = other.onHover.Copy();
             onActive = other.onActive.Copy();
-            onFocused = other.onFocused.Copy();
             border = other.border.Copy();
             margin = other.margin.Copy();
             padding = other.padding.Copy();
             overflow = other.overflow.Copy();
-            font = other.font;
             fontSize = other.fontSize;
-            fontStyle = other.fontStyle;
-            alignment = other.alignment;
             wordWrap = other.wordWrap;
-            clipping = other.clipping;
             imagePosition = other.imagePosition;
             contentOffset = other.contentOffset;
-            clipOffset = other.clipOffset;
             fixedWidth = other.fixedWidth;
             fixedHeight = other.fixedHeight;
             stretchWidth = other.stretchWidth;
@@ -212,11 +161,6 @@ namespace UnityEngine
             get { return EffectiveFontSize + 3; }
         }
 
-        public bool isHeightDependantOnWidth
-        {
-            get { return fixedHeight == 0f && wordWrap && imagePosition != ImagePosition.ImageOnly; }
-        }
-
         private int EffectiveFontSize
         {
             get { return fontSize > 0 ? fontSize : default_font_size; }
@@ -251,18 +195,6 @@ namespace UnityEngine
                 return fixedHeight;
             }
             return ContentSize(content, wordWrap ? width : -1f).y;
-        }
-
-        public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth)
-        {
-            if (fixedWidth > 0f)
-            {
-                minWidth = fixedWidth;
-                maxWidth = fixedWidth;
-                return;
-            }
-            maxWidth = ContentSize(content, -1f).x;
-            minWidth = wordWrap ? Mathf.Min(maxWidth, padding.horizontal + CharWidth) : maxWidth;
         }
 
         /// <summary>Text and image size plus padding; wrap_width below 0 means no wrapping.</summary>

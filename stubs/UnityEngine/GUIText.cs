@@ -10,15 +10,6 @@ namespace UnityEngine
     {
         private string gui_text = "";
 
-        public Material material;
-        public Font font;
-        public Vector2 pixelOffset;
-        public TextAnchor anchor = TextAnchor.UpperLeft;
-        public float lineSpacing = 1f;
-        public float tabSize = 4f;
-        public int fontSize;
-        public FontStyle fontStyle = FontStyle.Normal;
-
         public string text
         {
             get { return gui_text; }

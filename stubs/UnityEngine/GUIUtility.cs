@@ -3,15 +3,7 @@ namespace UnityEngine
 {
     public class GUIUtility
     {
-        internal static int hot_control;
         internal static int keyboard_control;
-
-        /// <summary>The control being dragged (a slider held down), 0 when none.</summary>
-        public static int hotControl
-        {
-            get { return hot_control; }
-            set { hot_control = value; }
-        }
 
         /// <summary>The control with the keyboard focus; setting 0 takes the focus away.</summary>
         public static int keyboardControl

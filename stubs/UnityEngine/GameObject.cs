@@ -9,16 +9,11 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool active_self = true;
-        internal bool dont_destroy_on_load;
         private bool asset_root;
         private Transform own_transform;
         private string object_tag = "Untagged";
 
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, true)
         {
@@ -86,11 +81,6 @@ namespace UnityEngine
         {
             get { return active_self && !is_destroyed; }
             set { SetActive(value); }
-        }
-
-        public bool activeSelf
-        {
-            get { return active_self; }
         }
 
         internal void SetActive(bool value)
@@ -345,30 +335,6 @@ namespace UnityEngine
             return received;
         }
 
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                GameObject go = t.gameObject;
-                if (!go.active_self)
-                {
-                    continue;
-                }
-                foreach (Component c in go.components.ToArray())
-                {
-                    if (c is MonoBehaviour && !c.is_destroyed)
-                    {
-                        received |= Messages.Call(c, methodName, value, true);
-                    }
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-            }
-        }
-
         public Renderer renderer { get { return GetComponent(typeof(Renderer)) as Renderer; } }
         public Collider collider { get { return GetComponent(typeof(Collider)) as Collider; } }
         public Animation animation { get { return GetComponent(typeof(Animation)) as Animation; } }
@@ -378,7 +344,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return GetComponent(typeof(Rigidbody)) as Rigidbody; } }
         public ParticleEmitter particleEmitter { get { return GetComponent(typeof(ParticleEmitter)) as ParticleEmitter; } }
         public GUIText guiText { get { return GetComponent(typeof(GUIText)) as GUIText; } }
-        public GUITexture guiTexture { get { return GetComponent(typeof(GUITexture)) as GUITexture; } }
 
         /// <summary>Finds an active object by name, or by path from a root ("/a/b" or "a/b").</summary>
         public static GameObject Find(string name)

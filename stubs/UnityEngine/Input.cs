@@ -27,16 +27,6 @@ namespace UnityEngine
             get { return input_string; }
         }
 
-        public static bool anyKey
-        {
-            get { return keys.Count > 0 || buttons[0] || buttons[1] || buttons[2]; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return keys_down.Count > 0 || buttons_down[0] || buttons_down[1] || buttons_down[2]; }
-        }
-
         public static bool GetMouseButton(int button)
         {
             return buttons[button];
@@ -65,11 +55,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return keys_up.Contains(key);
-        }
-
-        public static bool GetKey(string name)
-        {
-            return GetKey(KeyFromName(name));
         }
 
         public static bool GetKeyDown(string name)
@@ -212,7 +197,6 @@ namespace UnityEngine
         public EventType type = EventType.Repaint;
         public int button;
         public Vector2 mousePosition;
-        public KeyCode keyCode;
 
         public static Event current
         {

@@ -6,6 +6,5 @@ namespace UnityEngine
     {
         public Color color = new Color(1f, 1f, 1f, 1f);
         public float intensity = 0.5f;
-        public float range = 10f;
     }
 }

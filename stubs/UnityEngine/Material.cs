@@ -2,7 +2,6 @@
 // Unity's code. A material keeps its shader and the property values set on it (colours, floats,
 // textures with offset and scale); nothing is drawn. Properties never set answer the defaults the
 // game's shaders give them.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,18 +30,11 @@ namespace UnityEngine
             }
             return shader;
         }
-
-        /// <summary>Unity draws shaders in the transparent queue after the opaque ones.</summary>
-        internal int DefaultRenderQueue
-        {
-            get { return name.IndexOf("Transparent", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("Particles", StringComparison.OrdinalIgnoreCase) >= 0 ? 3000 : 2000; }
-        }
     }
 
     public class Material : Object
     {
         private Shader material_shader;
-        private int render_queue = -1;
         private Dictionary<string, Color> colors = new Dictionary<string, Color>();
         private Dictionary<string, float> floats = new Dictionary<string, float>();
         private Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
@@ -60,7 +52,6 @@ namespace UnityEngine
         {
             name = source.name;
             material_shader = source.material_shader;
-            render_queue = source.render_queue;
             CopyPropertiesFromMaterial(source);
         }
 
@@ -76,19 +67,6 @@ namespace UnityEngine
         {
             get { return material_shader; }
             set { material_shader = value; }
-        }
-
-        public int renderQueue
-        {
-            get
-            {
-                if (render_queue >= 0)
-                {
-                    return render_queue;
-                }
-                return material_shader == null ? 2000 : material_shader.DefaultRenderQueue;
-            }
-            set { render_queue = value; }
         }
 
         public Color color
@@ -107,12 +85,6 @@ namespace UnityEngine
         {
             get { return GetTextureOffset("_MainTex"); }
             set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
         }
 
         public void SetColor(string propertyName, Color color)
@@ -146,12 +118,6 @@ namespace UnityEngine
             floats[propertyName] = value;
         }
 
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
-
         public void SetTexture(string propertyName, Texture texture)
         {
             textures[propertyName] = texture;
@@ -177,12 +143,6 @@ namespace UnityEngine
         public void SetTextureScale(string propertyName, Vector2 scale)
         {
             scales[propertyName] = scale;
-        }
-
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 v;
-            return scales.TryGetValue(propertyName, out v) ? v : new Vector2(1f, 1f);
         }
 
         /// <summary>True for a property set on the material, and for _Color and _MainTex, which every shader of the game has.</summary>

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public const float PI = 3.14159274f;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = 0.0174532924f;
         public const float Rad2Deg = 57.29578f;
         public static readonly float Epsilon = float.Epsilon;
@@ -27,24 +26,9 @@ namespace UnityEngine
             return (float)Math.Tan(f);
         }
 
-        public static float Asin(float f)
-        {
-            return (float)Math.Asin(f);
-        }
-
         public static float Acos(float f)
         {
             return (float)Math.Acos(f);
-        }
-
-        public static float Atan(float f)
-        {
-            return (float)Math.Atan(f);
-        }
-
-        public static float Atan2(float y, float x)
-        {
-            return (float)Math.Atan2(y, x);
         }
 
         public static float Sqrt(float f)
@@ -77,11 +61,6 @@ namespace UnityEngine
             return a > b ? a : b;
         }
 
-        public static int Max(int a, int b)
-        {
-            return a > b ? a : b;
-        }
-
         public static float Pow(float f, float p)
         {
             return (float)Math.Pow(f, p);
@@ -92,35 +71,15 @@ namespace UnityEngine
             return (float)Math.Floor(f);
         }
 
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
-        }
-
         public static float Round(float f)
         {
             // Math.Round rounds halves to even, as Unity's Mathf.Round does.
             return (float)Math.Round(f);
         }
 
-        public static int FloorToInt(float f)
-        {
-            return (int)Math.Floor(f);
-        }
-
-        public static int CeilToInt(float f)
-        {
-            return (int)Math.Ceiling(f);
-        }
-
         public static int RoundToInt(float f)
         {
             return (int)Math.Round(f);
-        }
-
-        public static float Sign(float f)
-        {
-            return f >= 0f ? 1f : -1f;
         }
 
         public static float Clamp(float value, float min, float max)
@@ -204,35 +163,6 @@ namespace UnityEngine
             return length - Abs(t - length);
         }
 
-        public static float InverseLerp(float from, float to, float value)
-        {
-            if (from < to)
-            {
-                if (value < from)
-                {
-                    return 0f;
-                }
-                if (value > to)
-                {
-                    return 1f;
-                }
-                return (value - from) / (to - from);
-            }
-            if (from <= to)
-            {
-                return 0f;
-            }
-            if (value < to)
-            {
-                return 1f;
-            }
-            if (value > from)
-            {
-                return 0f;
-            }
-            return 1f - (value - to) / (from - to);
-        }
-
         /// <summary>Shortest signed difference from current to target, in degrees (-180, 180].</summary>
         public static float DeltaAngle(float current, float target)
         {
@@ -242,15 +172,6 @@ namespace UnityEngine
                 delta -= 360f;
             }
             return delta;
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Sign(target - current) * maxDelta;
         }
     }
 }

@@ -86,11 +86,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero
-        {
-            get { return new Matrix4x4(); }
-        }
-
         public static Matrix4x4 identity
         {
             get
@@ -132,27 +127,6 @@ namespace UnityEngine
             return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
         }
 
-        public Vector4 GetRow(int i)
-        {
-            return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-        }
-
-        public void SetColumn(int i, Vector4 v)
-        {
-            this[0, i] = v.x;
-            this[1, i] = v.y;
-            this[2, i] = v.z;
-            this[3, i] = v.w;
-        }
-
-        public void SetRow(int i, Vector4 v)
-        {
-            this[i, 0] = v.x;
-            this[i, 1] = v.y;
-            this[i, 2] = v.z;
-            this[i, 3] = v.w;
-        }
-
         /// <summary>Transforms a point, including the projective divide by w.</summary>
         public Vector3 MultiplyPoint(Vector3 v)
         {
@@ -164,15 +138,6 @@ namespace UnityEngine
             return new Vector3(x * w, y * w, z * w);
         }
 
-        /// <summary>Transforms a point by the affine (top 3x4) part only.</summary>
-        public Vector3 MultiplyPoint3x4(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z + m03,
-                m10 * v.x + m11 * v.y + m12 * v.z + m13,
-                m20 * v.x + m21 * v.y + m22 * v.z + m23);
-        }
-
         /// <summary>Transforms a direction: no translation.</summary>
         public Vector3 MultiplyVector(Vector3 v)
         {
@@ -180,11 +145,6 @@ namespace UnityEngine
                 m00 * v.x + m01 * v.y + m02 * v.z,
                 m10 * v.x + m11 * v.y + m12 * v.z,
                 m20 * v.x + m21 * v.y + m22 * v.z);
-        }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
         }
 
         /// <summary>Scales by s, then rotates by q, then moves by pos.</summary>
@@ -216,16 +176,6 @@ namespace UnityEngine
             m.m03 = pos.x;
             m.m13 = pos.y;
             m.m23 = pos.z;
-            m.m33 = 1f;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 v)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = v.x;
-            m.m11 = v.y;
-            m.m22 = v.z;
             m.m33 = 1f;
             return m;
         }
@@ -282,15 +232,6 @@ namespace UnityEngine
                 }
             }
             return res;
-        }
-
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
-        {
-            return new Vector4(
-                lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
-                lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
-                lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
-                lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
         }
 
         public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)

@@ -10,9 +10,7 @@ namespace UnityEngine
     {
         private Vector3[] mesh_vertices = new Vector3[0];
         private Vector3[] mesh_normals = new Vector3[0];
-        private Vector4[] mesh_tangents = new Vector4[0];
         private Vector2[] mesh_uv = new Vector2[0];
-        private Vector2[] mesh_uv2 = new Vector2[0];
         private Color[] mesh_colors = new Color[0];
         private List<int[]> submeshes = new List<int[]> { new int[0] };
         private Bounds mesh_bounds;
@@ -20,11 +18,6 @@ namespace UnityEngine
         public Mesh()
         {
             name = "";
-        }
-
-        public int vertexCount
-        {
-            get { return mesh_vertices.Length; }
         }
 
         /// <summary>Setting a different count resizes the other vertex channels; fewer vertices than the triangles use is refused.</summary>
@@ -48,9 +41,7 @@ namespace UnityEngine
                 if (v.Length != mesh_vertices.Length)
                 {
                     Array.Resize(ref mesh_normals, mesh_normals.Length == 0 ? 0 : v.Length);
-                    Array.Resize(ref mesh_tangents, mesh_tangents.Length == 0 ? 0 : v.Length);
                     Array.Resize(ref mesh_uv, mesh_uv.Length == 0 ? 0 : v.Length);
-                    Array.Resize(ref mesh_uv2, mesh_uv2.Length == 0 ? 0 : v.Length);
                     Array.Resize(ref mesh_colors, mesh_colors.Length == 0 ? 0 : v.Length);
                 }
                 mesh_vertices = (Vector3[])v.Clone();
@@ -64,29 +55,10 @@ namespace UnityEngine
             set { SetChannel(ref mesh_normals, value, "normals"); }
         }
 
-        public Vector4[] tangents
-        {
-            get { return (Vector4[])mesh_tangents.Clone(); }
-            set { SetChannel(ref mesh_tangents, value, "tangents"); }
-        }
-
         public Vector2[] uv
         {
             get { return (Vector2[])mesh_uv.Clone(); }
             set { SetChannel(ref mesh_uv, value, "uv"); }
-        }
-
-        public Vector2[] uv2
-        {
-            get { return (Vector2[])mesh_uv2.Clone(); }
-            set { SetChannel(ref mesh_uv2, value, "uv2"); }
-        }
-
-        /// <summary>Unity 3's other name for uv2.</summary>
-        public Vector2[] uv1
-        {
-            get { return uv2; }
-            set { uv2 = value; }
         }
 
         public Color[] colors
@@ -132,18 +104,6 @@ namespace UnityEngine
         public int subMeshCount
         {
             get { return submeshes.Count; }
-            set
-            {
-                int count = Math.Max(0, value);
-                while (submeshes.Count < count)
-                {
-                    submeshes.Add(new int[0]);
-                }
-                while (submeshes.Count > count)
-                {
-                    submeshes.RemoveAt(submeshes.Count - 1);
-                }
-            }
         }
 
         public int[] GetTriangles(int submesh)
@@ -154,73 +114,6 @@ namespace UnityEngine
                 return new int[0];
             }
             return (int[])submeshes[submesh].Clone();
-        }
-
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            if (submesh < 0 || !CheckTriangles(triangles))
-            {
-                return;
-            }
-            if (submesh >= submeshes.Count)
-            {
-                subMeshCount = submesh + 1;
-            }
-            submeshes[submesh] = (int[])(triangles ?? new int[0]).Clone();
-            RecalculateBounds();
-        }
-
-        /// <summary>The submesh's triangles as one strip (degenerate triangles join them).</summary>
-        public int[] GetTriangleStrip(int submesh)
-        {
-            int[] list = GetTriangles(submesh);
-            List<int> strip = new List<int>();
-            for (int i = 0; i + 2 < list.Length; i += 3)
-            {
-                if (strip.Count > 0)
-                {
-                    strip.Add(strip[strip.Count - 1]);
-                    strip.Add(list[i]);
-                    if (strip.Count % 2 == 1)
-                    {
-                        strip.Add(list[i]);
-                    }
-                }
-                strip.Add(list[i]);
-                strip.Add(list[i + 1]);
-                strip.Add(list[i + 2]);
-            }
-            return strip.ToArray();
-        }
-
-        /// <summary>Stores the strip as the submesh's triangle list, dropping degenerate triangles.</summary>
-        public void SetTriangleStrip(int[] triangles, int submesh)
-        {
-            List<int> list = new List<int>();
-            int[] strip = triangles ?? new int[0];
-            for (int i = 0; i + 2 < strip.Length; i++)
-            {
-                int a = strip[i];
-                int b = strip[i + 1];
-                int c = strip[i + 2];
-                if (a == b || b == c || a == c)
-                {
-                    continue;
-                }
-                if (i % 2 == 0)
-                {
-                    list.Add(a);
-                    list.Add(b);
-                    list.Add(c);
-                }
-                else
-                {
-                    list.Add(b);
-                    list.Add(a);
-                    list.Add(c);
-                }
-            }
-            SetTriangles(list.ToArray(), submesh);
         }
 
         private bool CheckTriangles(int[] triangles)
@@ -292,17 +185,11 @@ namespace UnityEngine
             mesh_normals = sum;
         }
 
-        public void Optimize()
-        {
-        }
-
         public void Clear()
         {
             mesh_vertices = new Vector3[0];
             mesh_normals = new Vector3[0];
-            mesh_tangents = new Vector4[0];
             mesh_uv = new Vector2[0];
-            mesh_uv2 = new Vector2[0];
             mesh_colors = new Color[0];
             submeshes = new List<int[]> { new int[0] };
             mesh_bounds = new Bounds(Vector3.zero, Vector3.zero);
@@ -311,11 +198,6 @@ namespace UnityEngine
         public void CombineMeshes(CombineInstance[] combine)
         {
             CombineMeshes(combine, true, true);
-        }
-
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
-        {
-            CombineMeshes(combine, mergeSubMeshes, true);
         }
 
         /// <summary>
@@ -333,15 +215,11 @@ namespace UnityEngine
                 }
             }
             bool any_normals = parts.Exists(c => c.mesh.mesh_normals.Length > 0);
-            bool any_tangents = parts.Exists(c => c.mesh.mesh_tangents.Length > 0);
             bool any_uv = parts.Exists(c => c.mesh.mesh_uv.Length > 0);
-            bool any_uv2 = parts.Exists(c => c.mesh.mesh_uv2.Length > 0);
             bool any_colors = parts.Exists(c => c.mesh.mesh_colors.Length > 0);
             List<Vector3> v = new List<Vector3>();
             List<Vector3> n = new List<Vector3>();
-            List<Vector4> t = new List<Vector4>();
             List<Vector2> uv_list = new List<Vector2>();
-            List<Vector2> uv2_list = new List<Vector2>();
             List<Color> color_list = new List<Color>();
             List<int[]> subs = new List<int[]>();
             List<int> merged = new List<int>();
@@ -358,26 +236,9 @@ namespace UnityEngine
                     {
                         n.Add(i < m.mesh_normals.Length ? normal_matrix.MultiplyVector(m.mesh_normals[i]).normalized : Vector3.zero);
                     }
-                    if (any_tangents)
-                    {
-                        if (i < m.mesh_tangents.Length)
-                        {
-                            Vector4 tan = m.mesh_tangents[i];
-                            Vector3 dir = matrix.MultiplyVector(new Vector3(tan.x, tan.y, tan.z)).normalized;
-                            t.Add(new Vector4(dir.x, dir.y, dir.z, tan.w));
-                        }
-                        else
-                        {
-                            t.Add(new Vector4(0f, 0f, 0f, 0f));
-                        }
-                    }
                     if (any_uv)
                     {
                         uv_list.Add(i < m.mesh_uv.Length ? m.mesh_uv[i] : new Vector2(0f, 0f));
-                    }
-                    if (any_uv2)
-                    {
-                        uv2_list.Add(i < m.mesh_uv2.Length ? m.mesh_uv2[i] : new Vector2(0f, 0f));
                     }
                     if (any_colors)
                     {
@@ -402,9 +263,7 @@ namespace UnityEngine
             Clear();
             mesh_vertices = v.ToArray();
             mesh_normals = n.ToArray();
-            mesh_tangents = t.ToArray();
             mesh_uv = uv_list.ToArray();
-            mesh_uv2 = uv2_list.ToArray();
             mesh_colors = color_list.ToArray();
             submeshes = mergeSubMeshes ? new List<int[]> { merged.ToArray() } : subs;
             if (submeshes.Count == 0)
@@ -418,9 +277,7 @@ namespace UnityEngine
         {
             mesh_vertices = (Vector3[])mesh_vertices.Clone();
             mesh_normals = (Vector3[])mesh_normals.Clone();
-            mesh_tangents = (Vector4[])mesh_tangents.Clone();
             mesh_uv = (Vector2[])mesh_uv.Clone();
-            mesh_uv2 = (Vector2[])mesh_uv2.Clone();
             mesh_colors = (Color[])mesh_colors.Clone();
             List<int[]> copy = new List<int[]>();
             foreach (int[] t in submeshes)
@@ -437,9 +294,7 @@ namespace UnityEngine
             copy.name = name + " Instance";
             copy.mesh_vertices = mesh_vertices;
             copy.mesh_normals = mesh_normals;
-            copy.mesh_tangents = mesh_tangents;
             copy.mesh_uv = mesh_uv;
-            copy.mesh_uv2 = mesh_uv2;
             copy.mesh_colors = mesh_colors;
             copy.submeshes = submeshes;
             copy.mesh_bounds = mesh_bounds;

@@ -31,11 +31,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
-        }
-
         public Coroutine StartCoroutine(string methodName)
         {
             return StartCoroutine(methodName, null);
@@ -89,27 +84,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            PlayerLoop.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            PlayerLoop.CancelInvokes(this, null);
+            PlayerLoop.AddInvoke(this, methodName, time);
         }
 
         public void CancelInvoke(string methodName)
         {
             PlayerLoop.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return PlayerLoop.IsInvoking(this, null);
         }
 
         public bool IsInvoking(string methodName)
@@ -142,15 +122,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
     }
 
     /// <summary>A running routine: a stack of nested IEnumerators and what the top one waits for.</summary>

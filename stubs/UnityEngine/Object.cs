@@ -19,8 +19,6 @@ namespace UnityEngine
             set { object_name = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID()
         {
             return instance_id;
@@ -85,15 +83,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            obj.DestroyNow();
-        }
-
         /// <summary>Really destroys the object; overridden by GameObject and Component.</summary>
         internal virtual void DestroyNow()
         {
@@ -105,17 +94,9 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>The stand-in never unloads a scene, so there is nothing to keep.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if (go == null && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
-            if (go != null)
-            {
-                go.transform.root.gameObject.dont_destroy_on_load = true;
-            }
         }
 
         public static Object Instantiate(Object original)
@@ -212,15 +193,5 @@ namespace UnityEngine
             this.position = position;
             this.rotation = rotation;
         }
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
-        NotEditable = 8,
-        HideAndDontSave = 13
     }
 }

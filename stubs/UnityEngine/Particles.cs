@@ -35,7 +35,6 @@ namespace UnityEngine
         public float maxEnergy = 3f;
         public float minEmission = 50f;
         public float maxEmission = 50f;
-        public float emitterVelocityScale = 0.05f;
         public Vector3 worldVelocity;
         public Vector3 localVelocity;
         public Vector3 rndVelocity;
@@ -90,12 +89,6 @@ namespace UnityEngine
                 Step();
                 return live.Count;
             }
-        }
-
-        public void ClearParticles()
-        {
-            Step();
-            live.Clear();
         }
 
         /// <summary>Emits a number of particles between minEmission and maxEmission.</summary>
@@ -263,11 +256,6 @@ namespace UnityEngine
 
     public class MeshParticleEmitter : ParticleEmitter
     {
-        public Mesh mesh;
-        public bool interpolateTriangles;
-        public bool systematic;
-        public float minNormalVelocity;
-        public float maxNormalVelocity;
     }
 
     public sealed class ParticleAnimator : Component
@@ -279,10 +267,7 @@ namespace UnityEngine
         internal bool autodestruct_on;
 
         public bool doesAnimateColor = true;
-        public Vector3 worldRotationAxis;
-        public Vector3 localRotationAxis;
         public float sizeGrow;
-        public Vector3 rndForce;
         public Vector3 force;
         public float damping = 1f;
 
@@ -338,12 +323,5 @@ namespace UnityEngine
 
     public class ParticleRenderer : Renderer
     {
-        public float maxParticleSize = 0.25f;
-        public float lengthScale = 2f;
-        public float velocityScale;
-        public float cameraVelocityScale;
-        public int uvAnimationXTile = 1;
-        public int uvAnimationYTile = 1;
-        public float uvAnimationCycles = 1f;
     }
 }

@@ -24,28 +24,8 @@ namespace UnityEngine
         ContinuousDynamic = 2
     }
 
-    public enum ForceMode
-    {
-        Force = 0,
-        Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
-    }
-
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
-        public float bounciness;
-
-        public PhysicMaterial()
-        {
-        }
-
-        public PhysicMaterial(string name)
-        {
-            this.name = name;
-        }
     }
 
     public struct RaycastHit
@@ -58,16 +38,6 @@ namespace UnityEngine
 
         /// <summary>Where the ray met the collider's box, from 0 to 1 across the face it met.</summary>
         public Vector2 textureCoord { get; internal set; }
-
-        public Vector2 textureCoord2
-        {
-            get { return textureCoord; }
-        }
-
-        public Vector2 lightmapCoord
-        {
-            get { return textureCoord; }
-        }
 
         public Collider collider
         {
@@ -87,24 +57,11 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        private bool collider_enabled = true;
         private PhysicMaterial physic_material;
 
         public bool isTrigger;
 
-        public bool enabled
-        {
-            get { return collider_enabled; }
-            set { collider_enabled = value; }
-        }
-
         public PhysicMaterial material
-        {
-            get { return physic_material; }
-            set { physic_material = value; }
-        }
-
-        public PhysicMaterial sharedMaterial
         {
             get { return physic_material; }
             set { physic_material = value; }
@@ -153,15 +110,7 @@ namespace UnityEngine
         /// <summary>Whether rays can meet this collider now.</summary>
         internal bool Live
         {
-            get { return !is_destroyed && collider_enabled && go != null && go.active && !go.is_asset; }
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Bounds b = bounds;
-            Vector3 min = b.min;
-            Vector3 max = b.max;
-            return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
+            get { return !is_destroyed && go != null && go.active && !go.is_asset; }
         }
 
         /// <summary>This collider alone against the ray, whatever its layer.</summary>
@@ -180,13 +129,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
-
-        /// <summary>Unity 3's older name for size / 2.</summary>
-        public Vector3 extents
-        {
-            get { return size * 0.5f; }
-            set { size = value * 2f; }
-        }
 
         internal override bool LocalBox(out Bounds box)
         {
@@ -270,9 +212,6 @@ namespace UnityEngine
     {
         private Mesh shared_mesh;
 
-        public bool convex;
-        public bool smoothSphereCollisions;
-
         /// <summary>The mesh given, else the object's MeshFilter mesh (Unity takes that one when the collider is added).</summary>
         public Mesh sharedMesh
         {
@@ -323,100 +262,19 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public bool freezeRotation;
-        public bool detectCollisions = true;
         public RigidbodyInterpolation interpolation = RigidbodyInterpolation.None;
         public CollisionDetectionMode collisionDetectionMode = CollisionDetectionMode.Discrete;
-        public Vector3 velocity;
-        public Vector3 angularVelocity;
-
-        public void AddForce(Vector3 force)
-        {
-            AddForce(force, ForceMode.Force);
-        }
-
-        /// <summary>Impulse and VelocityChange change the velocity at once; nothing is simulated for the others.</summary>
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            if (isKinematic)
-            {
-                return;
-            }
-            if (mode == ForceMode.VelocityChange)
-            {
-                velocity += force;
-            }
-            else if (mode == ForceMode.Impulse && mass > 0f)
-            {
-                velocity += force / mass;
-            }
-        }
     }
 
     public class Physics
     {
-        public const int kIgnoreRaycastLayer = 4;
-        public const int kDefaultRaycastLayers = -5;
-        public const int kAllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         private static readonly List<KeyValuePair<Collider, Collider>> ignored = new List<KeyValuePair<Collider, Collider>>();
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         // ---- Raycast ----
-
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float distance)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float distance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, distance, layerMask);
-        }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
@@ -454,21 +312,6 @@ namespace UnityEngine
             return Cast(ray, distance, layerMask).ToArray();
         }
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
-        {
-            return RaycastAll(new Ray(origin, direction), Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
-        {
-            return RaycastAll(new Ray(origin, direction), distance, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
-        {
-            return RaycastAll(new Ray(origin, direction), distance, layerMask);
-        }
-
         // ---- collisions are not simulated: the pairs are only kept ----
 
         public static void IgnoreCollision(Collider collider1, Collider collider2)
@@ -483,11 +326,6 @@ namespace UnityEngine
             {
                 ignored.Add(new KeyValuePair<Collider, Collider>(collider1, collider2));
             }
-        }
-
-        internal static bool IsIgnored(Collider collider1, Collider collider2)
-        {
-            return ignored.Exists(p => (p.Key == collider1 && p.Value == collider2) || (p.Key == collider2 && p.Value == collider1));
         }
 
         // ---- the engine's side ----

@@ -34,7 +34,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float time;
-            public float rate;
         }
 
         // ---- the caller's side ----
@@ -378,9 +377,9 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, rate = rate });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time });
         }
 
         internal static void CancelInvokes(MonoBehaviour owner, string method)
@@ -406,14 +405,7 @@ namespace UnityEngine
                     invokes.Remove(e);
                     continue;
                 }
-                if (e.rate > 0f)
-                {
-                    e.time += e.rate;
-                }
-                else
-                {
-                    invokes.Remove(e);
-                }
+                invokes.Remove(e);
                 if (!Messages.Call(e.owner, e.method, null, true))
                 {
                     Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");

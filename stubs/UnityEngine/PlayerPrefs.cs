@@ -97,17 +97,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            Values().Clear();
-            Write();
-        }
-
-        public static void Save()
-        {
-            Write();
-        }
-
         /// <summary>The value stored under the key with this type, or null (a value of another type reads as missing, as in Unity).</summary>
         private static string Get(string key, char type)
         {

@@ -8,8 +8,6 @@ namespace UnityEngine
     [Serializable]
     public struct Quaternion
     {
-        public const float kEpsilon = 1E-06f;
-
         public float x;
         public float y;
         public float z;
@@ -122,32 +120,6 @@ namespace UnityEngine
             return Normalize(q);
         }
 
-        /// <summary>Spherical interpolation along the shorter arc; t is clamped to [0, 1].</summary>
-        public static Quaternion Slerp(Quaternion from, Quaternion to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            double dot = Dot(from, to);
-            float sign = 1f;
-            if (dot < 0.0)
-            {
-                dot = -dot;
-                sign = -1f;
-            }
-            if (dot > 0.9995)
-            {
-                return Lerp(from, to, t);
-            }
-            double theta = Math.Acos(dot);
-            double sinTheta = Math.Sin(theta);
-            float a = (float)(Math.Sin((1.0 - t) * theta) / sinTheta);
-            float b = (float)(Math.Sin(t * theta) / sinTheta) * sign;
-            return Normalize(new Quaternion(
-                from.x * a + to.x * b,
-                from.y * a + to.y * b,
-                from.z * a + to.z * b,
-                from.w * a + to.w * b));
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
             float n = Dot(rotation, rotation);
@@ -188,17 +160,6 @@ namespace UnityEngine
                 (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
                 (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
                 (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
-        }
-
-        /// <summary>True when the two rotations are (nearly) the same, as in Unity.</summary>
-        public static bool operator ==(Quaternion lhs, Quaternion rhs)
-        {
-            return Dot(lhs, rhs) > 0.999999f;
-        }
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs)
-        {
-            return !(lhs == rhs);
         }
 
         public override bool Equals(object other)

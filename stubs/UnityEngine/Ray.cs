@@ -30,12 +30,6 @@ namespace UnityEngine
             set { m_Direction = value.normalized; }
         }
 
-        /// <summary>The point distance units along the ray.</summary>
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
-        }
-
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);

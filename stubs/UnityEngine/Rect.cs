@@ -33,11 +33,6 @@ namespace UnityEngine
             height = source.height;
         }
 
-        public static Rect MinMaxRect(float left, float top, float right, float bottom)
-        {
-            return new Rect(left, top, right - left, bottom - top);
-        }
-
         /// <summary>Setting it moves the left edge and keeps the right edge where it was.</summary>
         [XmlIgnore]
         public float xMin

@@ -13,9 +13,6 @@ namespace UnityEngine
         private Material[] shared_materials = { Material.CreateDefault() };
         private Material[] own_materials = new Material[0];
 
-        public bool castShadows = true;
-        public bool receiveShadows = true;
-
         /// <summary>Unity 3: a renderer is a Component with an enabled switch of its own.</summary>
         public bool enabled
         {
@@ -155,17 +152,11 @@ namespace UnityEngine
     public sealed class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public float startWidth = 1f;
-        public float endWidth = 1f;
-        public bool autodestruct;
     }
 
     public sealed class LineRenderer : Renderer
     {
         private Vector3[] positions = new Vector3[0];
-
-        internal float start_width = 1f;
-        internal float end_width = 1f;
 
         public void SetVertexCount(int count)
         {
@@ -184,8 +175,6 @@ namespace UnityEngine
 
         public void SetWidth(float start, float end)
         {
-            start_width = start;
-            end_width = end;
         }
 
         internal override void AfterClone(Object original)

@@ -53,7 +53,6 @@ namespace UnityEngine
         internal static readonly Color blank = new Color(1f, 1f, 1f, 1f);
 
         private Color[] pixels;
-        private TextureFormat texture_format;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
         {
@@ -63,7 +62,6 @@ namespace UnityEngine
         {
             texture_width = Math.Max(1, width);
             texture_height = Math.Max(1, height);
-            texture_format = format;
         }
 
         /// <summary>A texture read from an art file: real pixels for a PNG, else blank at the size in its header.</summary>
@@ -81,11 +79,6 @@ namespace UnityEngine
                 }
             }
             return texture;
-        }
-
-        public TextureFormat format
-        {
-            get { return texture_format; }
         }
 
         public Color GetPixel(int x, int y)
@@ -135,10 +128,6 @@ namespace UnityEngine
         }
 
         public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps)
         {
         }
 
@@ -294,12 +283,6 @@ namespace UnityEngine
             {
                 pixels = GetPixels();
             }
-        }
-
-        /// <summary>The pixels to write out (null while the texture is blank).</summary>
-        internal Color[] RawPixels
-        {
-            get { return pixels; }
         }
 
         internal override void AfterClone(Object original)

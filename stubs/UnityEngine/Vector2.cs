@@ -7,8 +7,6 @@ namespace UnityEngine
     [Serializable]
     public struct Vector2
     {
-        public const float kEpsilon = 1E-05f;
-
         public float x;
         public float y;
 
@@ -18,54 +16,9 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0:
-                        return x;
-                    case 1:
-                        return y;
-                    default:
-                        throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0:
-                        x = value;
-                        break;
-                    case 1:
-                        y = value;
-                        break;
-                    default:
-                        throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
-        }
-
         public static Vector2 zero
         {
             get { return new Vector2(0f, 0f); }
-        }
-
-        public static Vector2 one
-        {
-            get { return new Vector2(1f, 1f); }
-        }
-
-        public static Vector2 up
-        {
-            get { return new Vector2(0f, 1f); }
-        }
-
-        public static Vector2 right
-        {
-            get { return new Vector2(1f, 0f); }
         }
 
         public float magnitude
@@ -76,63 +29,6 @@ namespace UnityEngine
         public float sqrMagnitude
         {
             get { return x * x + y * y; }
-        }
-
-        public Vector2 normalized
-        {
-            get
-            {
-                Vector2 v = this;
-                v.Normalize();
-                return v;
-            }
-        }
-
-        public void Set(float newX, float newY)
-        {
-            x = newX;
-            y = newY;
-        }
-
-        public void Normalize()
-        {
-            float mag = magnitude;
-            if (mag > kEpsilon)
-            {
-                this = this / mag;
-            }
-            else
-            {
-                this = zero;
-            }
-        }
-
-        public void Scale(Vector2 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-        }
-
-        public static Vector2 Scale(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x * b.x, a.y * b.y);
-        }
-
-        /// <summary>Interpolates from a to b; t is clamped to [0, 1].</summary>
-        public static Vector2 Lerp(Vector2 from, Vector2 to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector2(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t);
-        }
-
-        public static float Dot(Vector2 lhs, Vector2 rhs)
-        {
-            return lhs.x * rhs.x + lhs.y * rhs.y;
-        }
-
-        public static float Angle(Vector2 from, Vector2 to)
-        {
-            return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         public static float Distance(Vector2 a, Vector2 b)
@@ -150,11 +46,6 @@ namespace UnityEngine
             return new Vector2(a.x - b.x, a.y - b.y);
         }
 
-        public static Vector2 operator -(Vector2 a)
-        {
-            return new Vector2(-a.x, -a.y);
-        }
-
         public static Vector2 operator *(Vector2 a, float d)
         {
             return new Vector2(a.x * d, a.y * d);
@@ -163,11 +54,6 @@ namespace UnityEngine
         public static Vector2 operator *(float d, Vector2 a)
         {
             return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator /(Vector2 a, float d)
-        {
-            return new Vector2(a.x / d, a.y / d);
         }
 
         /// <summary>Approximate, as in Unity: true when the vectors are closer than about 1e-5.</summary>

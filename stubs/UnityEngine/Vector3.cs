@@ -77,11 +77,6 @@ namespace UnityEngine
             get { return new Vector3(0f, 0f, 1f); }
         }
 
-        public static Vector3 back
-        {
-            get { return new Vector3(0f, 0f, -1f); }
-        }
-
         public static Vector3 up
         {
             get { return new Vector3(0f, 1f, 0f); }
@@ -117,13 +112,6 @@ namespace UnityEngine
             get { return Normalize(this); }
         }
 
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-        }
-
         /// <summary>Makes this vector unit length; a vector shorter than 1e-5 becomes zero.</summary>
         public void Normalize()
         {
@@ -138,13 +126,6 @@ namespace UnityEngine
                 return value / mag;
             }
             return zero;
-        }
-
-        public void Scale(Vector3 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-            z *= scale.z;
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b)

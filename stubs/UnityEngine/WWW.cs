@@ -3,7 +3,6 @@
 // stand-in has no network, so any other address finishes at once with an error.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -11,7 +10,6 @@ namespace UnityEngine
     {
         private readonly string address;
         private readonly byte[] data;
-        private readonly string failure;
 
         public WWW(string url)
         {
@@ -29,67 +27,13 @@ namespace UnityEngine
                 }
                 catch (Exception)
                 {
-                    failure = "Couldn't open file " + path;
                 }
             }
-            else
-            {
-                failure = "no network in the stand-in";
-            }
-        }
-
-        public string url
-        {
-            get { return address; }
         }
 
         public bool isDone
         {
             get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
-
-        /// <summary>Null when the download worked, else what went wrong.</summary>
-        public string error
-        {
-            get { return failure; }
-        }
-
-        public byte[] bytes
-        {
-            get { return data == null ? new byte[0] : (byte[])data.Clone(); }
-        }
-
-        public string text
-        {
-            get
-            {
-                if (data == null)
-                {
-                    return "";
-                }
-                using (StreamReader reader = new StreamReader(new MemoryStream(data), Encoding.UTF8, true))
-                {
-                    return reader.ReadToEnd();
-                }
-            }
-        }
-
-        /// <summary>The image in the data (real pixels for a PNG), or a blank 8x8 texture.</summary>
-        public Texture2D texture
-        {
-            get
-            {
-                if (data == null)
-                {
-                    return new Texture2D(8, 8);
-                }
-                return Texture2D.FromFile(FileName(), data);
-            }
         }
 
         /// <summary>A silent clip as long as the sound in the data; null when the download failed.</summary>
