@@ -1,7 +1,7 @@
 // Stand-in for Unity's Camera (UnityEngine), written for this game's build; not Unity's code.
 // Nothing is drawn, but the projection is real: the camera looks along its transform's forward,
 // perspective through fieldOfView and aspect or orthographic through orthographicSize, onto its
-// pixel rectangle of the screen (kept as a fraction of the screen, as Unity keeps `rect`).
+// pixel rectangle of the screen (kept as a fraction of the screen, as Unity keeps its rect).
 using System.Collections.Generic;
 
 namespace UnityEngine

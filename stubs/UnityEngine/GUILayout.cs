@@ -7,9 +7,9 @@
 // - Width: GUILayout.Width, else the style's fixedWidth, else in a vertical group the width left in
 //   the group (when known and the style stretches), else the content's measured width
 //   (GUIStyle.CalcSize). Height: GUILayout.Height, else fixedHeight, else the height left when the
-//   style or ExpandHeight stretches it, else the measured height (GUIStyle.CalcHeight; one line of
+//   style stretches it, else the measured height (GUIStyle.CalcHeight; one line of
 //   a default-skin control is 20 pixels). Min/Max options clamp the result.
-// - FlexibleSpace takes no room; Space(pixels) advances by the pixels.
+// - FlexibleSpace takes no room.
 // - A horizontal or vertical group takes the room of its content (plus padding) unless sized by
 //   options; in a vertical parent of known width it spans the width left.
 using System.Collections.Generic;

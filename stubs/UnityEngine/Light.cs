@@ -1,5 +1,5 @@
 // Stand-in for Unity's Light (UnityEngine), written for this game's build; not Unity's code.
-// A light keeps its colour, intensity and range; nothing is lit.
+// A light keeps its colour and intensity; nothing is lit.
 namespace UnityEngine
 {
     public sealed class Light : Behaviour

@@ -1,6 +1,6 @@
 // Stand-in for Unity's WWW (UnityEngine), written for this game's build; not Unity's code.
-// A file:// address is read at once from disk (text, bytes, a texture, a silent clip); the
-// stand-in has no network, so any other address finishes at once with an error.
+// A file:// address is read at once from disk and gives a silent clip as long as its sound; the
+// stand-in has no network, so any other address finishes at once with no clip.
 using System;
 using System.IO;
 
