@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -17,17 +15,7 @@ public static class SceneParts
     /// </summary>
     public static void Common(string scene_name)
     {
-        // A new process would start with these statics at their defaults.
-        InsertHighScore.already_launched = false;
-        Application.quit_requested = false;
-        MegaGUI.current_player = null;
-        MegaGUI.ClearEnteredFlags();
-        MegaGUI.new_game = true;
-        MegaGUI.mapmenu_mode_on = false;
-        typeof(MegaGUI).GetField("player_list", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ArrayList());
         showFPS.need_test = false;
-        SceneManager.survey = false;
-        GamePausedWindow.I = null;
         Application.loadedLevelName = scene_name;
 
         LoaderScene.Build(false);

@@ -9,7 +9,6 @@ public class SoundTests : GameTest, IDisposable
 {
     public SoundTests()
     {
-        typeof(SoundControl).GetField("is_load", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         AudioListener.volume = 1f;
         AudioListener.pause = false;
         GameObject sound = new GameObject("pf_sound");
