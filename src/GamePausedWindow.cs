@@ -879,6 +879,7 @@ public class GamePausedWindow : MonoBehaviour
         if (yesno_mode && func_cancel != null)
         {
             func_cancel();
+            AreYouSureReset();
             return;
         }
         if (game_paused_window_enabled)

@@ -564,6 +564,7 @@ public partial class Level : BaseObj {
                 bool recalc_pathfinding_del = (block.hidden_bonus_type != 0);
                 int hidden_bonus_type2 = block.hidden_bonus_type;
                 blocks_array.Remove(blocks_array[i]);
+                block.enabled = false;
                 Destroy(block.gameObject);
                 DeleteNewborn(block_point);
                 pathfinding_map_for_hero[block_point.column, block_point.row] = 0;

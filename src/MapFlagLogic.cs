@@ -428,7 +428,7 @@ public class MapFlagLogic : MonoBehaviour
 		
 		renderer.material.mainTexture = tx_current;
 		H.renderer.material.mainTexture = tx_current_hover;
-		P.renderer.material.mainTexture = tx_current_hover;
+		P.renderer.material.mainTexture = tx_current_pressed;
 	}
 	
 	

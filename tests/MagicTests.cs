@@ -37,6 +37,8 @@ public class MagicTests : LevelTest
         // Three blocks of type 1 feed the first button, the clone.
         Move(4, 5, 7, 6);
         Assert.True(RunUntil(() => Button("game clone").ManaCount == 3, 5f));
+        PlayerLoop.Run(5f);
+        Assert.Equal(3, Button("game clone").ManaCount); // once, though the block is destroyed a frame later
         Assert.Equal(0, Button("game bomb").ManaCount);
         AssertNoExceptions();
     }

@@ -171,6 +171,8 @@ public class MenuScene
         logic.wait_pack_to_appear_if_is_side_level = wait_pack;
         logic.wait_level_to_appear_if_is_side_level = wait_level;
         logic.tx_red = Named("red");
+        logic.tx_red_hover = Named("red hover");
+        logic.tx_red_pressed = Named("red pressed");
         logic.tx_green = Named("green");
         logic.tx_star = Named("star");
         logic.tx_disabled = Named("disabled");

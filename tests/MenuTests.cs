@@ -102,6 +102,9 @@ public class MenuTests : GameTest
         Play(menu);
         Assert.Equal("star", FlagTexture(menu, "flag_1_1"));
         Assert.Equal("red", FlagTexture(menu, "flag_2_3"));
+        Transform red = menu.FlagButton("flag_2_3").transform.parent;
+        Assert.Equal("red hover", red.Find("H").renderer.material.mainTexture.name);
+        Assert.Equal("red pressed", red.Find("P").renderer.material.mainTexture.name);
         SceneParts.ClickObject(menu.FlagButton(flag));
         Assert.True(RunUntil(() => Loaded(scene), 2f));
         Assert.True(SceneParts.NoExceptions());

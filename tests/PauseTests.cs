@@ -62,6 +62,12 @@ public class PauseTests : GameTest
         Assert.False(Shown(target));
 
         Escape();
+        // Restart level, then Escape answers No, and the next Escape pauses again.
+        Click(target, 309f, 194f);
+        PlayerLoop.TapKey(KeyCode.Escape);
+        PlayerLoop.Run(1f);
+        Assert.False(global::Level.paused);
+        Escape();
         // Restart level, then Yes.
         Click(target, 309f, 194f);
         Assert.True(Shown(target_2));
