@@ -24,8 +24,15 @@ public class CardTests : GameTest
     /// <summary>The memory scene: three bulbs, the magic line, the card selection and the generator.</summary>
     private List<BulbWithMagic> BuildScene(Difficulty difficulty, int minigame_number)
     {
-        CardSelection.minigameNumber = minigame_number;
-        MinigameStage.Build("_Match2", -300f, -300f, 1000f);
+        if (minigame_number == 1)
+        {
+            MinigameScene.Route("_Match2", 3, 9);
+        }
+        else
+        {
+            MinigameScene.Route("_Match2", 6, 8);
+        }
+        MinigameStage.Build("_Match2", MinigameType.Match2, -300f, -300f, 1000f);
         List<BulbWithMagic> bulbs = new List<BulbWithMagic>();
         for (int i = 0; i < 3; i++)
         {
@@ -64,8 +71,8 @@ public class CardTests : GameTest
     /// <summary>Clicks a card where the player sees it (screen pixel over its world x, z).</summary>
     private static void ClickCard(GameObject card)
     {
-        Vector3 p = card.transform.position;
-        PlayerLoop.Click(p.x + 300f, p.z + 300f);
+        Vector3 p = MinigameStage.Pixel(card.transform.position.x, card.transform.position.z);
+        PlayerLoop.Click(p.x, p.y);
     }
 
     private static Dictionary<string, List<GameObject>> Pairs()
@@ -125,6 +132,7 @@ public class CardTests : GameTest
         Assert.Empty(GameObject.FindGameObjectsWithTag("Cards"));
         Assert.True(PuzzlePicture.mapVisible);
         Assert.True(MinigameStage.Passed(13));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(5));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -152,7 +160,7 @@ public class CardTests : GameTest
         Assert.True(RunUntil(() => Game.paused, 200f));
         Assert.False(CardSelection.canSelect);
         PlayerLoop.Run(2.1f);
-        Assert.True(MinigameStage.LoseDialogueStarted());
+        Assert.Equal(7, DialogueScript.I.CheckStartedDialogue()); // the lose dialogue
         Assert.False(PuzzlePicture.mapVisible);
     }
 }

@@ -200,4 +200,24 @@ public class DialogueTests : GameTest
         Assert.True(RunUntil(() => ds.CheckStartedDialogue() == 0, 4f));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
+
+    /// <summary>Each minigame the menu routes to finds its tutorial, win and (where set) lose dialogue in the game text.</summary>
+    [Fact]
+    public void EveryRoutedMinigameHasItsTutorialWinAndLoseDialogues()
+    {
+        for (int pack = 1; pack <= 6; pack++)
+        {
+            for (int level = 0; level < 10; level++)
+            {
+                GenericMinigameLogic.lose_D = 0;
+                if (MegaGUI.GetNextLevelSceneName(pack, level) == "_Game_scene")
+                {
+                    continue;
+                }
+                Assert.True(ds.StartDialogue(GenericMinigameLogic.tutorial_P, GenericMinigameLogic.tutorial_L, GenericMinigameLogic.tutorial_D), "tutorial after " + pack + "-" + level);
+                Assert.True(ds.StartDialogue(GenericMinigameLogic.win_P, GenericMinigameLogic.win_L, GenericMinigameLogic.win_D), "win after " + pack + "-" + level);
+                Assert.True(GenericMinigameLogic.lose_D == 0 || ds.StartDialogue(GenericMinigameLogic.lose_P, GenericMinigameLogic.lose_L, GenericMinigameLogic.lose_D), "lose after " + pack + "-" + level);
+            }
+        }
+    }
 }

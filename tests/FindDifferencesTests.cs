@@ -16,9 +16,7 @@ public class FindDifferencesTests : GameTest
     /// </summary>
     private void Build()
     {
-        Assert.Equal("_FindDiff", MegaGUI.GetNextLevelSceneName(6, 4));
-        GameSettings.pack_to_launch = 6;
-        GameSettings.level_to_launch = 4;
+        MinigameScene.Route("_FindDiff", 6, 4);
         MinigameScene.Build("_FindDiff", MinigameType.FindDifferences);
         // The camera sees the two 1024x768 photos side by side.
         MinigameScene.camera.orthographicSize = 768f;
@@ -88,7 +86,6 @@ public class FindDifferencesTests : GameTest
     [Fact]
     public void AFindMarksItOnBothPhotosAndAllTenWinTheMapAndTheWinDialogue()
     {
-        PlayerLoop.AddResource("_levels/pack6-level5", new GameObject("pack6-level5"));
         Build();
         Assert.Equal(10, Differences(left).Count);
         Assert.Equal(10, Differences(right).Count);
@@ -113,13 +110,8 @@ public class FindDifferencesTests : GameTest
             MinigameScene.ClickOn(d);
         }
         Assert.True(RunUntil(() => PuzzlePicture.mapVisible, 4f));
-        Assert.True(RunUntil(() => DialogueScript.I.CheckStartedDialogue() == 7, 10f));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(7));
         Assert.Equal("000100000000000", PlayerPrefs.GetString("MinigamesPassed@Tester"));
-        PlayerLoop.TapKey(KeyCode.Space);
-        PlayerLoop.Run(0.2f);
-        PlayerLoop.TapKey(KeyCode.Space);
-        Assert.True(RunUntil(() => PlayerLoop.log.Contains("try load _Splash"), 5f));
-        Assert.True(MinigameScene.Loads("_Splash"));
         Assert.Equal(5000, InsertHighScore.GetCurrentPlayerScore());
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }

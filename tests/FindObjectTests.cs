@@ -39,11 +39,7 @@ public class FindObjectTests : GameTest
     [Fact]
     public void HintShowsAFrogFindingAllWinsAndTheWinDialogueSavesAndRoutesOn()
     {
-        // The menu routes to the frogs after pack 4 level 4.
-        Assert.Equal("_FindObject", MegaGUI.GetNextLevelSceneName(4, 4));
-        GameSettings.pack_to_launch = 4;
-        GameSettings.level_to_launch = 4;
-        PlayerLoop.AddResource("_levels/pack4-level5", new GameObject("pack4-level5"));
+        MinigameScene.Route("_FindObject", 4, 4); // the frogs
         Build(2);
         PlayerLoop.Run(1.5f);
         Assert.Equal(4, find.totalCount);
@@ -60,13 +56,8 @@ public class FindObjectTests : GameTest
         }
         Assert.Equal(0, find.totalCount);
         Assert.True(Game.paused);
-        Assert.True(RunUntil(() => DialogueScript.I.CheckStartedDialogue() == 5, 10f));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(5));
         Assert.Equal("000000100000000", PlayerPrefs.GetString("MinigamesPassed@Tester"));
-        PlayerLoop.TapKey(KeyCode.Space);
-        PlayerLoop.Run(0.2f);
-        PlayerLoop.TapKey(KeyCode.Space);
-        Assert.True(RunUntil(() => PlayerLoop.log.Contains("try load _Splash"), 5f));
-        Assert.True(MinigameScene.Loads("_Splash"));
         Assert.Equal(5000, InsertHighScore.GetCurrentPlayerScore());
         int pack, level;
         InsertHighScore.LoadLastPackAndLevel(out pack, out level);

@@ -30,7 +30,8 @@ public class FrogTests : GameTest
 
     private void BuildScene(int frogs, int to_victory, int killed_to_lose, int clicks, float magic)
     {
-        Camera cam = MinigameStage.Build("_Frog", -312f, -384f, 1000f, typeof(CameraPipe));
+        MinigameScene.Route("_Frog", 1, 5);
+        Camera cam = MinigameStage.Build("_Frog", MinigameType.Frogs, -312f, -384f, 1000f, typeof(CameraPipe));
         GameObject model = MinigameStage.Prefab("frog", "frog");
         GameObject body = MinigameStage.Child(model, "body", typeof(Animation));
         Animation anim = (Animation)body.GetComponent(typeof(Animation));
@@ -93,7 +94,8 @@ public class FrogTests : GameTest
             GameObject frog = GameObject.FindWithTag("frog");
             if (frog != null)
             {
-                PlayerLoop.Click(frog.transform.position.x + dx + 312f, frog.transform.position.z + 384f);
+                Vector3 p = MinigameStage.Pixel(frog.transform.position.x + dx, frog.transform.position.z);
+                PlayerLoop.Click(p.x, p.y);
             }
             RunUntil(done, 1.5f);
         }
@@ -116,6 +118,7 @@ public class FrogTests : GameTest
         Assert.True(RunUntil(() => frog == null, 2f)); // gone into the hole
         Assert.True(PuzzlePicture.mapVisible);
         Assert.True(MinigameStage.Passed(7));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(3));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -127,7 +130,7 @@ public class FrogTests : GameTest
         Assert.True(ScareUntil(-60f, () => frog == null));
         Assert.Equal(0, pipe.Score);
         PlayerLoop.Run(2.1f);
-        Assert.True(MinigameStage.LoseDialogueStarted());
+        Assert.Equal(4, DialogueScript.I.CheckStartedDialogue()); // the lose dialogue
         Assert.False(PuzzlePicture.mapVisible);
     }
 
@@ -137,11 +140,12 @@ public class FrogTests : GameTest
     {
         BuildScene(1, 1, 1, 4, 49.9f); // 50 with the first refill tick of 0.1
         Assert.Equal(50f, line.CountMagic, 3);
-        PlayerLoop.Click(-250f + 312f, 384f); // on the ground, far from the frog
+        Vector3 ground = MinigameStage.Pixel(-250f, 0f); // on the ground, far from the frog
+        PlayerLoop.Click(ground.x, ground.y);
         PlayerLoop.Run(0.2f);
         Assert.Equal(25f, line.CountMagic, 3);
         Assert.Equal(IdCursor.magicOff, pipe.Cursor);
-        PlayerLoop.Click(-250f + 312f, 384f);
+        PlayerLoop.Click(ground.x, ground.y);
         PlayerLoop.Run(0.2f);
         Assert.Equal(25f, line.CountMagic, 3);
     }

@@ -63,7 +63,7 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>Runs frames until the condition holds or the seconds of game time have passed.</summary>
-    protected static bool RunUntil(Func<bool> condition, float seconds)
+    public static bool RunUntil(Func<bool> condition, float seconds)
     {
         float end = Time.time + seconds;
         while (!condition())

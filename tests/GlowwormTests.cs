@@ -19,7 +19,8 @@ public class GlowwormTests : GameTest
 
     private void BuildScene(int blue, int red, int total_blue, int total_red)
     {
-        Camera cam = MinigameStage.Build("_Glowworm", -512f, -384f, 1000f, typeof(MainGlowworm));
+        MinigameScene.Route("_Glowworm", 2, 1);
+        Camera cam = MinigameStage.Build("_Glowworm", MinigameType.GlowWorms, -512f, -384f, 1000f, typeof(MainGlowworm));
         GameObject ground = MinigameStage.Obj("ground", null, new Vector3(0, -5, 0), typeof(BoxCollider));
         ((BoxCollider)ground.collider).size = new Vector3(1200, 10, 900);
         ground.active = true;
@@ -69,15 +70,18 @@ public class GlowwormTests : GameTest
     /// <summary>The player draws a stroke through the world points (x, z), a point a frame, and lets go.</summary>
     private static void Stroke(List<Vector2> points)
     {
-        PlayerLoop.MoveMouse(points[0].x + 512f, points[0].y + 384f);
+        Vector3 first = MinigameStage.Pixel(points[0].x, points[0].y);
+        PlayerLoop.MoveMouse(first.x, first.y);
         PlayerLoop.Frame();
-        PlayerLoop.MouseDown(points[0].x + 512f, points[0].y + 384f, 0);
+        PlayerLoop.MouseDown(first.x, first.y, 0);
+        Vector3 last = first;
         foreach (Vector2 p in points)
         {
-            PlayerLoop.MoveMouse(p.x + 512f, p.y + 384f);
+            last = MinigameStage.Pixel(p.x, p.y);
+            PlayerLoop.MoveMouse(last.x, last.y);
             PlayerLoop.Frame();
         }
-        PlayerLoop.MouseUp(points[points.Count - 1].x + 512f, points[points.Count - 1].y + 384f, 0);
+        PlayerLoop.MouseUp(last.x, last.y, 0);
         PlayerLoop.Frame();
     }
 
@@ -124,6 +128,7 @@ public class GlowwormTests : GameTest
         Assert.InRange(Vector3.Distance(red.transform.position, new Vector3(400, 0, -300)), 0f, 20f);
         Assert.True(PuzzlePicture.mapVisible);
         Assert.True(MinigameStage.Passed(9));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(4));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -162,7 +167,8 @@ public class GlowwormTests : GameTest
 
         GlowwormAI blue = Glowworms("blue_glow")[0];
         Vector3 at = blue.transform.position;
-        PlayerLoop.MoveMouse(at.x + 512f, at.z + 384f);
+        Vector3 pointer = MinigameStage.Pixel(at.x, at.z);
+        PlayerLoop.MoveMouse(pointer.x, pointer.y);
         PlayerLoop.Run(0.3f);
         Assert.True(Vector3.Distance(at, blue.transform.position) > 100f); // far faster than its flight
     }

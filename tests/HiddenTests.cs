@@ -49,20 +49,10 @@ public class HiddenTests : GameTest
         game.active = true;
     }
 
-    /// <summary>The menu routes to hidden-object minigame 3 after pack 3 level 4.</summary>
-    private static void RouteHidden3()
-    {
-        Assert.Equal("_Hidden", MegaGUI.GetNextLevelSceneName(3, 4));
-        GameSettings.pack_to_launch = 3;
-        GameSettings.level_to_launch = 4;
-        // Only asked whether it exists; the level data is shipped with the match-3 level.
-        PlayerLoop.AddResource("_levels/pack3-level5", new GameObject("pack3-level5"));
-    }
-
     [Fact]
     public void HintShowsAnItemFindingAllWinsAndTheWinDialogueSavesAndRoutesOn()
     {
-        RouteHidden3();
+        MinigameScene.Route("_Hidden", 3, 4); // hidden-object minigame 3
         Build(3, 3);
         PlayerLoop.Frame();
         HiddenObject[] items = (HiddenObject[])Object.FindObjectsOfType(typeof(HiddenObject));
@@ -81,14 +71,8 @@ public class HiddenTests : GameTest
         }
         Assert.All(hidden.toFindList.Values, left => Assert.Equal(0, left));
         Assert.True(RunUntil(() => PuzzlePicture.mapVisible, 6f));
-        Assert.True(RunUntil(() => DialogueScript.I.CheckStartedDialogue() == 5, 10f));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(5));
         Assert.Equal("001000000000000", PlayerPrefs.GetString("MinigamesPassed@Tester"));
-
-        PlayerLoop.TapKey(KeyCode.Space);
-        PlayerLoop.Run(0.2f);
-        PlayerLoop.TapKey(KeyCode.Space);
-        Assert.True(RunUntil(() => PlayerLoop.log.Contains("try load _Splash"), 5f));
-        Assert.True(MinigameScene.Loads("_Splash"));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
         Assert.Equal(5000, InsertHighScore.GetCurrentPlayerScore());
         int pack, level;
@@ -102,7 +86,7 @@ public class HiddenTests : GameTest
     [Fact]
     public void TheHintButtonRestsForItsWaitTimeAfterAHint()
     {
-        RouteHidden3();
+        MinigameScene.Route("_Hidden", 3, 4);
         Build(3, 3);
         PlayerLoop.Run(0.5f);
         MinigameScene.ClickOn(help);
@@ -119,7 +103,7 @@ public class HiddenTests : GameTest
     [Fact]
     public void PreviewsBeyondSixWaitAndTakeTheSlotOfAFoundItem()
     {
-        RouteHidden3();
+        MinigameScene.Route("_Hidden", 3, 4);
         Build(3, 8);
         PlayerLoop.Frame();
         Preview waiting = null;
@@ -148,7 +132,7 @@ public class HiddenTests : GameTest
     [InlineData(MinigameDifficultyMode.Second, false)]
     public void TheTutorialFairyComesOnlyWhileItsModeIsNotMarkedShown(MinigameDifficultyMode mode, bool tutorial)
     {
-        RouteHidden3();
+        MinigameScene.Route("_Hidden", 3, 4);
         GenericMinigameLogic.difficulty_mode = mode;
         Build(3, 3);
         PlayerLoop.Run(2f);
@@ -168,7 +152,7 @@ public class HiddenTests : GameTest
     [InlineData(419.5f, "_Hidden", -1)]
     public void WhenTheMagicRunsOutTheLoseDialogueSkipsToTheMapOrRestarts(float x, string load, int last_level)
     {
-        RouteHidden3();
+        MinigameScene.Route("_Hidden", 3, 4);
         Build(3, 3);
         Assert.True(RunUntil(() => DialogueScript.I.CheckStartedDialogue() == 7, 40f));
         Assert.True(Game.paused);

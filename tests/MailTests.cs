@@ -48,8 +48,8 @@ public class MailTests : GameTest
 
     private void BuildScene(int minigame_number)
     {
-        MailManager.minigameNumber = minigame_number;
-        MinigameStage.Build("_Mail", 0f, 0f, 3000f); // above pieces lifted while dragged
+        MinigameScene.Route("_Mail", minigame_number == 1 ? 2 : 5, 4);
+        MinigameStage.Build("_Mail", MinigameType.Mail, 0f, 0f, 3000f); // above pieces lifted while dragged
         GameObject cursor = MinigameStage.Obj("_customCursor", null, Vector3.zero, typeof(MouseCursor));
         ((MonoBehaviour)cursor.GetComponent(typeof(MouseCursor))).enabled = false;
         cursor.active = true;
@@ -109,17 +109,18 @@ public class MailTests : GameTest
     /// <summary>The player takes the piece by its handle, drags it to (x, z) in a few steps and lets go.</summary>
     private static void Drag(GameObject piece, float x, float z)
     {
-        Vector3 from = piece.transform.position;
-        PlayerLoop.MoveMouse(from.x, from.z);
+        Vector3 from = MinigameStage.Pixel(piece.transform.position.x, piece.transform.position.z);
+        Vector3 to = MinigameStage.Pixel(x, z);
+        PlayerLoop.MoveMouse(from.x, from.y);
         PlayerLoop.Frame();
-        PlayerLoop.MouseDown(from.x, from.z, 0);
+        PlayerLoop.MouseDown(from.x, from.y, 0);
         PlayerLoop.Frame();
         for (int i = 1; i <= 10; i++)
         {
-            PlayerLoop.MoveMouse(from.x + (x - from.x) * i / 10, from.z + (z - from.z) * i / 10);
+            PlayerLoop.MoveMouse(from.x + (to.x - from.x) * i / 10, from.y + (to.y - from.y) * i / 10);
             PlayerLoop.Frame();
         }
-        PlayerLoop.MouseUp(x, z, 0);
+        PlayerLoop.MouseUp(to.x, to.y, 0);
         PlayerLoop.Run(1f);
     }
 
@@ -183,6 +184,7 @@ public class MailTests : GameTest
         }
         Assert.True(PuzzlePicture.mapVisible);
         Assert.True(MinigameStage.Passed(11));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(5));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -194,7 +196,8 @@ public class MailTests : GameTest
         LetterLogic letter = (LetterLogic)envelopes[0].GetComponent(typeof(LetterLogic));
         Drag(stamps[0], 100, 500); // lying on the letter, away from its slot
         Assert.False(Landed(stamps[0]));
-        PlayerLoop.Click(160, 460);
+        Vector3 on_letter = MinigameStage.Pixel(160, 460);
+        PlayerLoop.Click(on_letter.x, on_letter.y);
         PlayerLoop.Run(1.5f);
         Assert.False(letter.face_up);
         Assert.Same(envelopes[0].transform, stamps[0].transform.parent);

@@ -96,6 +96,37 @@ public static class MinigameScene
         map.active = true;
     }
 
+    /// <summary>
+    /// The menu's routing to the minigame that follows the level: its settings as the menu sets
+    /// them, the level to launch, and the next level's data (only asked whether it exists).
+    /// </summary>
+    public static void Route(string scene, int pack, int level)
+    {
+        Xunit.Assert.Equal(scene, MegaGUI.GetNextLevelSceneName(pack, level));
+        GameSettings.pack_to_launch = pack;
+        GameSettings.level_to_launch = level;
+        string next = "pack" + pack + "-level" + (level + 1);
+        PlayerLoop.AddResource("_levels/" + next, new GameObject(next));
+    }
+
+    /// <summary>
+    /// The win dialogue opens, the player reads it through with Space, and its closing takes the
+    /// game on to the splash.
+    /// </summary>
+    public static bool WinDialogueLoadsTheSplash(int dialogue)
+    {
+        if (!GameTest.RunUntil(() => DialogueScript.I.CheckStartedDialogue() == dialogue, 10f))
+        {
+            return false;
+        }
+        for (int i = 0; i < 16 && DialogueScript.I.CheckStartedDialogue() != 0; i++)
+        {
+            PlayerLoop.TapKey(KeyCode.Space);
+            PlayerLoop.Run(0.2f);
+        }
+        return GameTest.RunUntil(() => PlayerLoop.log.Contains("try load _Splash"), 5f) && Loads("_Splash");
+    }
+
     /// <summary>An inactive scene object, to be filled and then activated.</summary>
     public static GameObject Begin(string name)
     {

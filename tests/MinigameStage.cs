@@ -1,12 +1,9 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Builds the parts a minigame scene holds around its own game: the top-down main camera, the
-/// Music object with SoundControl, and the minimum of the shared minigame flow that a win or a
-/// loss calls into (PuzzlePicture, and GenericMinigameLogic / DialogueScript awake only, so
-/// their singletons are set as in the scene; their own Start belongs to other jobs).
+/// Builds the objects of a minigame seen from above (sokoban, memory cards, mail, frogs,
+/// glowworms) in the minigame scene of MinigameScene, whose shared flow a win or a loss calls into.
 /// </summary>
 public static class MinigameStage
 {
@@ -58,49 +55,35 @@ public static class MinigameStage
     }
 
     /// <summary>
-    /// The scene as loaded by SceneManager under its prefab name, with an orthographic camera looking
-    /// down from the height so that screen pixel (x, y) lies over world (x0 + x, z0 + y).
+    /// The minigame scene (MinigameScene) the menu routed to, with its camera looking down from the
+    /// height on the 1024x768 area from world (x0, z0). The player has seen the minigame's
+    /// tutorial before, so the game starts at once.
     /// </summary>
-    public static Camera Build(string scene_name, float x0, float z0, float height, params Type[] camera_components)
+    public static Camera Build(string scene_name, MinigameType type, float x0, float z0, float height, params Type[] camera_components)
     {
-        typeof(SceneManager).GetField("current_scene_prefab_name", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, scene_name);
-        MegaGUI.current_player = player;
-
-        PlayerLoop.AddResource("_common_pf/pf_sound", Prefab("pf_sound", null, typeof(AudioSource), typeof(DestroySoundObject)));
-        GameObject music = Obj("Music", null, Vector3.zero, typeof(SoundControl));
-        music.active = true;
-
-        GameObject cam = Obj("Camera", "MainCamera", new Vector3(x0 + 512f, height, z0 + 384f), typeof(Camera), typeof(AudioSource));
-        cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-        Camera camera = cam.camera;
-        camera.orthographic = true;
-        camera.orthographicSize = 384f;
+        MinigameScene.Build(scene_name, type);
+        InsertHighScore.SetMinigameTutorialShown(GenericMinigameLogic.GetMinigameTutorialId(type, GenericMinigameLogic.difficulty_mode), true);
+        Camera camera = MinigameScene.camera;
+        camera.transform.position = new Vector3(x0 + 512f, height, z0 + 384f);
+        camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         camera.farClipPlane = 2f * height;
         foreach (Type t in camera_components)
         {
-            cam.AddComponent(t);
+            camera.gameObject.AddComponent(t);
         }
-        cam.active = true;
-
-        GameObject puzzle = Obj("PuzzlePicture", null, Vector3.zero, typeof(MeshRenderer), typeof(PuzzlePicture));
-        puzzle.active = true;
-        GameObject flow = Obj("gamepausedwindow", null, Vector3.zero, typeof(DialogueScript), typeof(GenericMinigameLogic));
-        ((MonoBehaviour)flow.GetComponent(typeof(DialogueScript))).enabled = false;
-        ((MonoBehaviour)flow.GetComponent(typeof(GenericMinigameLogic))).enabled = false;
-        flow.active = true;
         return camera;
+    }
+
+    /// <summary>The screen pixel where the player sees the world point (x, 0, z).</summary>
+    public static Vector3 Pixel(float x, float z)
+    {
+        return MinigameScene.camera.WorldToScreenPoint(new Vector3(x, 0f, z));
     }
 
     /// <summary>The saved passed-minigame flag at the index (PuzzlePicture's map of minigames).</summary>
     public static bool Passed(int index)
     {
         return PlayerPrefs.GetString("MinigamesPassed@" + player, "000000000000000")[index] == '1';
-    }
-
-    /// <summary>The minigame handed its loss to the shared flow (GenericMinigameLogic.LoseCor ran).</summary>
-    public static bool LoseDialogueStarted()
-    {
-        return PlayerLoop.log.Contains("Start lose dialogue!");
     }
 
     /// <summary>A waypoint of an AISystem graph, linked to the given indices.</summary>

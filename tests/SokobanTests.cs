@@ -9,7 +9,8 @@ public class SokobanTests : GameTest
     /// <summary>Floor cells x 1..4, z 1..3; the given cubes and placements; one teleport slot per cube.</summary>
     private void BuildLevel(Vector2[] cubes, Vector2[] placements)
     {
-        MinigameStage.Build("_SokoBan", 0f, 0f, 1000f);
+        MinigameScene.Route("_SokoBan", 4, 8);
+        MinigameStage.Build("_SokoBan", MinigameType.Sokoban, 0f, 0f, 1000f);
         for (int x = 1; x <= 4; x++)
         {
             for (int z = 1; z <= 3; z++)
@@ -49,19 +50,22 @@ public class SokobanTests : GameTest
         GameObject cube = GameObject.FindWithTag("cube");
         Assert.Equal(new Vector3(400, 0, 200), cube.transform.position); // snapped to its cell
 
-        PlayerLoop.Click(365, 200); // left side: a push to the right runs into the wall
+        Vector3 left = MinigameStage.Pixel(365, 200); // left side: a push to the right runs into the wall
+        PlayerLoop.Click(left.x, left.y);
         PlayerLoop.Run(1f);
         Assert.Equal(new Vector3(400, 0, 200), cube.transform.position);
         Assert.NotNull(GameObject.FindWithTag("arrow_blocked"));
         Assert.Null(GameObject.FindWithTag("arrow"));
 
-        PlayerLoop.Click(400, 165); // lower side: pushed up onto the placement
+        Vector3 lower = MinigameStage.Pixel(400, 165); // lower side: pushed up onto the placement
+        PlayerLoop.Click(lower.x, lower.y);
         PlayerLoop.Run(0.3f);
         Assert.InRange(cube.transform.position.z, 201f, 299f);
         Assert.True(RunUntil(() => cube.tag == "Untagged", 1f));
         Assert.True(RunUntil(() => PuzzlePicture.mapVisible, 1f));
         Assert.True(RunUntil(() => cube.transform.position == new Vector3(700, 10, 300), 1f)); // teleported to its slot
         Assert.True(MinigameStage.Passed(12));
+        Assert.True(MinigameScene.WinDialogueLoadsTheSplash(5));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
@@ -80,7 +84,7 @@ public class SokobanTests : GameTest
         }
         BuildLevel(cubes, new[] { new Vector2(1, 1) });
         PlayerLoop.Run(2.5f);
-        Assert.Equal(lost, MinigameStage.LoseDialogueStarted());
+        Assert.Equal(lost ? 6 : 0, DialogueScript.I.CheckStartedDialogue()); // the lose dialogue
         Assert.False(PuzzlePicture.mapVisible);
     }
 }
