@@ -7,7 +7,8 @@ using UnityEngine;
 /// and nothing more. By default it builds the loader scene, lets the stand-in's player loop run it
 /// for the seconds given (default 5), and prints the game's Debug output as it comes, with a line
 /// on what the screen shows every half second. With "level" it builds the game scene, starts level
-/// pack 1 level 1 and plays it with a few scripted clicks, printing the log and the board as text.
+/// pack 1 level 1 and hands it the player's moves read from standard input, printing the log and
+/// the board as text after each.
 /// </summary>
 public static class Program
 {
@@ -46,10 +47,10 @@ public static class Program
     }
 
     /// <summary>
-    /// Level 1-1 as a player would play it: it is the tutorial level, so the player presses the
-    /// fairy's Next and makes the moves she asks for: two moves that match nothing (the newborn on
-    /// 15,15 arrives), the move that matches three and frees the hero, then the hero walks to the
-    /// door and the level is won, saved and followed by the next one.
+    /// Level 1-1, the tutorial level, for a new player: the player's moves come from standard
+    /// input, one command a line ("click COLUMN ROW" on a board cell, "next" for the fairy's Next
+    /// button, "wait SECONDS"). After each the game's log so far and the board are printed; the
+    /// game ends with the input.
     /// </summary>
     private static int PlayLevel()
     {
@@ -58,35 +59,43 @@ public static class Program
         InsertHighScore.SetDefaultGameProgress();
         Level level = GameScene.Build(1, 1);
         PlayerLoop.Run(6f);
-        Board(level, "level 1-1 loaded, the fairy's tutorial starts: " + Fairy());
-        ClickFairyNext();
-        Console.WriteLine("fairy: " + Fairy());
-        int[][] moves = { new[] { 18, 12, 13, 18 }, new[] { 15, 13, 20, 14 }, new[] { 15, 15, 19, 15 } };
-        foreach (int[] m in moves)
+        Board(level, "level 1-1 loaded; fairy: " + Fairy());
+        string line;
+        while ((line = Console.ReadLine()) != null)
         {
-            Click(m[0], m[1]);
-            Click(m[2], m[3]);
-            PlayerLoop.Run(3f);
-            Board(level, "moved the block at " + m[0] + "," + m[1] + " to " + m[2] + "," + m[3] + "; fairy: " + Fairy());
+            string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 3 && words[0] == "click")
+            {
+                ClickCell(int.Parse(words[1]), int.Parse(words[2]));
+            }
+            else if (words.Length == 1 && words[0] == "next")
+            {
+                ClickFairyButton(true);
+            }
+            else if (words.Length == 2 && words[0] == "wait")
+            {
+                PlayerLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+            }
+            else
+            {
+                Console.WriteLine("commands: click COLUMN ROW, next, wait SECONDS");
+                continue;
+            }
+            Board(level, line + "; fairy: " + Fairy());
         }
-        Click(20, 16);
-        Click(22, 14);
-        PlayerLoop.Run(2f);
-        Board(level, "the hero walks to the door");
-        PlayerLoop.Run(8f);
-        Board(level, "level won and saved; the game goes on to the next level (only 1-1 ships, so 1-1 again)");
         Console.WriteLine("saved score " + InsertHighScore.GetCurrentPlayerScore() + ", level progress " + PlayerPrefs.GetString("LevelProgress@" + MegaGUI.current_player));
         return 0;
     }
 
-    /// <summary>Points the mouse at the cell and clicks it, as on the screen.</summary>
-    private static void Click(int column, int row)
+    /// <summary>Points the mouse at the cell (at block height) for a moment and clicks it, as on the screen.</summary>
+    public static void ClickCell(int column, int row)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(BaseObj.CalcPosX(column), 10f, BaseObj.CalcPosY(row)));
         PlayerLoop.MoveMouse(p.x, p.y);
-        PlayerLoop.Frame();
-        PlayerLoop.Click(p.x, p.y);
         PlayerLoop.Run(0.1f);
+        PlayerLoop.Click(p.x, p.y);
+        PlayerLoop.Frame();
+        PlayerLoop.Frame();
     }
 
     /// <summary>The phrase of the tutorial dialogue (pack 1 level 1 dialogue 2) the fairy shows.</summary>
@@ -95,12 +104,19 @@ public static class Program
         return Level.dialogue_script.gt.dialogue_phrases_pack1_text[16 + Level.dialogue_script.dialogue_screen_number];
     }
 
-    /// <summary>Clicks the Next button under the fairy's bubble, which stands left of her.</summary>
-    private static void ClickFairyNext()
+    /// <summary>
+    /// Clicks the button under the fairy's bubble: the bubble stands left of the fairy (mode 2) or
+    /// right of it (mode 4), raised by 35% of its height, laid out for 1024x768 and scaled to the camera.
+    /// </summary>
+    public static void ClickFairyButton(bool left)
     {
         Camera cam = Camera.main;
         Vector3 fairy = cam.WorldToScreenPoint(Level.hero_script.GetFairy().transform.position);
-        PlayerLoop.Click(fairy.x - 230f * cam.pixelWidth / 1024f, fairy.y - 59f * cam.pixelHeight / 768f);
+        float sx = cam.pixelWidth / 1024f;
+        float sy = cam.pixelHeight / 768f;
+        float x = fairy.x + ((left ? -430f : 30f) + 200f) * sx;
+        float y = fairy.y + (400f * 0.35f - 250f + 75f - 24f) * sy;
+        PlayerLoop.Click(x, y);
         PlayerLoop.Run(0.2f);
     }
 

@@ -41,7 +41,7 @@ public class ArtefactLevelTests : LevelTest
     {
         Start(2);
         Assert.Equal(BaseObj.ARTEFACT, TypeAt(7, 2));
-        ClickCell(7, 2);
+        Program.ClickCell(7, 2);
         Assert.True(RunUntil(LevelEnded, 20f));
         Assert.Equal(new[] { 2, 4 }, Found());
         int last;

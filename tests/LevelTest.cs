@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// Base of the level tests: a new player starts a level in the game scene (GameScene), and the
-/// test clicks board cells where the screen shows them.
+/// test clicks board cells where the screen shows them, as the start (Program) does.
 /// </summary>
 public abstract class LevelTest : GameTest
 {
@@ -40,38 +40,11 @@ public abstract class LevelTest : GameTest
         }
     }
 
-    /// <summary>Points the mouse at the cell (at block height) for a moment and clicks it.</summary>
-    protected static void ClickCell(int column, int row)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(BaseObj.CalcPosX(column), 10f, BaseObj.CalcPosY(row)));
-        PlayerLoop.MoveMouse(p.x, p.y);
-        PlayerLoop.Run(0.1f);
-        PlayerLoop.Click(p.x, p.y);
-        PlayerLoop.Frame();
-        PlayerLoop.Frame();
-    }
-
-    /// <summary>
-    /// Clicks the button under the fairy's bubble: the bubble stands left of the fairy (mode 2) or
-    /// right of it (mode 4), raised by 35% of its height, laid out for 1024x768 and scaled to the camera.
-    /// </summary>
-    protected static void ClickFairyButton(bool left)
-    {
-        Camera cam = Camera.main;
-        Vector3 fairy = cam.WorldToScreenPoint(Level.hero_script.GetFairy().transform.position);
-        float sx = cam.pixelWidth / 1024f;
-        float sy = cam.pixelHeight / 768f;
-        float x = fairy.x + ((left ? -430f : 30f) + 200f) * sx;
-        float y = fairy.y + (400f * 0.35f - 250f + 75f - 24f) * sy;
-        PlayerLoop.Click(x, y);
-        PlayerLoop.Run(0.2f);
-    }
-
     /// <summary>Selects the block or hero on the first cell and sends it to the second.</summary>
     protected static void Move(int column, int row, int to_column, int to_row)
     {
-        ClickCell(column, row);
-        ClickCell(to_column, to_row);
+        Program.ClickCell(column, row);
+        Program.ClickCell(to_column, to_row);
     }
 
     /// <summary>The block type on the cell, 0 when empty.</summary>

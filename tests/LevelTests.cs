@@ -13,7 +13,7 @@ public class LevelTests : LevelTest
         Assert.Equal(BaseObj.DOOR, TypeAt(22, 14));
         Assert.True(RunUntil(() => Level.dialogue_script.CheckStartedDialogue() != 0, 10f));
         PlayerLoop.Run(1f);
-        ClickFairyButton(true);
+        Program.ClickFairyButton(true);
 
         // No match: the block lands and the newborn waiting on 15,15 arrives.
         Move(18, 12, 13, 18);

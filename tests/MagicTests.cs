@@ -64,7 +64,7 @@ public class MagicTests : LevelTest
         Assert.True(Button(purpose).ManaCount < 30);
         if (c >= 0)
         {
-            ClickCell(c, r);
+            Program.ClickCell(c, r);
         }
         int falling_gifts = level.blocks_array.FindAll(b => b.is_gift).Count;
         PlayerLoop.Run(6f);

@@ -36,7 +36,7 @@ public class TutorialTests : LevelTest
         Assert.True(RunUntil(() => Level.dialogue_script.CheckStartedDialogue() != 0, 6f));
         Assert.Equal("Let me show you how to play.", Phrase());
         PlayerLoop.Run(1f);
-        ClickFairyButton(true);
+        Program.ClickFairyButton(true);
         Assert.Equal("Click the glowing block to pick it up.", Phrase());
     }
 
@@ -47,11 +47,11 @@ public class TutorialTests : LevelTest
         Assert.True(Level.disable_mouse_reaction);
         Assert.True(ArrowOver(18, 12));
 
-        ClickCell(18, 12);
+        Program.ClickCell(18, 12);
         Assert.Equal("Now click the marked tile to move the block there.", Phrase());
         Assert.True(level.FindBackTile(13, 18).tile_for_tutorial);
         Assert.True(ArrowOver(13, 18));
-        ClickCell(13, 18);
+        Program.ClickCell(13, 18);
         Assert.True(RunUntil(() => Phrase() == "Well done! Click the next glowing block.", 5f));
         Assert.True(ArrowOver(15, 13));
 
@@ -61,10 +61,10 @@ public class TutorialTests : LevelTest
         Assert.True(RunUntil(() => Phrase() == "Now click the hero.", 5f));
         // Row 15 matched and the hero is free; the arrow over her comes after two seconds.
         Assert.True(RunUntil(() => ArrowOver(20, 16), 3f));
-        ClickCell(20, 16);
+        Program.ClickCell(20, 16);
         Assert.Equal("Click the marked tile to walk the hero there.", Phrase());
         Assert.True(ArrowOver(22, 14));
-        ClickCell(22, 14);
+        Program.ClickCell(22, 14);
 
         // At the door the dialogue closes, the mouse is free and the fairy leaves.
         Assert.True(RunUntil(() => Level.dialogue_script.CheckStartedDialogue() == 0, 5f));
@@ -119,7 +119,7 @@ public class TutorialTests : LevelTest
         Assert.NotNull(GameObject.Find("pf_arrow_ring(Clone)"));
         Assert.True(Level.disable_mouse_reaction);
         PlayerLoop.Run(1f);
-        ClickFairyButton(false);
+        Program.ClickFairyButton(false);
         Assert.Equal("Move the marked block to the marked tile.", Phrase());
         Assert.True(ArrowOver(11, 18));
 
@@ -130,8 +130,8 @@ public class TutorialTests : LevelTest
         Assert.True(Level.disable_mouse_reaction);
 
         // A double click on the marked tile sends the hero there.
-        ClickCell(13, 10);
-        ClickCell(13, 10);
+        Program.ClickCell(13, 10);
+        Program.ClickCell(13, 10);
         Assert.True(RunUntil(() => Level.hero_script.column == 13 && Level.hero_script.row == 10, 5f));
         Assert.True(RunUntil(() => !Level.disable_mouse_reaction && Level.dialogue_script.CheckStartedDialogue() == 0, 2f));
         AssertNoExceptions();
