@@ -1,33 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// Bloom image effect of the main camera, switched on by Level in high quality. Restart replays the
-/// glow that opens a level: the bloom starts at start_intensity and eases to intensity over
-/// fade_time seconds. The bloom shader of bloom_material takes the strength as _Intensity.
+/// Bloom image effect of the main camera, switched on by Level in high quality. Restart, called as
+/// each level starts, sets the bloom back to its strength: the bloom shader of bloom_material takes
+/// intensity as _Intensity.
 /// </summary>
 public class BloomEffectDreamWood : MonoBehaviour
 {
 	public Material bloom_material;
-	public float start_intensity = 2.0f;
 	public float intensity = 0.5f;
-	public float fade_time = 2.0f;
-
-	private float time;
-	private float current_intensity;
 
 	public void Restart()
 	{
-		time = 0.0f;
-		current_intensity = start_intensity;
-	}
-
-	void Update()
-	{
-		if (time < fade_time)
-		{
-			time += Time.deltaTime;
-			current_intensity = Mathf.Lerp(start_intensity, intensity, time / fade_time);
-		}
+		if (bloom_material != null)
+			bloom_material.SetFloat("_Intensity", intensity);
 	}
 
 	void OnRenderImage(RenderTexture source, RenderTexture destination)
@@ -37,7 +23,6 @@ public class BloomEffectDreamWood : MonoBehaviour
 			Graphics.Blit(source, destination);
 			return;
 		}
-		bloom_material.SetFloat("_Intensity", current_intensity);
 		Graphics.Blit(source, destination, bloom_material);
 	}
 }

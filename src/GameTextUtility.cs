@@ -1,4 +1,3 @@
-using UnityEngine;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -7,7 +6,6 @@ public static class GameTextUtility
 {
 	/// <summary>
 	/// Reads a game text XML. No resolver is set, so external entities and DTDs are not fetched.
-	/// If the XML cannot be read, the error is logged and game_text is returned as it was.
 	/// </summary>
 	public static GameText DeserializeGameText(GameText game_text, byte[] bytes)
 	{
@@ -16,14 +14,7 @@ public static class GameTextUtility
 		XmlReaderSettings settings = new XmlReaderSettings();
 		settings.XmlResolver = null;
 		XmlReader xml_reader = XmlReader.Create(text_reader, settings);
-		try
-		{
-			game_text = (GameText)serializer.Deserialize(xml_reader);
-		}
-		catch (System.InvalidOperationException e)
-		{
-			Debug.LogError("game text xml could not be read: " + e.Message);
-		}
+		game_text = (GameText)serializer.Deserialize(xml_reader);
 		xml_reader.Close();
 		text_reader.Close();
 		return game_text;
