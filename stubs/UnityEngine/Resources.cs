@@ -188,7 +188,7 @@ namespace UnityEngine
             }
             if (Array.IndexOf(audio_extensions, extension) >= 0)
             {
-                return AudioClip.FromFile(name, data);
+                return new AudioClip(name);
             }
             if (Array.IndexOf(font_extensions, extension) >= 0)
             {
@@ -223,7 +223,7 @@ namespace UnityEngine
             }
             if (type == typeof(AudioClip))
             {
-                return new AudioClip(name, 1f);
+                return new AudioClip(name);
             }
             return null;
         }

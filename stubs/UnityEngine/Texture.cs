@@ -1,6 +1,7 @@
 // Stand-in for Unity's Texture and Texture2D (UnityEngine), written for this game's build; not
 // Unity's code. A texture has a real size and real pixels (kept bottom row first, as Unity's
-// GetPixels gives them); a texture no art file stands behind is a blank opaque white one.
+// GetPixels gives them); one read from an art file takes only a PNG's size, and it and a texture no
+// art file stands behind are blank opaque white ones.
 using System;
 using System.Collections.Generic;
 
@@ -64,20 +65,12 @@ namespace UnityEngine
             texture_height = Math.Max(1, height);
         }
 
-        /// <summary>A texture read from an art file: real pixels for a PNG, else blank at the size in its header.</summary>
+        /// <summary>A texture read from an art file: blank, at the size in its header for a PNG.</summary>
         internal static Texture2D FromFile(string name, byte[] data)
         {
             Texture2D texture = new Texture2D(64, 64);
             texture.name = name;
-            if (!texture.LoadImage(data))
-            {
-                int w, h;
-                if (ImageFile.ReadSize(data, out w, out h))
-                {
-                    texture.texture_width = w;
-                    texture.texture_height = h;
-                }
-            }
+            texture.LoadImage(data);
             return texture;
         }
 
@@ -150,18 +143,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Decodes a PNG into this texture, taking its size; false (texture unchanged) for other data.</summary>
+        /// <summary>Takes the size of a PNG and blanks this texture; false (texture unchanged) for other data.</summary>
         public bool LoadImage(byte[] data)
         {
             int w, h;
-            Color[] decoded;
-            if (!ImageFile.DecodePng(data, out w, out h, out decoded))
+            if (!ImageFile.ReadPngSize(data, out w, out h))
             {
                 return false;
             }
             texture_width = w;
             texture_height = h;
-            pixels = decoded;
+            pixels = null;
             return true;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's WWW (UnityEngine), written for this game's build; not Unity's code.
-// A file:// address is read at once from disk and gives a silent clip as long as its sound; the
+// A file:// address is read at once from disk and gives a silent clip named after the file; the
 // stand-in has no network, so any other address finishes at once with no clip.
 using System;
 using System.IO;
@@ -36,10 +36,10 @@ namespace UnityEngine
             get { return true; }
         }
 
-        /// <summary>A silent clip as long as the sound in the data; null when the download failed.</summary>
+        /// <summary>A silent clip named after the file; null when the download failed.</summary>
         public AudioClip audioClip
         {
-            get { return data == null ? null : AudioClip.FromFile(FileName(), data); }
+            get { return data == null ? null : new AudioClip(FileName()); }
         }
 
         public AudioClip oggVorbis
