@@ -1,5 +1,5 @@
 // Small working replacement for the Perlin noise class of Unity's procedural examples, written
-// for this game from its callers; not Unity's code. Gradient noise in 1-3 dimensions, about -1..1.
+// for this game from its callers; not Unity's code. Gradient noise in 2 or 3 dimensions, about -1..1.
 public class Perlin
 {
     private readonly int[] permutation = new int[512];
@@ -23,11 +23,6 @@ public class Perlin
         {
             permutation[i] = p[i & 255];
         }
-    }
-
-    public float Noise(float x)
-    {
-        return Noise(x, 0f, 0f);
     }
 
     public float Noise(float x, float y)

@@ -88,24 +88,13 @@ namespace UnityEngine
             get { return clip == null ? 0f : clip.length; }
         }
 
-        /// <summary>Playing (or, for a state blended in by hand, taking part).</summary>
+        /// <summary>Playing (or, for a state blended in, taking part).</summary>
         public bool enabled
         {
             get
             {
                 Refresh();
                 return state_enabled;
-            }
-            set
-            {
-                Refresh();
-                if (state_enabled == value)
-                {
-                    return;
-                }
-                base_time = CurrentTime();
-                anchor_time = Time.time;
-                state_enabled = value;
             }
         }
 
@@ -138,7 +127,6 @@ namespace UnityEngine
 
         public WrapMode wrapMode
         {
-            get { return state_wrap_mode; }
             set
             {
                 Refresh();
@@ -238,7 +226,6 @@ namespace UnityEngine
         /// <summary>Setting it sets the wrap mode of every state, as Unity does.</summary>
         public WrapMode wrapMode
         {
-            get { return wrap_mode; }
             set
             {
                 wrap_mode = value;

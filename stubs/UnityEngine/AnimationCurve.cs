@@ -32,27 +32,23 @@ namespace UnityEngine
         public float time
         {
             get { return m_Time; }
-            set { m_Time = value; }
         }
 
         public float value
         {
             get { return m_Value; }
-            set { m_Value = value; }
         }
 
         /// <summary>Slope (value per unit of time) arriving at this key.</summary>
         public float inTangent
         {
             get { return m_InTangent; }
-            set { m_InTangent = value; }
         }
 
         /// <summary>Slope (value per unit of time) leaving this key.</summary>
         public float outTangent
         {
             get { return m_OutTangent; }
-            set { m_OutTangent = value; }
         }
     }
 
@@ -70,24 +66,14 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>The keys are kept sorted by time.</summary>
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        /// <summary>A copy of the keys in time order; setting it replaces them all (sorted by time).</summary>
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set
+            if (keys != null)
             {
-                m_Keys.Clear();
-                if (value != null)
-                {
-                    m_Keys.AddRange(value);
-                }
-                SortKeys();
+                m_Keys.AddRange(keys);
             }
+            SortKeys();
         }
 
         /// <summary>The curve's value at time.</summary>

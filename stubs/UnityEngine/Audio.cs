@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public static bool pause
         {
-            get { return listener_pause; }
             set
             {
                 if (listener_pause == value)

@@ -11,7 +11,6 @@ namespace UnityEngine
         private static readonly List<Camera> cameras = new List<Camera>();
 
         private Rect viewport_rect = new Rect(0f, 0f, 1f, 1f);
-        private float custom_aspect = -1f;
 
         public float fieldOfView = 60f;
         public bool orthographic;
@@ -91,7 +90,6 @@ namespace UnityEngine
         public float far
         {
             get { return farClipPlane; }
-            set { farClipPlane = value; }
         }
 
         public Rect pixelRect
@@ -118,19 +116,14 @@ namespace UnityEngine
             get { return pixelRect.height; }
         }
 
-        /// <summary>Width over height of the pixel rectangle, unless set.</summary>
+        /// <summary>Width over height of the pixel rectangle.</summary>
         public float aspect
         {
             get
             {
-                if (custom_aspect > 0f)
-                {
-                    return custom_aspect;
-                }
                 Rect r = pixelRect;
                 return r.height > 0f ? r.width / r.height : 1f;
             }
-            set { custom_aspect = value; }
         }
 
         // ---- projection ----

@@ -1,5 +1,5 @@
 // Stand-in for Unity's GUIElement and GUIText (UnityEngine), written for this game's build; not
-// Unity's code. A GUIText keeps its text and settings; nothing is drawn.
+// Unity's code. Nothing is drawn, so the text given to a GUIText is not kept.
 namespace UnityEngine
 {
     public class GUIElement : Behaviour
@@ -8,12 +8,9 @@ namespace UnityEngine
 
     public sealed class GUIText : GUIElement
     {
-        private string gui_text = "";
-
         public string text
         {
-            get { return gui_text; }
-            set { gui_text = value ?? ""; }
+            set { }
         }
     }
 }

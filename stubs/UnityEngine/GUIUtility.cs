@@ -8,7 +8,6 @@ namespace UnityEngine
         /// <summary>The control with the keyboard focus; setting 0 takes the focus away.</summary>
         public static int keyboardControl
         {
-            get { return keyboard_control; }
             set
             {
                 keyboard_control = value;

@@ -78,18 +78,9 @@ namespace UnityEngine
             channel = (T[])v.Clone();
         }
 
-        /// <summary>All submeshes' triangles in one list; setting it leaves one submesh.</summary>
+        /// <summary>Setting it leaves one submesh.</summary>
         public int[] triangles
         {
-            get
-            {
-                List<int> all = new List<int>();
-                foreach (int[] t in submeshes)
-                {
-                    all.AddRange(t);
-                }
-                return all.ToArray();
-            }
             set
             {
                 if (!CheckTriangles(value))
@@ -141,7 +132,6 @@ namespace UnityEngine
         public Bounds bounds
         {
             get { return mesh_bounds; }
-            set { mesh_bounds = value; }
         }
 
         public void RecalculateBounds()

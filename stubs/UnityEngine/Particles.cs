@@ -274,7 +274,6 @@ namespace UnityEngine
         /// <summary>Destroy the object when the last particle has gone (once emission is off).</summary>
         public bool autodestruct
         {
-            get { return autodestruct_on; }
             set
             {
                 autodestruct_on = value;

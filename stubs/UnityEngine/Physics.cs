@@ -33,7 +33,6 @@ namespace UnityEngine
         internal Collider hit_collider;
 
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
 
         /// <summary>Where the ray met the collider's box, from 0 to 1 across the face it met.</summary>
@@ -102,7 +101,7 @@ namespace UnityEngine
             Bounds local;
             if (LocalBox(out local))
             {
-                return Physics.Transformed(local, transform.localToWorldMatrix);
+                return Renderer.WorldBounds(local, transform.localToWorldMatrix);
             }
             return new Bounds(transform.position, Vector3.zero);
         }
@@ -210,14 +209,12 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        private Mesh shared_mesh;
-
-        /// <summary>The mesh given, else the object's MeshFilter mesh (Unity takes that one when the collider is added).</summary>
+        /// <summary>The object's MeshFilter mesh (Unity takes that one when the collider is added).</summary>
         public Mesh sharedMesh
         {
             get
             {
-                if (shared_mesh == null && go != null)
+                if (go != null)
                 {
                     MeshFilter filter = go.GetComponent(typeof(MeshFilter)) as MeshFilter;
                     if (filter != null)
@@ -225,9 +222,8 @@ namespace UnityEngine
                         return filter.sharedMesh;
                     }
                 }
-                return shared_mesh;
+                return null;
             }
-            set { shared_mesh = value; }
         }
 
         internal override bool LocalBox(out Bounds box)
@@ -400,7 +396,6 @@ namespace UnityEngine
             }
             hit.hit_collider = collider;
             hit.point = ray.origin + ray.direction * t;
-            hit.normal = normal;
             hit.distance = t;
             Bounds local;
             if (collider.LocalBox(out local))
@@ -435,7 +430,6 @@ namespace UnityEngine
             }
             hit.hit_collider = collider;
             hit.point = ray.origin + ray.direction * t;
-            hit.normal = (hit.point - box.center).normalized;
             hit.distance = t;
             return true;
         }
@@ -515,20 +509,6 @@ namespace UnityEngine
             float u = size[u_axis] != 0f ? (point[u_axis] - min[u_axis]) / size[u_axis] : 0f;
             float v = size[v_axis] != 0f ? (point[v_axis] - min[v_axis]) / size[v_axis] : 0f;
             return new Vector2(Mathf.Clamp01(u), Mathf.Clamp01(v));
-        }
-
-        /// <summary>The axis-aligned box around a box carried by the matrix.</summary>
-        internal static Bounds Transformed(Bounds local, Matrix4x4 matrix)
-        {
-            Vector3 min = local.min;
-            Vector3 max = local.max;
-            Bounds world = new Bounds(matrix.MultiplyPoint(min), Vector3.zero);
-            for (int i = 1; i < 8; i++)
-            {
-                Vector3 corner = new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z);
-                world.Encapsulate(matrix.MultiplyPoint(corner));
-            }
-            return world;
         }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return ToEuler(this); }
-            set { this = Euler(value); }
         }
 
         public static float Dot(Quaternion a, Quaternion b)

@@ -9,16 +9,13 @@ namespace UnityEngine
     /// </summary>
     public sealed class Random
     {
-        private static int s_Seed = Environment.TickCount;
-        private static System.Random s_Rng = new System.Random(s_Seed);
+        private static System.Random s_Rng = new System.Random(Environment.TickCount);
 
-        /// <summary>The last seed set; setting it restarts the sequence from that seed.</summary>
+        /// <summary>Setting it restarts the sequence from that seed.</summary>
         public static int seed
         {
-            get { return s_Seed; }
             set
             {
-                s_Seed = value;
                 s_Rng = new System.Random(value);
             }
         }

@@ -20,14 +20,11 @@ namespace UnityEngine
         public Vector3 origin
         {
             get { return m_Origin; }
-            set { m_Origin = value; }
         }
 
-        /// <summary>Normalized on set; a zero direction stays zero.</summary>
         public Vector3 direction
         {
             get { return m_Direction; }
-            set { m_Direction = value.normalized; }
         }
 
         public override string ToString()

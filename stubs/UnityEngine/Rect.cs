@@ -33,56 +33,35 @@ namespace UnityEngine
             height = source.height;
         }
 
-        /// <summary>Setting it moves the left edge and keeps the right edge where it was.</summary>
         [XmlIgnore]
         public float xMin
         {
             get { return x; }
-            set
-            {
-                float oldXMax = xMax;
-                x = value;
-                width = oldXMax - x;
-            }
         }
 
-        /// <summary>Setting it moves the top edge and keeps the bottom edge where it was.</summary>
         [XmlIgnore]
         public float yMin
         {
             get { return y; }
-            set
-            {
-                float oldYMax = yMax;
-                y = value;
-                height = oldYMax - y;
-            }
         }
 
         [XmlIgnore]
         public float xMax
         {
             get { return x + width; }
-            set { width = value - x; }
         }
 
         [XmlIgnore]
         public float yMax
         {
             get { return y + height; }
-            set { height = value - y; }
         }
 
-        /// <summary>The middle point; setting it moves the rectangle and keeps its size.</summary>
+        /// <summary>The middle point.</summary>
         [XmlIgnore]
         public Vector2 center
         {
             get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set
-            {
-                x = value.x - width / 2f;
-                y = value.y - height / 2f;
-            }
         }
 
         /// <summary>True when the point's x and y are inside: min edges included, max edges not.</summary>

@@ -104,6 +104,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The axis-aligned box around a box carried by the matrix.</summary>
         internal static Bounds WorldBounds(Bounds local, Matrix4x4 matrix)
         {
             Vector3 min = local.min;

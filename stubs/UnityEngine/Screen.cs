@@ -52,7 +52,6 @@ namespace UnityEngine
         public static bool fullScreen
         {
             get { return full_screen; }
-            set { full_screen = value; }
         }
 
         /// <summary>The desktop's resolution (in a window, Unity answers the desktop's).</summary>

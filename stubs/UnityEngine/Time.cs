@@ -19,7 +19,7 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return smooth_delta; } }
         public static float timeSinceLevelLoad { get { return scaled_time; } }
         public static float realtimeSinceStartup { get { return real_time; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static int frameCount { get { return frames; } }
 
         public static float timeScale
