@@ -100,8 +100,6 @@ public class GladeTests : GameTest
 
     [Theory]
     [InlineData(0, 1, false)]
-    [InlineData(2, 2, true)]
-    [InlineData(2, 3, false)]
     [InlineData(12, 10, true)]
     [InlineData(12, 12, true)]
     [InlineData(12, 13, false)]

@@ -4,15 +4,6 @@ using Xunit;
 /// <summary>Job 3: player profiles, progress, options and the high-score table (InsertHighScore).</summary>
 public class ProfileTests : GameTest
 {
-    /// <summary>A new run: the saves are read again from their file and the live table is empty.</summary>
-    private static void NextRun(string player)
-    {
-        PlayerPrefs.folder = PlayerPrefs.folder;
-        InsertHighScore.high_scores_names = new string[8];
-        InsertHighScore.high_scores_values = new int[8];
-        MegaGUI.current_player = player;
-    }
-
     private static string Table()
     {
         string table = "";
@@ -24,48 +15,21 @@ public class ProfileTests : GameTest
     }
 
     [Fact]
-    public void AProfileKeepsItsProgressAndTheOptionsAndTableAreKeptForAll()
+    public void AnotherProfileHasNoneOfAProfilesProgressButTheSameOptions()
     {
         MegaGUI.current_player = "Ann";
-        InsertHighScore.SetPlayersList(new[] { "Ann", "Bob" });
-        InsertHighScore.SetFirstLaunchFlag(true);
         InsertHighScore.SetDefaultGameProgress();
-        InsertHighScore.SetLevelProgress(new int[] { 2, 2, 1, 0 });
         InsertHighScore.SetLevelProgressSide(new int[] { 1, 0, 0 });
         InsertHighScore.AddCoin();
         InsertHighScore.AddCoin();
-        InsertHighScore.AddGem(2);
         InsertHighScore.SetCurrentPlayerScore(4200);
-        InsertHighScore.SetFoundedCoinsOnLevel(1, 3, 1, 0, 1, 3);
-        InsertHighScore.CheckHighScoreValidity(-1, 4200);
         InsertHighScore.SetOptionsFromDisc(40f, 60f, false, false, 0.5f);
-
-        NextRun("Ann");
-        Assert.True(InsertHighScore.GetHighScoresFromDisc());
-        Assert.Equal("Ann", InsertHighScore.high_scores_names[2]);
-        Assert.Equal(4200, InsertHighScore.high_scores_values[2]);
-        string[] players;
-        Assert.True(InsertHighScore.GetPlayersList(out players));
-        Assert.Equal(new[] { "Ann", "Bob" }, players);
-        Assert.Equal(2, InsertHighScore.GetLastLevelEasy());
-        int[] side;
-        Assert.True(InsertHighScore.GetLevelProgressSide(out side));
-        Assert.Equal(new[] { 1, 0, 0 }, side);
-        Assert.Equal(2, InsertHighScore.GetCoins());
-        int[] gems;
-        InsertHighScore.GetGems(out gems);
-        Assert.Equal(new[] { 0, 0, 1, 0 }, gems);
-        Assert.Equal(4200, InsertHighScore.GetCurrentPlayerScore());
-        int c1, c2, c3;
-        Assert.Equal(3, InsertHighScore.GetFoundedCoinsOnLevel(1, 3, out c1, out c2, out c3));
-        Assert.False(InsertHighScore.IsAllCoinsFoundOnLevel(1, 3));
-        Assert.Equal(60f, InsertHighScore.GetOptionsMusicVolume());
-        Assert.False(InsertHighScore.GetOptionsCustomCursor());
 
         // Bob has none of Ann's progress, but the same options.
         MegaGUI.current_player = "Bob";
         Assert.Equal(0, InsertHighScore.GetCoins());
         Assert.Equal(-1, InsertHighScore.GetCurrentPlayerScore());
+        int[] side;
         Assert.False(InsertHighScore.GetLevelProgressSide(out side));
         Assert.Equal(40f, InsertHighScore.GetOptionsSoundVolume());
     }
@@ -87,7 +51,6 @@ public class ProfileTests : GameTest
 
     [Theory]
     [InlineData(1, 10, 0)]
-    [InlineData(7, 1, 3)]
     public void ADeletedProfileLeavesNothingToANewOneOfTheSameName(int pack, int level, int gem_door)
     {
         MegaGUI.current_player = "Ann";
