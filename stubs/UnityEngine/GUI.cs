@@ -3,7 +3,8 @@
 // a control is hit when Event.current is a MouseDown whose position, taken back through
 // GUI.matrix, falls in the control's rect moved by the open groups, areas, windows and scroll
 // views (and inside each of them). A hit control uses the event, so nothing else takes that
-// click. The player loop calls BeginOnGUI before each script's OnGUI.
+// click. A button or toggle hit so becomes the hot control and answers on the MouseUp over it
+// that follows. The player loop calls BeginOnGUI before each script's OnGUI and EndOnGUI after the last.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,6 +32,10 @@ namespace UnityEngine
         private static bool slider_dragging;
         private static Rect slider_rect;
         private static Matrix4x4 slider_matrix;
+        private static bool hot;
+        private static int hot_button;
+        private static Rect hot_rect;
+        private static Matrix4x4 hot_matrix;
 
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
@@ -106,6 +111,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>After the frame's last OnGUI: the hot control's press ends once its button is up, drawn or not.</summary>
+        internal static void EndOnGUI()
+        {
+            if (!Input.GetMouseButton(hot_button))
+            {
+                hot = false;
+            }
+        }
+
         // ---- groups and hit tests, shared with GUILayout ----
 
         internal static int ClipDepth
@@ -174,8 +188,8 @@ namespace UnityEngine
             return PointIn(position, Event.current.mousePosition);
         }
 
-        /// <summary>True, and the event used, when this frame's click falls in the rect of an enabled control.</summary>
-        private static bool TakeClick(Rect position)
+        /// <summary>True, and the event used, when this frame's press falls in the rect of an enabled control.</summary>
+        private static bool TakePress(Rect position)
         {
             Event e = Event.current;
             if (!enabled || e.type != EventType.MouseDown || !MouseOver(position))
@@ -184,6 +198,30 @@ namespace UnityEngine
             }
             e.Use();
             return true;
+        }
+
+        /// <summary>
+        /// A press in the rect makes the control hot; the release of that button that follows, as
+        /// Unity's GUIUtility.hotControl, is used by the hot control and answers true when it falls in the rect.
+        /// </summary>
+        private static bool TakeClick(Rect position)
+        {
+            Event e = Event.current;
+            if (TakePress(position))
+            {
+                hot = true;
+                hot_button = e.button;
+                hot_rect = ToAbsolute(position);
+                hot_matrix = gui_matrix;
+                return false;
+            }
+            if (!enabled || !hot || e.type != EventType.MouseUp || e.button != hot_button || hot_rect != ToAbsolute(position) || hot_matrix != gui_matrix)
+            {
+                return false;
+            }
+            hot = false;
+            e.Use();
+            return MouseOver(position);
         }
 
         private static void NoteTooltip(Rect position, GUIContent content)
@@ -268,7 +306,7 @@ namespace UnityEngine
             return Button(position, GUIContent.Temp(text), style);
         }
 
-        /// <summary>True when this frame's click falls in the rect and GUI.enabled is set.</summary>
+        /// <summary>True on the release over the rect of a press there, when GUI.enabled is set.</summary>
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
         {
             NextControl();
@@ -286,7 +324,7 @@ namespace UnityEngine
         {
             NextControl();
             NoteTooltip(position, content);
-            if (TakeClick(position))
+            if (TakePress(position))
             {
                 return true;
             }
@@ -305,7 +343,7 @@ namespace UnityEngine
             return Toggle(position, value, GUIContent.Temp(text), style);
         }
 
-        /// <summary>The value, flipped when this frame's click falls in the rect.</summary>
+        /// <summary>The value, flipped on the release over the rect of a press there.</summary>
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
         {
             NextControl();
@@ -331,7 +369,7 @@ namespace UnityEngine
             NextControl();
             Rect absolute = ToAbsolute(position);
             float result = value;
-            if (TakeClick(position))
+            if (TakePress(position))
             {
                 slider_dragging = true;
                 slider_rect = absolute;
@@ -365,7 +403,7 @@ namespace UnityEngine
             string name = NextControl();
             int id = control_count;
             string result = text ?? "";
-            if (TakeClick(position))
+            if (TakePress(position))
             {
                 focused_control_name = name;
                 GUIUtility.keyboard_control = id;

@@ -273,6 +273,7 @@ namespace UnityEngine
                 Messages.Call(b, "OnGUI", null, false);
                 gui_depths[b] = GUI.depth;
             }
+            GUI.EndOnGUI();
         }
 
         /// <summary>OnMouseEnter/Over/Exit/Down/Drag/Up/UpAsButton on the collider under the mouse.</summary>
