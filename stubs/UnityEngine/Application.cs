@@ -1,9 +1,10 @@
 // Stand-in for Unity's Application and RuntimePlatform (UnityEngine), written for this game's
-// build; not Unity's code. The player is a Windows player that is playing, not the editor. Quit
+// build; not Unity's code. The player is the player of the OS it runs on, playing, not the editor. Quit
 // sends OnApplicationQuit at the end of the frame and records the quit; OpenURL and ExternalCall only log;
 // CaptureScreenshot writes a real PNG of the (blank) screen.
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -30,7 +31,7 @@ namespace UnityEngine
     {
         private static string data_path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
         private static string level_name = "_LOADER";
-        private static RuntimePlatform runtime_platform = RuntimePlatform.WindowsPlayer;
+        private static RuntimePlatform runtime_platform = HostPlatform();
         private static bool cancel_asked;
         private static bool quit_pending;
 
@@ -59,6 +60,16 @@ namespace UnityEngine
         {
             get { return runtime_platform; }
             set { runtime_platform = value; }
+        }
+
+        /// <summary>The player of the OS the stand-in runs on.</summary>
+        private static RuntimePlatform HostPlatform()
+        {
+            if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+            {
+                return RuntimePlatform.WindowsPlayer;
+            }
+            return RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         }
 
         public static bool isEditor
