@@ -27,7 +27,6 @@ namespace UnityEngine
         private static string current_tooltip = "";
         private static string next_control_name = "";
         internal static string focused_control_name = "";
-        internal static int control_count;
         private static Vector2 press_point = new Vector2(-1f, -1f);
         private static bool slider_dragging;
         private static Rect slider_rect;
@@ -38,8 +37,9 @@ namespace UnityEngine
         private static Matrix4x4 hot_matrix;
 
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
+        /// <summary>Drawing draws nothing, so the background and content colours are not kept.</summary>
+        public static Color backgroundColor { set { } }
+        public static Color contentColor { set { } }
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
         public static int depth { get; set; }
@@ -68,7 +68,6 @@ namespace UnityEngine
         public static string tooltip
         {
             get { return current_tooltip; }
-            set { current_tooltip = value ?? ""; }
         }
 
         internal static GUISkin DefaultSkin
@@ -90,15 +89,12 @@ namespace UnityEngine
         {
             gui_matrix = Matrix4x4.identity;
             color = Color.white;
-            backgroundColor = Color.white;
-            contentColor = Color.white;
             enabled = true;
             changed = false;
             depth = 0;
             current_skin = null;
             current_tooltip = "";
             next_control_name = "";
-            control_count = 0;
             clips.Clear();
             GUILayout.Reset();
             if (Input.GetMouseButtonDown(0))
@@ -232,12 +228,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Counts a control and hands it the name set by SetNextControlName.</summary>
+        /// <summary>Hands a control the name set by SetNextControlName.</summary>
         private static string NextControl()
         {
             string name = next_control_name;
             next_control_name = "";
-            control_count++;
             return name;
         }
 
@@ -401,20 +396,14 @@ namespace UnityEngine
         public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
         {
             string name = NextControl();
-            int id = control_count;
             string result = text ?? "";
             if (TakePress(position))
             {
                 focused_control_name = name;
-                GUIUtility.keyboard_control = id;
             }
             bool has_focus = focused_control_name.Length == 0 || focused_control_name == name;
             if (enabled && has_focus)
             {
-                if (name.Length > 0)
-                {
-                    GUIUtility.keyboard_control = id;
-                }
                 foreach (char c in Input.inputString)
                 {
                     if (c == '\b')

@@ -3,14 +3,11 @@ namespace UnityEngine
 {
     public class GUIUtility
     {
-        internal static int keyboard_control;
-
         /// <summary>The control with the keyboard focus; setting 0 takes the focus away.</summary>
         public static int keyboardControl
         {
             set
             {
-                keyboard_control = value;
                 if (value == 0)
                 {
                     GUI.focused_control_name = "";

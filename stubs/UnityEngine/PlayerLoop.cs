@@ -133,16 +133,6 @@ namespace UnityEngine
             InputFrame(1).Add(() => Input.KeyRelease(key));
         }
 
-        public static void KeyDown(KeyCode key)
-        {
-            InputFrame(0).Add(() => Input.KeyPress(key));
-        }
-
-        public static void KeyUp(KeyCode key)
-        {
-            InputFrame(0).Add(() => Input.KeyRelease(key));
-        }
-
         /// <summary>The text arrives as Input.inputString in the next frame.</summary>
         public static void Type(string text)
         {
