@@ -33,17 +33,7 @@ public static class GameScene
         GameObject loader = LoaderScene.Build(false);
         loader.transform.Find("Camera").gameObject.tag = "Untagged";
 
-        GameObject global = new GameObject("GlobalGo");
-        global.active = false;
-        TextTmp text = global.AddComponent(typeof(TextTmp)) as TextTmp;
-        text.english = Resources.Load("_text/English/English") as TextAsset;
-        GFontXmlConfigHandler fonts = global.AddComponent(typeof(GFontXmlConfigHandler)) as GFontXmlConfigHandler;
-        fonts.font_xml_asset = Resources.Load("_fonts/font1") as TextAsset;
-        fonts.texture_width = 512;
-        fonts.texture_height = 512;
-        fonts.gfont_letter = Letter();
-        global.AddComponent(typeof(MeshRenderer));
-        global.active = true;
+        Global();
 
         GameObject music = new GameObject("Music");
         music.AddComponent(typeof(SoundControl));
@@ -64,6 +54,28 @@ public static class GameScene
     }
 
     // ---- scene objects ----
+
+    /// <summary>
+    /// "GlobalGo" as the game scenes hold it for text: TextTmp with the English text asset and
+    /// GFontXmlConfigHandler with font1, its placeholder texture (512x256 in the font XML) and the
+    /// letter prefab, a quad with GCharUV.
+    /// </summary>
+    public static GameObject Global()
+    {
+        GameObject global = new GameObject("GlobalGo");
+        global.active = false;
+        TextTmp text = global.AddComponent(typeof(TextTmp)) as TextTmp;
+        text.english = Resources.Load("_text/English/English") as TextAsset;
+        global.AddComponent(typeof(MeshRenderer));
+        GFontXmlConfigHandler fonts = global.AddComponent(typeof(GFontXmlConfigHandler)) as GFontXmlConfigHandler;
+        fonts.font_xml_asset = Resources.Load("_fonts/font1") as TextAsset;
+        fonts.font_texture = Resources.Load("_fonts/tx_font1", typeof(Texture2D)) as Texture2D;
+        fonts.texture_width = 512f;
+        fonts.texture_height = 256f;
+        fonts.gfont_letter = Letter();
+        global.active = true;
+        return global;
+    }
 
     private static void BuildCamera()
     {
@@ -170,7 +182,6 @@ public static class GameScene
         go.active = false;
         go.transform.parent = cam.transform;
         go.transform.localPosition = local;
-        go.transform.localRotation = Quaternion.identity;
         go.AddComponent(typeof(GText));
         go.active = true;
         return go;
@@ -667,12 +678,16 @@ public static class GameScene
         return go;
     }
 
-    private static GameObject Child(GameObject parent, string name)
+    /// <summary>A child object at the parent's place, with the components given.</summary>
+    public static GameObject Child(GameObject parent, string name, params System.Type[] components)
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent.transform;
         go.transform.localPosition = Vector3.zero;
-        go.transform.localRotation = Quaternion.identity;
+        foreach (System.Type t in components)
+        {
+            go.AddComponent(t);
+        }
         return go;
     }
 

@@ -15,7 +15,7 @@ public class CardTests : GameTest
         GameObject go = MinigameStage.Prefab(name, null);
         for (int i = 0; i < children; i++)
         {
-            GameObject part = MinigameStage.Child(go, "part" + i, typeof(MeshRenderer), typeof(ParticleEmitter));
+            GameObject part = GameScene.Child(go, "part" + i, typeof(MeshRenderer), typeof(ParticleEmitter));
             part.renderer.materials = new[] { new Material(part.renderer.sharedMaterial), new Material(part.renderer.sharedMaterial) };
         }
         return go;
@@ -37,13 +37,13 @@ public class CardTests : GameTest
         for (int i = 0; i < 3; i++)
         {
             GameObject bulb = MinigameStage.Obj("bulb" + i, null, new Vector3(-250, 0, 100 * i), typeof(BulbWithMagic));
-            MinigameStage.Child(bulb, "level", typeof(MeshRenderer), typeof(AnimatedTexture)).renderer.material.mainTexture = new Texture2D(512, 512);
+            GameScene.Child(bulb, "level", typeof(MeshRenderer), typeof(AnimatedTexture)).renderer.material.mainTexture = new Texture2D(512, 512);
             bulb.active = true;
             bulbs.Add((BulbWithMagic)bulb.GetComponent(typeof(BulbWithMagic)));
         }
         GameObject line_bulb = MinigameStage.Obj("magic_bulb", null, new Vector3(600, 0, 400));
-        MinigameStage.Child(line_bulb, "in", typeof(MeshRenderer));
-        MinigameStage.Child(line_bulb, "line", typeof(MagicLineShaking));
+        GameScene.Child(line_bulb, "in", typeof(MeshRenderer));
+        GameScene.Child(line_bulb, "line", typeof(MagicLineShaking));
         line_bulb.active = true;
 
         GameObject go = MinigameStage.Obj("CardSelection", null, Vector3.zero, typeof(CardSelection), typeof(CardGenerator));

@@ -9,7 +9,7 @@ public static class DialogueScene
 {
     public static DialogueScript Build()
     {
-        TextScene.Global();
+        GameScene.Global();
         GameObject music = new GameObject("Music");
         music.AddComponent(typeof(SoundControl));
         GameObject sound = new GameObject("pf_sound");

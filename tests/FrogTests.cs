@@ -33,7 +33,7 @@ public class FrogTests : GameTest
         MinigameScene.Route("_Frog", 1, 5);
         Camera cam = MinigameStage.Build("_Frog", MinigameType.Frogs, -312f, -384f, 1000f, typeof(CameraPipe));
         GameObject model = MinigameStage.Prefab("frog", "frog");
-        GameObject body = MinigameStage.Child(model, "body", typeof(Animation));
+        GameObject body = GameScene.Child(model, "body", typeof(Animation));
         Animation anim = (Animation)body.GetComponent(typeof(Animation));
         foreach (string name in new[] { "jump", "swim", "idle", "hole", "oil" })
         {

@@ -33,8 +33,8 @@ public class MailTests : GameTest
         GameObject shadow = MinigameStage.Obj(name + "_shadow", null, pos, typeof(MeshRenderer));
         shadow.active = true;
         ((MiniShadowController)piece.GetComponent(typeof(MiniShadowController))).shadow_transform = shadow.transform;
-        MinigameStage.Child(piece, "oreol", typeof(MeshRenderer));
-        GameObject handle = MinigameStage.Child(piece, name.Contains("marka") ? "marka_rotator" : "postcode_rotator", typeof(BoxCollider), typeof(ColliderTransponder));
+        GameScene.Child(piece, "oreol", typeof(MeshRenderer));
+        GameObject handle = GameScene.Child(piece, name.Contains("marka") ? "marka_rotator" : "postcode_rotator", typeof(BoxCollider), typeof(ColliderTransponder));
         handle.transform.localPosition = new Vector3(0, 0, 1);
         ((BoxCollider)handle.collider).size = new Vector3(50, 30, 1);
         MailMinigameGenericDragLogic drag = (MailMinigameGenericDragLogic)piece.GetComponent(logic);
@@ -70,11 +70,11 @@ public class MailTests : GameTest
         {
             float x = 100 + 160 * i;
             GameObject shadow = MinigameStage.Obj("konvert_shadow" + i, null, new Vector3(x, -200, 500));
-            MinigameStage.Child(shadow, "konvert_fx", typeof(ParticleEmitter));
+            GameScene.Child(shadow, "konvert_fx", typeof(ParticleEmitter));
             shadow.active = true;
             envelopes[i] = MinigameStage.Obj("Konvert" + i, null, new Vector3(x, 0, 500), typeof(BoxCollider), typeof(LetterLogic));
             ((BoxCollider)envelopes[i].collider).size = new Vector3(140, 1, 100);
-            MinigameStage.Child(envelopes[i], "pf_KonvertTop", typeof(MeshRenderer));
+            GameScene.Child(envelopes[i], "pf_KonvertTop", typeof(MeshRenderer));
             LetterLogic letter = (LetterLogic)envelopes[i].GetComponent(typeof(LetterLogic));
             letter.shadow_transform = shadow.transform;
             envelopes[i].active = true;

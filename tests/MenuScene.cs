@@ -77,9 +77,9 @@ public class MenuScene
 
         // The map, seen by the camera at z -1114.
         GameObject map = new GameObject("MapMenu_Layer");
-        map_map = SceneParts.Child(map, "map_map");
+        map_map = GameScene.Child(map, "map_map");
         map_map.transform.position = new Vector3(0f, 0f, -1014f);
-        GameObject flags_layer = SceneParts.Child(map_map, "Flags_Layer");
+        GameObject flags_layer = GameScene.Child(map_map, "Flags_Layer");
         flags_layer.AddComponent(typeof(FlagsManagerLogic));
         foreach (int[] f in flags)
         {
@@ -89,10 +89,10 @@ public class MenuScene
         {
             Flag(flags_layer, "flag_s_" + f[0] + "_" + f[1], f[0], f[1], f[2], f[3], f[4]);
         }
-        GameObject map_gui = SceneParts.Child(map, "gui");
+        GameObject map_gui = GameScene.Child(map, "gui");
         map_gui.transform.position = new Vector3(0f, 0f, -1014f);
-        SceneParts.Child(map_gui, "_map_left");
-        SceneParts.Child(map_gui, "_map_right");
+        GameScene.Child(map_gui, "_map_left");
+        GameScene.Child(map_gui, "_map_right");
         GameObject artefacts = new GameObject("Artefacts_Layer");
         GameObject rewards = new GameObject("Rewards_Layer");
         for (int i = 6; i < purposes.Length; i++)
@@ -110,8 +110,8 @@ public class MenuScene
         glow.AddComponent(typeof(Animation));
         gui.glade_button_glow_go = glow;
         gui.glade_tutorial_button = glade.transform;
-        gui.glade_button_particle_fx = SceneParts.Child(glade, "fx").AddComponent(typeof(ParticleEmitter)) as ParticleEmitter;
-        GameObject new_items = SceneParts.Child(map_gui, "GFont_new_items");
+        gui.glade_button_particle_fx = GameScene.Child(glade, "fx").AddComponent(typeof(ParticleEmitter)) as ParticleEmitter;
+        GameObject new_items = GameScene.Child(map_gui, "GFont_new_items");
         new_items.AddComponent(typeof(GText));
         gui.gfont_new_items_available = new_items.transform;
         GameObject fairy_way = new GameObject("waypoint_map_fairy");
@@ -140,12 +140,12 @@ public class MenuScene
     /// <summary>A 3D button: its N/H/P quads and the clickable child with UIControl3D.</summary>
     private static GameObject Button(GameObject parent, string purpose, Vector3 local_position)
     {
-        GameObject group = SceneParts.Child(parent, purpose + " group");
+        GameObject group = GameScene.Child(parent, purpose + " group");
         group.transform.localPosition = local_position;
         SceneParts.Quad(group, "N");
         SceneParts.Quad(group, "H");
         SceneParts.Quad(group, "P");
-        GameObject button = SceneParts.Child(group, "button");
+        GameObject button = GameScene.Child(group, "button");
         button.transform.localScale = new Vector3(8f, 8f, 1f);
         button.AddComponent(typeof(BoxCollider));
         UIControl3D control = button.AddComponent(typeof(UIControl3D)) as UIControl3D;
@@ -155,11 +155,11 @@ public class MenuScene
 
     private static void Flag(GameObject layer, string name, int pack, int level, int price, int wait_pack, int wait_level)
     {
-        GameObject flag = SceneParts.Child(layer, name);
+        GameObject flag = GameScene.Child(layer, name);
         bool side = name.Contains("_s");
         flag.transform.localPosition = new Vector3(8f * level - 40f, side ? 15f * (pack - 6) : 10f * (1 - pack), 0f);
         flag.AddComponent(typeof(MeshRenderer));
-        GameObject button = SceneParts.Child(flag, "button");
+        GameObject button = GameScene.Child(flag, "button");
         button.transform.localScale = new Vector3(4f, 4f, 1f);
         button.AddComponent(typeof(BoxCollider));
         (button.AddComponent(typeof(UIControl3D)) as UIControl3D).purpose_in_menu = "flag";
@@ -177,7 +177,7 @@ public class MenuScene
         logic.tx_star = Named("star");
         logic.tx_disabled = Named("disabled");
         logic.current = SceneParts.Quad(flag, "current");
-        logic.current_fx = SceneParts.Child(flag, "current_fx").transform;
+        logic.current_fx = GameScene.Child(flag, "current_fx").transform;
         logic.current_fx.gameObject.AddComponent(typeof(ParticleEmitter));
         logic.P = SceneParts.Quad(flag, "P");
         logic.H = SceneParts.Quad(flag, "H");

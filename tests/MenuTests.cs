@@ -287,7 +287,7 @@ public class MenuTests : GameTest
     [Fact]
     public void FlagsShowAsMinigamesExactlyWhereTheirLevelLeadsToOne()
     {
-        MegaGUI gui = SceneParts.Inactive("gui").AddComponent(typeof(MegaGUI)) as MegaGUI;
+        MegaGUI gui = MinigameScene.Begin("gui").AddComponent(typeof(MegaGUI)) as MegaGUI;
         for (int pack = 1; pack <= 6; pack++)
         {
             for (int level = 0; level < 10; level++)

@@ -41,19 +41,6 @@ public static class MinigameStage
         return go;
     }
 
-    /// <summary>A child object under the parent.</summary>
-    public static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = Vector3.zero;
-        foreach (Type t in components)
-        {
-            go.AddComponent(t);
-        }
-        return go;
-    }
-
     /// <summary>
     /// The minigame scene (MinigameScene) the menu routed to, with its camera looking down from the
     /// height on the 1024x768 area from world (x0, z0). The player has seen the minigame's

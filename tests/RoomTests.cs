@@ -4,16 +4,9 @@ using Xunit;
 /// <summary>Job 26: the intro, the story room and the end room.</summary>
 public class RoomTests : GameTest
 {
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
     static Renderer Quad(GameObject parent, string name)
     {
-        GameObject go = Child(parent, name);
+        GameObject go = GameScene.Child(parent, name);
         Mesh mesh = new Mesh();
         mesh.vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) };
         mesh.uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
@@ -25,7 +18,7 @@ public class RoomTests : GameTest
     /// <summary>The objects every scene prefab holds: GlobalGo with the game text and the bitmap font, Music with SoundControl.</summary>
     static void AddGlobal(GameObject scene)
     {
-        GameObject global = Child(scene, "GlobalGo");
+        GameObject global = GameScene.Child(scene, "GlobalGo");
         global.active = false;
         (global.AddComponent(typeof(TextTmp)) as TextTmp).english = (TextAsset)Resources.Load("_text/English/English");
         GFontXmlConfigHandler font = global.AddComponent(typeof(GFontXmlConfigHandler)) as GFontXmlConfigHandler;
@@ -34,7 +27,7 @@ public class RoomTests : GameTest
         letter.AddComponent(typeof(GCharUV));
         font.gfont_letter = PlayerLoop.Prefab(letter);
         global.active = true;
-        Child(scene, "Music").AddComponent(typeof(SoundControl));
+        GameScene.Child(scene, "Music").AddComponent(typeof(SoundControl));
     }
 
     static GUIStyle Style(string name)
@@ -50,21 +43,21 @@ public class RoomTests : GameTest
     {
         GameObject room = new GameObject("PF_ROOM");
         AddGlobal(room);
-        GameObject cam = Child(room, "Main Camera");
+        GameObject cam = GameScene.Child(room, "Main Camera");
         cam.active = false;
         cam.tag = "MainCamera";
         cam.AddComponent(typeof(Camera));
         cam.camera.orthographic = true;
         cam.camera.orthographicSize = 384f;
-        Child(room, "gfont").AddComponent(typeof(GText));
+        GameScene.Child(room, "gfont").AddComponent(typeof(GText));
         RoomLogic logic = cam.AddComponent(typeof(RoomLogic)) as RoomLogic;
-        logic.press_escape_text = Child(room, "press_escape").transform;
+        logic.press_escape_text = GameScene.Child(room, "press_escape").transform;
         logic.woman_renderer = Quad(room, "woman");
         logic.girl_renderer = Quad(room, "girl");
         logic.girl_renderer.gameObject.tag = "map_girl";
         logic.girl_renderer.material.mainTexture = new Texture2D(512, 512);
         logic.girl_renderer.gameObject.AddComponent(typeof(AnimatedTexture));
-        MouseCursor cursor = Child(room, "cursor").AddComponent(typeof(MouseCursor)) as MouseCursor;
+        MouseCursor cursor = GameScene.Child(room, "cursor").AddComponent(typeof(MouseCursor)) as MouseCursor;
         cursor.my_skin = new GUISkin();
         logic.conversion_fx = PlayerLoop.Prefab(new GameObject("conversion_fx"));
         logic.fairy_go = PlayerLoop.Prefab(new GameObject("fairy"));
@@ -72,7 +65,7 @@ public class RoomTests : GameTest
         logic.rotation_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
         cam.active = true;
 
-        GameObject dialogue = Child(room, "dialogue");
+        GameObject dialogue = GameScene.Child(room, "dialogue");
         dialogue.active = false;
         dialogue.AddComponent(typeof(FadeGUI));
         DialogueScript script = dialogue.AddComponent(typeof(DialogueScript)) as DialogueScript;
@@ -167,10 +160,10 @@ public class RoomTests : GameTest
         intro.AddComponent(typeof(Animation));
         intro.animation.clip = new AnimationClip("Take 001", 35f);
         OnAnimationFinishedScript finish = intro.AddComponent(typeof(OnAnimationFinishedScript)) as OnAnimationFinishedScript;
-        finish.target = Child(intro, "logo").transform;
+        finish.target = GameScene.Child(intro, "logo").transform;
         (finish.target.gameObject.AddComponent(typeof(ParticleEmitter)) as ParticleEmitter).emit = false;
         finish.target.gameObject.active = false;
-        GameObject music = Child(intro, "intro_music");
+        GameObject music = GameScene.Child(intro, "intro_music");
         music.AddComponent(typeof(AudioSource));
         music.audio.clip = (AudioClip)Resources.Load("_sounds/music_intro");
         (music.AddComponent(typeof(IntroMusic)) as IntroMusic).stop_time = 0.5f;

@@ -22,12 +22,12 @@ public static class SceneParts
         // The scene brings its own main camera.
         GameObject.Find("Camera").tag = "Untagged";
 
-        GameObject global = Inactive("GlobalGo");
+        GameObject global = MinigameScene.Begin("GlobalGo");
         TextTmp text = global.AddComponent(typeof(TextTmp)) as TextTmp;
         text.english = Resources.Load("_text/English/English") as TextAsset;
         global.active = true;
 
-        GameObject music = Inactive("Music");
+        GameObject music = MinigameScene.Begin("Music");
         music.AddComponent(typeof(SoundControl));
         music.AddComponent(typeof(MusicControl));
         music.active = true;
@@ -60,7 +60,7 @@ public static class SceneParts
     /// <summary>The scene's main camera with the dialogue and the mouse cursor on it.</summary>
     public static GameObject MainCamera(string name)
     {
-        GameObject cam = Inactive(name);
+        GameObject cam = MinigameScene.Begin(name);
         cam.tag = "MainCamera";
         cam.AddComponent(typeof(Camera));
         cam.AddComponent(typeof(FadeGUI));
@@ -79,7 +79,7 @@ public static class SceneParts
     /// </summary>
     public static Transform WindowTarget(GameObject cam, string name)
     {
-        GameObject t = Inactive(name);
+        GameObject t = MinigameScene.Begin(name);
         t.transform.parent = cam.transform;
         Animation anim = t.AddComponent(typeof(Animation)) as Animation;
         anim.AddClip(new AnimationClip("Take 001", 1f), "Take 001");
@@ -114,25 +114,10 @@ public static class SceneParts
         ClickGui(p.x - width * 0.5f + x, Screen.height - p.y - height * 0.5f + y);
     }
 
-    public static GameObject Inactive(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.active = false;
-        return go;
-    }
-
-    public static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = Vector3.zero;
-        return go;
-    }
-
     /// <summary>A child carrying a renderer, as the art's quads do.</summary>
     public static GameObject Quad(GameObject parent, string name)
     {
-        GameObject go = Child(parent, name);
+        GameObject go = GameScene.Child(parent, name);
         go.AddComponent(typeof(MeshRenderer));
         return go;
     }

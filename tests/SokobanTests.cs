@@ -25,7 +25,7 @@ public class SokobanTests : GameTest
             MovableCube mc = (MovableCube)cube.GetComponent(typeof(MovableCube));
             mc.pushedEffect = MinigameStage.Prefab("pushed", null).transform;
             mc.placedEffect = MinigameStage.Prefab("placed", null).transform;
-            MinigameStage.Child(cube, "glow", typeof(ParticleEmitter));
+            GameScene.Child(cube, "glow", typeof(ParticleEmitter));
             cube.active = true;
             GameObject slot = MinigameStage.Obj("teleport", "teleport", new Vector3(700, 0, 100 + 100 * (int)c.y), typeof(MeshRenderer));
             slot.active = true;

@@ -19,7 +19,7 @@ public class TextTests : GameTest
     [Fact]
     public void TextTmpReadsEnglishAndGTextLaysOutFontLettersThatTextEffectsFlyAway()
     {
-        TextScene.Global();
+        GameScene.Global();
         GameText gt = TextTmp.I.game_text;
         Assert.Equal("English", PlayerPrefs.GetString("language"));
         Assert.Equal("Hello, ", gt.hello);
@@ -87,7 +87,7 @@ public class TextTests : GameTest
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, lang + ".xml"), file);
         }
-        TextScene.Global();
+        GameScene.Global();
         Assert.Equal(hello, TextTmp.I.game_text.hello);
         Assert.Equal(answered, LanguageManager.GetLang());
     }
@@ -95,7 +95,7 @@ public class TextTests : GameTest
     [Fact]
     public void RewriteCentresReplacesLettersAndCombinesHiddenForAFader()
     {
-        TextScene.Global();
+        GameScene.Global();
         GText text = Text("hint_text");
         text.center_text = true;
         text.RewriteText("AB");
