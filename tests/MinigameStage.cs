@@ -7,29 +7,22 @@ using UnityEngine;
 /// </summary>
 public static class MinigameStage
 {
-    public const string player = "Tester";
-
-    /// <summary>An object built inactive with the components, tag and position; activate it after setting fields.</summary>
+    /// <summary>An object built inactive (MinigameScene.Begin) with the components, tag and position; activate it after setting fields.</summary>
     public static GameObject Obj(string name, string tag, Vector3 pos, params Type[] components)
     {
-        GameObject go = new GameObject(name);
-        go.active = false;
-        if (tag != null)
-        {
-            go.tag = tag;
-        }
+        GameObject go = With(MinigameScene.Begin(name), tag, components);
         go.transform.position = pos;
-        foreach (Type t in components)
-        {
-            go.AddComponent(t);
-        }
         return go;
     }
 
-    /// <summary>A prefab asset with the components (no calls until instantiated).</summary>
+    /// <summary>A prefab asset (MinigameScene.Prefab) with the components (no calls until instantiated).</summary>
     public static GameObject Prefab(string name, string tag, params Type[] components)
     {
-        GameObject go = PlayerLoop.Prefab(new GameObject(name));
+        return With(MinigameScene.Prefab(name), tag, components);
+    }
+
+    private static GameObject With(GameObject go, string tag, Type[] components)
+    {
         if (tag != null)
         {
             go.tag = tag;
@@ -54,10 +47,7 @@ public static class MinigameStage
         camera.transform.position = new Vector3(x0 + 512f, height, z0 + 384f);
         camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         camera.farClipPlane = 2f * height;
-        foreach (Type t in camera_components)
-        {
-            camera.gameObject.AddComponent(t);
-        }
+        With(camera.gameObject, null, camera_components);
         return camera;
     }
 
@@ -70,7 +60,7 @@ public static class MinigameStage
     /// <summary>The saved passed-minigame flag at the index (PuzzlePicture's map of minigames).</summary>
     public static bool Passed(int index)
     {
-        return PlayerPrefs.GetString("MinigamesPassed@" + player, "000000000000000")[index] == '1';
+        return PlayerPrefs.GetString("MinigamesPassed@" + MegaGUI.current_player, "000000000000000")[index] == '1';
     }
 
     /// <summary>A waypoint of an AISystem graph, linked to the given indices.</summary>
