@@ -3490,6 +3490,7 @@ public class MegaGUI : MonoBehaviour {
 				// Escape from the options window discards changes by reloading the saved values,
 				// the same as Cancel.
 				HideMenu(target);
+				brightness_value = InsertHighScore.GetOptionsBrightnessValue();
 				SetAmbientLight(InsertHighScore.GetOptionsBrightnessValue());
 				GameSettings.flag_show_dialogues = InsertHighScore.GetOptionsShowDialogues();
 				GameSettings.FlagHQ = InsertHighScore.GetOptionsHQ();

@@ -50,6 +50,7 @@ public class MenuScene
         gui.tx_artefacts_n_disabled = new Texture2D(8, 8);
         gui.tx_rewards_n = new Texture2D(8, 8);
         gui.tx_rewards_n_disabled = new Texture2D(8, 8);
+        gui.glade_tutorial_darken_tx = new Texture2D(8, 8);
 
         GameObject[] buttons = new GameObject[purposes.Length];
 

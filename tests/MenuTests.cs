@@ -183,6 +183,24 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void EscapeInTheOptionsPutsTheSavedBrightnessBack()
+    {
+        ReturningPlayer("Ann", 3, 0);
+        InsertHighScore.SetOptionsBrightnessValue(0.4f);
+        MenuScene menu = new MenuScene(flags, side_flags);
+        PlayerLoop.Run(1f);
+        SceneParts.ClickObject(menu.Button("options").gameObject);
+        PlayerLoop.Run(0.5f);
+        Click(menu.target, 193f + 225f * 0.9f, 82f);
+        Assert.Equal(0.9f, RenderSettings.ambientLight.r, 2);
+        PlayerLoop.TapKey(KeyCode.Escape);
+        PlayerLoop.Run(3f);
+        Assert.False(Shown(menu.target));
+        Assert.Equal(0.4f, RenderSettings.ambientLight.r, 2);
+        Assert.Equal(0.4f, InsertHighScore.GetOptionsBrightnessValue());
+    }
+
+    [Fact]
     public void HelpPagesTurnWithinTheirThirteenPagesAndClose()
     {
         ReturningPlayer("Ann", 3, 0);
