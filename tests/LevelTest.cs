@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -62,6 +63,12 @@ public abstract class LevelTest : GameTest
             return new int[0][];
         }
         return System.Array.ConvertAll(cells.Split(' '), c => System.Array.ConvertAll(c.Split(','), int.Parse));
+    }
+
+    /// <summary>The phrase the dialogue window or the fairy's bubble shows.</summary>
+    protected static string Phrase()
+    {
+        return typeof(DialogueScript).GetField("dialogue_line_current", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Level.dialogue_script) as string;
     }
 
     protected static void AssertNoExceptions()

@@ -6,12 +6,6 @@ using Xunit;
 /// <summary>Job 11: the tutorial of the first levels (Tutorial), started with the level.</summary>
 public class TutorialTests : LevelTest
 {
-    /// <summary>The phrase the fairy's bubble shows.</summary>
-    static string Phrase()
-    {
-        return typeof(DialogueScript).GetField("dialogue_line_current", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Level.dialogue_script) as string;
-    }
-
     /// <summary>
     /// Whether the newest tutorial arrow points at the cell: near its middle (over a block or
     /// beside the hero) or at its far corner, where the arrow of a marked tile stands.
@@ -105,6 +99,9 @@ public class TutorialTests : LevelTest
         Assert.Null(GameObject.Find("pf_arrow(Clone)"));
         Assert.True(RunUntil(() => Level.dialogue_script.CheckStartedDialogue() != 0, 6f));
         Assert.Equal("Let me show you how to play.", Phrase());
+        // The fairy is still flying to her place, and her button with her, when Next is clicked.
+        Program.ClickFairyButton(true);
+        Assert.Equal("Click the glowing block to pick it up.", Phrase());
         AssertNoExceptions();
     }
 

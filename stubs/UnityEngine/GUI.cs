@@ -4,7 +4,9 @@
 // GUI.matrix, falls in the control's rect moved by the open groups, areas, windows and scroll
 // views (and inside each of them). A hit control uses the event, so nothing else takes that
 // click. A button or toggle hit so becomes the hot control and answers on the MouseUp over it
-// that follows. The player loop calls BeginOnGUI before each script's OnGUI and EndOnGUI after the last.
+// that follows. A control is known by its place in the order of the controls that its script's
+// OnGUI, or its window, draws. The player loop calls BeginOnGUI before each script's OnGUI and
+// EndOnGUI after the last.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,10 +33,14 @@ namespace UnityEngine
         private static bool slider_dragging;
         private static Rect slider_rect;
         private static Matrix4x4 slider_matrix;
+        private static object gui_owner;
+        private static int window_id;
+        private static int control_id;
         private static bool hot;
         private static int hot_button;
-        private static Rect hot_rect;
-        private static Matrix4x4 hot_matrix;
+        private static object hot_owner;
+        private static int hot_window;
+        private static int hot_id;
 
         public static Color color { get; set; } = Color.white;
         /// <summary>Drawing draws nothing, so the background and content colours are not kept.</summary>
@@ -85,8 +91,11 @@ namespace UnityEngine
         // ---- the player loop's side ----
 
         /// <summary>Resets the GUI state as Unity does before each script's OnGUI.</summary>
-        internal static void BeginOnGUI()
+        internal static void BeginOnGUI(object owner)
         {
+            gui_owner = owner;
+            window_id = -1;
+            control_id = 0;
             gui_matrix = Matrix4x4.identity;
             color = Color.white;
             enabled = true;
@@ -207,11 +216,12 @@ namespace UnityEngine
             {
                 hot = true;
                 hot_button = e.button;
-                hot_rect = ToAbsolute(position);
-                hot_matrix = gui_matrix;
+                hot_owner = gui_owner;
+                hot_window = window_id;
+                hot_id = control_id;
                 return false;
             }
-            if (!enabled || !hot || e.type != EventType.MouseUp || e.button != hot_button || hot_rect != ToAbsolute(position) || hot_matrix != gui_matrix)
+            if (!enabled || !hot || e.type != EventType.MouseUp || e.button != hot_button || hot_owner != gui_owner || hot_window != window_id || hot_id != control_id)
             {
                 return false;
             }
@@ -228,9 +238,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Hands a control the name set by SetNextControlName.</summary>
+        /// <summary>Counts the control and hands it the name set by SetNextControlName.</summary>
         private static string NextControl()
         {
+            control_id++;
             string name = next_control_name;
             next_control_name = "";
             return name;
@@ -462,6 +473,9 @@ namespace UnityEngine
             NoteTooltip(rect, content);
             int clip_depth = clips.Count;
             int layout_depth = GUILayout.Depth;
+            int outer_window = window_id, outer_id = control_id;
+            window_id = id;
+            control_id = 0;
             PushGroup(rect, Vector2.zero);
             GUILayout.BeginWindowLayout(rect, style, clip_depth);
             try
@@ -475,6 +489,8 @@ namespace UnityEngine
             {
                 GUILayout.UnwindTo(layout_depth);
                 PopGroupsTo(clip_depth);
+                window_id = outer_window;
+                control_id = outer_id;
             }
         }
 

@@ -259,7 +259,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                GUI.BeginOnGUI();
+                GUI.BeginOnGUI(b);
                 Messages.Call(b, "OnGUI", null, false);
                 gui_depths[b] = GUI.depth;
             }
