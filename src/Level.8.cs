@@ -283,6 +283,8 @@ public partial class Level : BaseObj {
 	
 	IEnumerator WaitEndAndStartDialog( DilaogLogic _dialog_logic ) {
 		// The wait also ends once the fairy is in play, even if a dialogue is still running.
+		// It yields once first, so that it does not ask again in the frame that started it.
+		yield return null;
 		while( dialogue_script.CheckStartedDialogue() != DialogueScript.DIALOGUE_TYPE.NONE && !hero_script.CheckFairyInGame() ){
 			yield return null;
 		}

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +88,26 @@ public class LevelRuleTests : LevelTest
         Move(2, 9, 2, 10);
         Assert.True(RunUntil(() => TypeAt(2, 10) == 1, 3f));
         Assert.True(RunUntil(() => TypeAt(2, 9) == 1 && TypeAt(2, 10) == 0, 15f));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AnExitDialogueAskedForWhileAStoryDialogueRunsOpensOnceThatOneHasEnded()
+    {
+        // On level 1-2 the fairy is in play for a few seconds before her tutorial begins.
+        NewPlayer();
+        level = GameScene.Build(1, 2);
+        Assert.True(RunUntil(() => Level.hero_script != null && Level.hero_script.CheckFairyInGame(), 2f));
+        DialogData exit = new DialogData();
+        exit.number = 2;
+        exit.logic_num = 4;
+        (typeof(Level).GetField("dialogs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level) as List<DialogData>).Add(exit);
+        Assert.True(Level.dialogue_script.StartDialogue(1, 1, 1));
+        level.StartDialog(Level.DilaogLogic.GO_TO_EXIT);
+        PlayerLoop.Run(0.5f);
+        Assert.Equal("Where am I? This forest is so dark.", Phrase());
+        Level.dialogue_script.CloseDialogue();
+        Assert.True(RunUntil(() => Phrase() == "Walk the hero to the item to take it.", 2f));
         AssertNoExceptions();
     }
 
