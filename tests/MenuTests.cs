@@ -48,6 +48,16 @@ public class MenuTests : GameTest
         return PlayerLoop.log.Contains("try load " + scene);
     }
 
+    /// <summary>The menu on its title screen, with the window of the button opened.</summary>
+    private static MenuScene OpenFromTitle(string button)
+    {
+        MenuScene menu = new MenuScene(flags, side_flags);
+        PlayerLoop.Run(1f);
+        SceneParts.ClickObject(menu.Button(button).gameObject);
+        PlayerLoop.Run(0.5f);
+        return menu;
+    }
+
     /// <summary>Opens the map from the title screen.</summary>
     private static void Play(MenuScene menu)
     {
@@ -162,10 +172,7 @@ public class MenuTests : GameTest
     public void OptionsAreSavedOnOkAndPutBackOnCancel(bool ok, float music, int dialogues)
     {
         ReturningPlayer("Ann", 3, 0);
-        MenuScene menu = new MenuScene(flags, side_flags);
-        PlayerLoop.Run(1f);
-        SceneParts.ClickObject(menu.Button("options").gameObject);
-        PlayerLoop.Run(0.5f);
+        MenuScene menu = OpenFromTitle("options");
         Assert.True(Shown(menu.target));
         // Music slider at 30 %, then the dialogue and the custom cursor toggles.
         Click(menu.target, 193f + 225f * 0.3f, 177f);
@@ -187,10 +194,7 @@ public class MenuTests : GameTest
     {
         ReturningPlayer("Ann", 3, 0);
         InsertHighScore.SetOptionsBrightnessValue(0.4f);
-        MenuScene menu = new MenuScene(flags, side_flags);
-        PlayerLoop.Run(1f);
-        SceneParts.ClickObject(menu.Button("options").gameObject);
-        PlayerLoop.Run(0.5f);
+        MenuScene menu = OpenFromTitle("options");
         Click(menu.target, 193f + 225f * 0.9f, 82f);
         Assert.Equal(0.9f, RenderSettings.ambientLight.r, 2);
         PlayerLoop.TapKey(KeyCode.Escape);
@@ -204,10 +208,7 @@ public class MenuTests : GameTest
     public void HelpPagesTurnWithinTheirThirteenPagesAndClose()
     {
         ReturningPlayer("Ann", 3, 0);
-        MenuScene menu = new MenuScene(flags, side_flags);
-        PlayerLoop.Run(1f);
-        SceneParts.ClickObject(menu.Button("help").gameObject);
-        PlayerLoop.Run(0.5f);
+        MenuScene menu = OpenFromTitle("help");
         Assert.True(Shown(menu.target));
         Click(menu.target, 236f, 624f, 1024f, 768f);
         for (int i = 0; i < 14; i++)
@@ -224,10 +225,7 @@ public class MenuTests : GameTest
     public void ExitAsksFirstAndQuitsOnYes()
     {
         ReturningPlayer("Ann", 3, 0);
-        MenuScene menu = new MenuScene(flags, side_flags);
-        PlayerLoop.Run(1f);
-        SceneParts.ClickObject(menu.Button("exit").gameObject);
-        PlayerLoop.Run(0.5f);
+        MenuScene menu = OpenFromTitle("exit");
         Click(menu.target_2, 209f, 113f);
         PlayerLoop.Run(0.5f);
         Assert.False(Shown(menu.target_2));
@@ -242,10 +240,7 @@ public class MenuTests : GameTest
     public void PlayersAreAddedChosenAndDeleted()
     {
         ReturningPlayer("Ann", 3, 0);
-        MenuScene menu = new MenuScene(flags, side_flags);
-        PlayerLoop.Run(1f);
-        SceneParts.ClickObject(menu.Button("change players").gameObject);
-        PlayerLoop.Run(0.5f);
+        MenuScene menu = OpenFromTitle("change players");
         // New, then a name typed over the default one: OK does nothing for a name taken, and a
         // new name is cut to six letters.
         Click(menu.target, 231f, 352f);
