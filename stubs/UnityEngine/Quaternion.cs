@@ -1,6 +1,5 @@
 // Stand-in for Unity's Quaternion (UnityEngine), written for this game's build; not Unity's code.
 using System;
-using System.Globalization;
 using System.Xml.Serialization;
 
 namespace UnityEngine
@@ -181,13 +180,10 @@ namespace UnityEngine
             return ToString("F1");
         }
 
+        /// <summary>Written as a Vector4 of the same four components is.</summary>
         public string ToString(string format)
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-                x.ToString(format, CultureInfo.InvariantCulture),
-                y.ToString(format, CultureInfo.InvariantCulture),
-                z.ToString(format, CultureInfo.InvariantCulture),
-                w.ToString(format, CultureInfo.InvariantCulture));
+            return new Vector4(x, y, z, w).ToString(format);
         }
 
         private static Quaternion Normalize(Quaternion q)
