@@ -298,6 +298,8 @@ public partial class Level : BaseObj {
 	IEnumerator WaitEndAndStartFairyTipsDialog() {
 		// Because of operator precedence, the fairy check binds only to the dialogue check; a
 		// running tutorial tip keeps the wait going no matter what.
+		// It yields once first, so that it does not ask again in the frame that started it.
+		yield return null;
 		while( dialogue_script.CheckStartedDialogue() != DialogueScript.DIALOGUE_TYPE.NONE && !hero_script.CheckFairyInGame() || Tutorial.fairy_tips_started ){
 			yield return null;
 		}

@@ -91,23 +91,38 @@ public class LevelRuleTests : LevelTest
         AssertNoExceptions();
     }
 
-    [Fact]
-    public void AnExitDialogueAskedForWhileAStoryDialogueRunsOpensOnceThatOneHasEnded()
+    // On level 1-2 the fairy is in play for a few seconds before her tutorial begins. There a
+    // dialogue of the given logic (dialogue 1-2-2) is asked for while the story dialogue 1-1-1
+    // runs; it must wait, and the story dialogue is then closed.
+    private void AskForADialogueWhileAStoryDialogueRuns(int logic_num, Level.DilaogLogic logic)
     {
-        // On level 1-2 the fairy is in play for a few seconds before her tutorial begins.
         NewPlayer();
         level = GameScene.Build(1, 2);
         Assert.True(RunUntil(() => Level.hero_script != null && Level.hero_script.CheckFairyInGame(), 2f));
-        DialogData exit = new DialogData();
-        exit.number = 2;
-        exit.logic_num = 4;
-        (typeof(Level).GetField("dialogs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level) as List<DialogData>).Add(exit);
+        DialogData data = new DialogData();
+        data.number = 2;
+        data.logic_num = logic_num;
+        (typeof(Level).GetField("dialogs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level) as List<DialogData>).Add(data);
         Assert.True(Level.dialogue_script.StartDialogue(1, 1, 1));
-        level.StartDialog(Level.DilaogLogic.GO_TO_EXIT);
+        level.StartDialog(logic);
         PlayerLoop.Run(0.5f);
         Assert.Equal("Where am I? This forest is so dark.", Phrase());
         Level.dialogue_script.CloseDialogue();
+    }
+
+    [Fact]
+    public void AnExitDialogueAskedForWhileAStoryDialogueRunsOpensOnceThatOneHasEnded()
+    {
+        AskForADialogueWhileAStoryDialogueRuns(4, Level.DilaogLogic.GO_TO_EXIT);
         Assert.True(RunUntil(() => Phrase() == "Walk the hero to the item to take it.", 2f));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AFairyTipAskedForWhileAStoryDialogueRunsOpensOnceThatOneHasEnded()
+    {
+        AskForADialogueWhileAStoryDialogueRuns(7, Level.DilaogLogic.FAIRY_TIPS);
+        Assert.True(RunUntil(() => Tutorial.fairy_tips_started && Phrase() == "Walk the hero to the item to take it.", 2f));
         AssertNoExceptions();
     }
 
