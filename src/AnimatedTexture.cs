@@ -238,7 +238,7 @@ public class AnimatedTexture : MonoBehaviourEx
                 {
                     // Looping ping-pong runs on wall-clock time: the sheet goes forward and back
                     // once every 2/fps seconds, no matter the total_cells.
-                    num_frame = Mathf.Lerp(0, total_cells, Mathf.PingPong(Time.time-begin_time, 1.0f / (float)fps));
+                    num_frame = Mathf.Lerp(0, total_cells, Mathf.PingPong((Time.time-begin_time) * (float)fps, 1.0f));
                 }
                 else if (flipflop_state)
                 {
@@ -276,13 +276,13 @@ public class AnimatedTexture : MonoBehaviourEx
         // instead of wrapping.
         if (loop && !wait_end)
         {
-            index = index % total_cells;
+            index = (index % total_cells + total_cells) % total_cells;
         }
         else if (wait_end)
         {
             if (loop)
             {
-                index = index % total_cells;
+                index = (index % total_cells + total_cells) % total_cells;
             }
 
             if (reverse)
@@ -402,7 +402,7 @@ public class AnimatedTexture : MonoBehaviourEx
             {
                 // Current frame position inside the current cycle, from where counting to the end
                 // starts.
-                curr_index = num_frame - (int)num_frame / total_cells * total_cells;
+                curr_index = num_frame - Mathf.Floor(num_frame / total_cells) * total_cells;
             }           
         }
         get { return wait_end; }
@@ -411,9 +411,9 @@ public class AnimatedTexture : MonoBehaviourEx
     
     void Update()
     {
-        // A hidden renderer freezes the animation, including the pause between loops, which turns
+        // A hidden renderer freezes the animation, except during the pause between loops, which turns
         // the renderer back on.
-        if (renderer.enabled)
+        if (renderer.enabled || render_disabled)
         {
             SetSpriteAnimation();
         }
