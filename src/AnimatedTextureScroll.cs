@@ -31,7 +31,8 @@ public class AnimatedTextureScroll : MonoBehaviour
 	
 	void Start () 
 	{
-        cam_transform = GameObject.Find("maine_base_camera").transform;
+        GameObject cam_go = GameObject.Find("maine_base_camera");
+        if (cam_go != null) { cam_transform = cam_go.transform; }
 
         if (cam_transform != null)
         {
@@ -80,7 +81,7 @@ public class AnimatedTextureScroll : MonoBehaviour
         {
             return;
         }
-        if (scroll_distance > 0f)
+        if (scroll_distance > 0f && cam_transform != null)
         {
             // Moving the full scroll_distance shifts the texture by speed.y; for example, a move
             // of 50 over a range of 100 with speed.y = 1 gives -0.5.
