@@ -13,6 +13,7 @@ public class AnimatedUVBrush : MonoBehaviour
 	MeshFilter mf;
 	Mesh mesh;
 	Vector3[] verts;
+	Vector2[] base_uvs;
 	int old_fps;
 
 	void Start ()
@@ -27,6 +28,7 @@ public class AnimatedUVBrush : MonoBehaviour
 		mf = this.GetComponent(typeof(MeshFilter)) as MeshFilter;
 		mesh = mf.mesh;
 		verts = mesh.vertices;
+		base_uvs = mesh.uv;
 		SetSpriteAnimation(col_count, row_count, row_number, col_number, total_cells, fps);
 	}
 
@@ -54,9 +56,9 @@ public class AnimatedUVBrush : MonoBehaviour
 		Vector2[] uvs = new Vector2[size2];
 		for (int i = 0; i < size2; i++)
 		{
-            // The mesh's current UVs are scaled and offset, so a second call stacks on the first
-            // call's result instead of starting from the full 0..1 quad.
-            uvs[i] = mesh.uv[i];
+            // The mesh's original UVs are scaled and offset, so each call starts from the full
+            // 0..1 quad instead of stacking on an earlier call's result.
+            uvs[i] = base_uvs[i];
 
 			uvs[i] = new Vector2(uvs[i].x * size.x, uvs[i].y * size.y);
             uvs[i] += offset;
@@ -89,7 +91,7 @@ public class AnimatedUVBrush : MonoBehaviour
 		Vector2[] uvs = new Vector2[size2];
 		for (int i = 0; i < size2; i++)
 		{
-            uvs[i] = mesh.uv[i];
+            uvs[i] = base_uvs[i];
 
 			uvs[i] = new Vector2(uvs[i].x * size.x, uvs[i].y * size.y);
             uvs[i] += offset;
