@@ -146,7 +146,7 @@ public class ArtefactLogic : MonoBehaviour
 			next_state = ARTEFACT_STATE.STATIC;
 			// MAIN and STATIC alternate: MAIN waits 5 to 10 random seconds, and STATIC waits for
 			// its animation to end.
-			StartCoroutine(WaitTimeAndNextState(Random.Range(5.0f, 10.0f)));
+			StartCoroutine("WaitTimeAndNextState", Random.Range(5.0f, 10.0f));
 			break;
 		case ARTEFACT_STATE.OPEN:
 			create_artefact_open = (GameObject)Instantiate(artefact_open, transform.position, Quaternion.identity);
@@ -194,8 +194,7 @@ public class ArtefactLogic : MonoBehaviour
 
 	private void ReleasePrefabs()
 	{
-		// StopCoroutine by name stops routines started by name. This one was started with an
-		// IEnumerator.
+		// The wait was started by name, so it is stopped by name.
 		StopCoroutine("WaitTimeAndNextState");
 		if (create_artefact_main != null)
 		{
