@@ -103,7 +103,11 @@ public class BackgroundPlane : BaseObj
 
 		if (level.selected_object != null)
 		{
-			// Assumes hit_back_tile is set whenever an object is selected.
+			// No tile has been hovered yet, so there is no target for a move order.
+			if (this.hit_back_tile == null)
+			{
+				return;
+			}
 			level.move_pos_x = this.hit_back_tile.column;
 			level.move_pos_y = this.hit_back_tile.row;
             if (level.FindPathForMove(true))
