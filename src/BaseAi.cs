@@ -503,7 +503,7 @@ public abstract class BaseAI: MonoBehaviour
 
         }
         //If in the way there is only a way to come back
-        else if (waypoints[waypoint].free)
+        else if (waypoints[lastNode].free)
         {
             // No neighbour leads away, so the object heads back along the point it came from.
             nextNode = lastNode;
