@@ -187,12 +187,12 @@ public class BaseObj : MonoBehaviourEx {
 	//shortcuts for different blocks
 	public bool BlockCanExplode(int type)
 	{
-		// Doors 18 to 20 are covered by the range. Key doors 70 and 71 sit outside it, so they are
-		// listed on their own.
+		// Doors 18 to 20 are covered by the range. Key doors 70 and 71 and the map door 21 sit
+		// outside it, so they are listed on their own.
 		if (type==10000 || type==STONE || type==METAL_BLOCK || (type>=DOOR && type<=DOOR_CLOSED_WITH_GEMS)
 		    || type==ITEM_KEY_1 || type==ITEM_KEY_2 || type==ITEM_KEY_3 || 
 		    type==ARTEFACT || type==ITEM_MAP || type==ITEM_COIN || type==ITEM_JEVEL 
-		    || type==DOOR_CLOSED_WITH_KEY_2 || type==DOOR_CLOSED_WITH_KEY_3)
+		    || type==DOOR_CLOSED_WITH_KEY_2 || type==DOOR_CLOSED_WITH_KEY_3 || type==DOOR_CLOSED_WITH_MAP)
 			return false;
 
 		return true;
