@@ -94,9 +94,9 @@ public static class ChannelBlend
     {
         Color result;
         result = new Color();
-        result.r = 1 - (1 - Base.r) * (1 - Blend.r) * 0.125f;
-        result.g = 1 - (1 - Base.g) * (1 - Blend.g) * 0.125f;
-        result.b = 1 - (1 - Base.b) * (1 - Blend.b) * 0.125f;
+        result.r = 1 - (1 - Base.r) * (1 - Blend.r);
+        result.g = 1 - (1 - Base.g) * (1 - Blend.g);
+        result.b = 1 - (1 - Base.b) * (1 - Blend.b);
         return result;
     }
     //排除
