@@ -86,6 +86,11 @@ public class CheckResolutions : MonoBehaviour
 				current_resolution.column = (int)(needed_camera_pixel_rect_width * k);
 				current_resolution.row = (int)(needed_camera_pixel_rect_height * k);
 				camera_height_new = (int)(needed_camera_pixel_rect_height * k);
+				
+				if (Screen.width != current_resolution.column || Screen.height != current_resolution.row || Screen.fullScreen)
+				{
+					Screen.SetResolution(current_resolution.column, current_resolution.row, false);
+				}
 			}
 			camera_width_new = current_resolution.column;
 		}
