@@ -230,10 +230,10 @@ public class CircleButtonStyle : UIButton
 		mouse_y = Input.mousePosition.y;
 		
 		v2LocalClick.x = mouse_x - ui_rect.x;
-		// Moves from Input's bottom-left origin toward GUI coordinates, offset by the button
-		// height.
-		v2LocalClick.y = mouse_y - Screen.height + ui_rect.height;
-		Vector3 test = new Vector3(mouse_x, mouse_y - Screen.height + ui_rect.height);
+		// Texture rows run bottom up: the rect's height minus the mouse's GUI distance below the
+		// rect's top.
+		v2LocalClick.y = mouse_y - Screen.height + ui_rect.height + ui_rect.y;
+		Vector3 test = new Vector3(mouse_x, Screen.height - mouse_y);
 
 		if (ui_rect.Contains(test))
 		{
@@ -242,9 +242,9 @@ public class CircleButtonStyle : UIButton
 			
 			// Pixels right of the middle are mirrored onto the left half, so the shape is assumed
 			// symmetric.
-			if (pick_x > ui_rect.width - right_button_part_width)
+			if (pick_x >= ui_rect.width - right_button_part_width)
 			{
-				pick_x = (int)(ui_rect.width - pick_x + left_button_part_width + 1);
+				pick_x = (int)(ui_rect.width - 1 - pick_x);
 			}
 			
 			// Any column in the stretched middle reads the single middle texture column.
