@@ -11,6 +11,7 @@ using System.Collections.Generic;
 public class CombineChildrenEx : MonoBehaviour
 {
 	bool generateTriangleStrips;
+	Mesh combined_mesh;
 
 	public bool start_automaticaly;
 	public bool set_material_for_all_children;
@@ -113,7 +114,12 @@ public class CombineChildrenEx : MonoBehaviour
 					gameObject.AddComponent("MeshRenderer");
 				}
 				MeshFilter filter = (MeshFilter)GetComponent(typeof(MeshFilter));
-				filter.mesh = MeshCombineUtility.Combine(instances, generateTriangleStrips);
+				if (combined_mesh != null)
+				{
+					Destroy(combined_mesh);
+				}
+				combined_mesh = MeshCombineUtility.Combine(instances, generateTriangleStrips);
+				filter.mesh = combined_mesh;
 				
 				for (int i = 0; i < material_list.Count; i++)
 				{
@@ -162,7 +168,7 @@ public class CombineChildrenEx : MonoBehaviour
 			{
 				MeshFilter filter = (MeshFilter)filters[i];
 				
-				if (filter.gameObject != null)
+				if (filter.gameObject != null && filter.gameObject != gameObject)
 				{
 					// When a filter's parent is not this object, the whole parent object is
 					// destroyed instead of the filter's object.
