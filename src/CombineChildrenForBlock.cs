@@ -13,6 +13,8 @@ public class CombineChildrenForBlock : MonoBehaviour
     [SerializeField]
     private bool find_combine_controlers = true;
 
+    private Mesh combined_mesh;
+
     void Start()
     {
         if (auto_start)
@@ -56,7 +58,10 @@ public class CombineChildrenForBlock : MonoBehaviour
             Component[] components = GetComponentsInChildren<MeshFilter>();
             foreach (MeshFilter m in components)
             {
-                mf.Add(m);
+                if (m.gameObject != gameObject)
+                {
+                    mf.Add(m);
+                }
             }
         }
 
@@ -102,8 +107,14 @@ public class CombineChildrenForBlock : MonoBehaviour
         }
 
         // A new mesh is built on every call, so the previous combined result is discarded.
-        GetComponent<MeshFilter>().mesh = new Mesh();
-        GetComponent<MeshFilter>().mesh.CombineMeshes(combiner);
+        Mesh previous_mesh = combined_mesh;
+        combined_mesh = new Mesh();
+        GetComponent<MeshFilter>().mesh = combined_mesh;
+        combined_mesh.CombineMeshes(combiner);
+        if (previous_mesh != null)
+        {
+            Destroy(previous_mesh);
+        }
         renderer.material = mf[0].renderer.sharedMaterial;
     }
 
