@@ -899,7 +899,7 @@ public class DialogueScript : BaseObj {
 				goid_counter++;
 			}
 		}
-		if (dialogue_started && !dialogue_fairy_started)
+		if (dialogue_started && !dialogue_fairy_started && is_enabled && !GamePausedWindow.game_paused_window_show)
 		{
 			if (Input.GetKeyDown(KeyCode.Space))
 			{
@@ -1295,7 +1295,6 @@ public class DialogueScript : BaseObj {
 	{
 		// Fairy dialogues pause Game but start the dialogue with _paused false, so Level keeps
 		// running.
-		Game.paused = true;
 		dialogue_fairy_show_first_ok_button = show_first_ok_button;
 		remove_krestik_in_dialogue = false;
 		if (dialogue_fairy_show_first_ok_button)
@@ -1308,6 +1307,7 @@ public class DialogueScript : BaseObj {
 		{
 			return flag;
 		}
+		Game.paused = true;
 		dialogue_fairy_show_button = show_button;
 		dialogue_fairy_target = target;
 		dialogue_fairy_position_2d = pos;

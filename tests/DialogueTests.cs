@@ -72,7 +72,9 @@ public class DialogueTests : GameTest
         ClickNext();
         Assert.Equal(3, ds.GetDialogueScreenNumber());
         ClickNext();
-        Assert.Contains("close dialogue", PlayerLoop.log);
+        PlayerLoop.TapKey(KeyCode.Space); // during the close fade
+        PlayerLoop.Frame();
+        Assert.Single(PlayerLoop.log, l => l == "close dialogue");
         Assert.False(Level.paused);
         Assert.True(RunUntil(() => ds.CheckStartedDialogue() == 0, 3f));
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
@@ -89,6 +91,9 @@ public class DialogueTests : GameTest
         Assert.False(ds.StartDialogue(pack, level, dialogue));
         Assert.False(Level.paused);
         Assert.Equal(0, ds.CheckStartedDialogue());
+        // A fairy tip that cannot start leaves the game running.
+        Assert.False(ds.StartFairyDialogue(pack, level, dialogue, Level.dialog_no, true, null, new Vector2()));
+        Assert.False(Game.paused);
     }
 
     [Fact]
