@@ -44,6 +44,7 @@ public class FadeColor : MonoBehaviour
         x1 = 0;
         flipflop_state = flipflop;
         old_time = 0;
+        first_iteration_after_delay = true;
         paused = false;
     }
 
