@@ -49,6 +49,7 @@ public class FadeObject2 : MonoBehaviour
         x1 = 0;
         flipflop_state = flipflop;
         old_time = 0;
+        first_iteration_after_delay = true;
         paused = false;
     }
 
