@@ -45,6 +45,7 @@ public class FadeObject3 : MonoBehaviour
         x1 = 0;
         flipflop_state = flipflop;
         old_time = 0;
+        first_iteration_after_delay = true;
         paused = false;
     }
 
@@ -86,8 +87,8 @@ public class FadeObject3 : MonoBehaviour
             {
                 if (old_time2 > delay_in_between)
                 {
-                    // first_iteration_after_delay is never set back, so only the first fall after
-                    // start gets this reset.
+                    // first_iteration_after_delay is set back only by Play, so only the first fall after
+                    // each start gets this reset.
                     if (first_iteration_after_delay) { x1 = 0; first_iteration_after_delay = false; }
                     fade_c.a = Mathf.Lerp(maximum, minimum, x1);
                 }

@@ -61,6 +61,7 @@ public class FadeObjectWithChildren : MonoBehaviour
         x1 = 0;
         flipflop_state = flipflop;
         old_time = 0;
+        first_iteration_after_delay = true;
         paused = false;
     }
 

@@ -46,6 +46,7 @@ public class FadeScale : MonoBehaviour
         x1 = 0;
         flipflop_state = flipflop;
         old_time = 0;
+        first_iteration_after_delay = true;
         paused = false;
     }
 
