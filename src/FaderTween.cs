@@ -40,7 +40,9 @@ public class FaderTween : MonoBehaviour {
 			// destroyed.
 			if ((bool)rend) {
 				iTween.Stop(rend.gameObject, "fade");
-				rend.material.color.A(startalpha);
+				Color c = rend.material.color;
+				c.a = startalpha;
+				rend.material.color = c;
 			}
 		}
 	}
@@ -48,6 +50,7 @@ public class FaderTween : MonoBehaviour {
 	void Start () {
 		InitParams();
 		FadeWorker();
+		StartCoroutine(DestroyMe());
 	}
 	
 	void InitParams() {
