@@ -277,9 +277,9 @@ public class Fairy : BaseObj
                     }
                     Emit(true);
                     move_fairy = false;
-                    // If the target equals the last flight start, there is no flight and the fairy
+                    // If the target equals the current position, there is no flight and the fairy
                     // goes straight to idle.
-                    if (start_pos == move_pos)
+                    if (transform.position == move_pos)
                     {
                         ChangeState(FairyStates.STATIC);
                     }
@@ -607,7 +607,7 @@ public class Fairy : BaseObj
     public void ComeOut()
     {
         // Already out or leaving: any pending request is dropped.
-        if (current_state == FairyStates.IN_GAME || current_state == FairyStates.COME_OUT) 
+        if (current_state == FairyStates.IN_GAME || current_state == FairyStates.COME_OUT || current_state == FairyStates.NONE) 
         {
             wait_static_and_come_out = false;
             return;
