@@ -67,13 +67,13 @@ public class Game : MonoBehaviour
 	public static GameLogic GetGameLogic() { return logic; }
 
 	/// <summary>
-	/// Packs a cell into one int for the visited set. The multiplier is map width plus one, so
-	/// distinct in-map cells never collide; for example, with map_size.x = 12, cell (3,5) gives
+	/// Packs a cell into one int for the visited set. The multiplier is map height plus one, so
+	/// distinct in-map cells never collide; for example, with map_size.y = 12, cell (3,5) gives
 	/// 3*13+5 = 44.
 	/// </summary>
 	private int GetCellHashVal(int x, int z)
 	{
-		return x * (int)(NodeManager.map_size.x + 1) + z;
+		return x * (int)(NodeManager.map_size.y + 1) + z;
 	}
 
 	void Start()

@@ -87,4 +87,21 @@ public class SokobanTests : GameTest
         Assert.Equal(lost ? 6 : 0, DialogueScript.I.CheckStartedDialogue()); // the lose dialogue
         Assert.False(PuzzlePicture.mapVisible);
     }
+
+    /// <summary>On a map taller than wide, cells of different columns must not be taken for one another.</summary>
+    [Fact]
+    public void ACubeOnATallMapThatCanStillBePushedIsNotStuck()
+    {
+        string[] rows = { "11111", "10201", "10221", "10021", "10221", "10221", "12201", "12001", "11111" }; // z = 0 first
+        NodeManager.CreateNodeMap(new Vector2(5, rows.Length));
+        for (int z = 0; z < rows.Length; z++)
+        {
+            for (int x = 0; x < 5; x++)
+            {
+                NodeManager.SetNodePassAbility(x, z, rows[z][x] - '0');
+            }
+        }
+        Game game = (Game)new GameObject("Game").AddComponent(typeof(Game));
+        Assert.True(game.IsCellPassable(2, 2, new System.Collections.Generic.HashSet<int>()));
+    }
 }
