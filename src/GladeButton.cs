@@ -313,6 +313,9 @@ public class GladeButton : MonoBehaviour, IComparable<GladeButton> {
                 }
             }
             
+            if(current_scale == 1)
+                wait_one = false;
+            
             curr_time = 0;
             
             transform.localScale = new Vector3(current_scale,current_scale,current_scale);
