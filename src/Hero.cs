@@ -604,7 +604,8 @@ public class Hero : BaseObj {
 			variant = 0;
 		int last_direction = rotate_direction;
 		switch (variant) {
-			case 0: rotate_direction = 8; break;
+			case 0:
+			case 8: rotate_direction = 8; break;
 			case 1: rotate_direction = 1; break;
 			case 2: rotate_direction = 5; break;
 			case 3: rotate_direction = 2; break;
