@@ -378,7 +378,7 @@ public class Hidden : MonoBehaviour {
 					previewRect = new Rect();
 					// A preview that fits its slot keeps its pixel size and is centered; a larger
 					// one is scaled by its longer side to fit. A square layer bigger than the slot
-					// matches neither scaled branch and keeps a zero-size rect.
+					// is scaled by its width.
 					if (psd.LAYER[i].WIDTH <= rects[slot].width && psd.LAYER[i].HEIGHT <= rects[slot].height)
 					{
 						previewRect = new Rect(rects[slot].xMin+ (rects[slot].width- psd.LAYER[i].WIDTH) * .5f, rects[slot].yMin + (rects[slot].height - psd.LAYER[i].HEIGHT) * .5f, psd.LAYER[i].WIDTH, psd.LAYER[i].HEIGHT);
@@ -389,7 +389,7 @@ public class Hidden : MonoBehaviour {
 						previewVertices[2] = new Vector3(previewRect.xMin, previewRect.yMax, -layersCount - 5);
 						previewVertices[3] = new Vector3(previewRect.xMax, previewRect.yMax, -layersCount - 5);
 					}
-					else if (psd.LAYER[i].WIDTH  > psd.LAYER[i].HEIGHT)
+					else if (psd.LAYER[i].WIDTH  >= psd.LAYER[i].HEIGHT)
 					{
 						// Example: a 300 px wide layer in a 150 px slot gives scale 0.5, and the
 						// height is halved and centered vertically.
