@@ -648,6 +648,7 @@ public class InsertHighScore : MonoBehaviour
         GetLevelProgressFairyRallyShown(out prog);
         if(level_id_in_range_zero_sixty  < prog.Length)
             prog[level_id_in_range_zero_sixty] = intboobs;
+        SetLevelProgressFairyRallyShown(prog);
    }
    public static bool GetFairyRallyForThisLevel(int level_id_in_range_zero_sixty)
    {
