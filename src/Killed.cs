@@ -49,7 +49,7 @@ public class Killed : MonoBehaviour {
         CancelInvoke("Vertex");
         // If there are particles, destruction is delayed through Update so live particles can fade
         // first.
-        if (mParticle == null)
+        if (mParticle == null || destroy)
         {
             Destroy(gameObject);
         }
