@@ -195,7 +195,7 @@ public partial class Level : BaseObj
                 // A block survives by default only when the chest-spawn list is empty. Otherwise
                 // flag starts true and is cleared either by a takeable, door or 10000 block
                 // (checked on the first entry) or by a block standing on a chest spawn cell.
-                bool flag = true;
+                bool flag = nexus_additional_chest_spawn.Count > 0;
                 for (int i = 0; i < nexus_additional_chest_spawn.Count; i++)
                 {
                     if (!BlockCanTake(block.block_type) && !IsDoorBlock(block.block_type) && block.block_type != 10000)
