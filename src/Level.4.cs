@@ -645,8 +645,8 @@ public partial class Level : BaseObj {
 	    }
 
 	    if (start_restart_dialog && !restart_dialog_started && !paused && hero_script.CheckFairyInGame()) {
-			restart_dialog_started = true;
 			if (dialogue_script.CheckStartedDialogue() == 0) {
+				restart_dialog_started = true;
 				// From pack 7 on, except pack 7 level 6, the dialog opens directly. Earlier packs
 				// first show the fairy, then open the dialog 0.5 s later.
 				if (pack_num >= 7 && (pack_num != 7 || level_num != 6)) {

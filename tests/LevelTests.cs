@@ -91,6 +91,21 @@ public class LevelRuleTests : LevelTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void ABoardWithNoMoveLeftRestartsOnceTheFairyTipOpenAtTheCheckIsClosed()
+    {
+        StartLevel(3, 8);
+        Move(2, 9, 2, 10);
+        Assert.True(RunUntil(() => TypeAt(2, 10) == 1, 3f));
+        // A fairy tip, of the kind the help button opens, keeps the level running; it stays open
+        // past the check.
+        Assert.True(Level.dialogue_script.StartFairyDialogue(1, 1, Level.dialog_ok, Level.dialog_no, true, Level.hero_script.GetFairy().transform, new Vector2(), false));
+        PlayerLoop.Run(10f);
+        Level.dialogue_script.CloseDialogue();
+        Assert.True(RunUntil(() => TypeAt(2, 9) == 1 && TypeAt(2, 10) == 0, 15f));
+        AssertNoExceptions();
+    }
+
     // On level 1-2 the fairy is in play for a few seconds before her tutorial begins. There a
     // dialogue of the given logic (dialogue 1-2-2) is asked for while the story dialogue 1-1-1
     // runs; it must wait, and the story dialogue is then closed.
