@@ -614,25 +614,24 @@ public partial class Level : BaseObj
 							
 							fl_blocks.Add(block);
 							
-							// Column+1 and row+1 are read from pathfinding_map without a bounds
-							// check, so type-9 blocks on the map edge rely on those indices being
-							// in range.
-							if((FindBlock(block.column + 1, block.row, 1) == null)&&(pathfinding_map[block.column + 1, block.row] == 0))
+							// Each side cell is checked against the map bounds before
+							// pathfinding_map is read, so cells off the map are skipped.
+							if((block.column + 1 < level_size_x)&&(FindBlock(block.column + 1, block.row, 1) == null)&&(pathfinding_map[block.column + 1, block.row] == 0))
 							{
 								empty_back.Add(new POINT(block.column + 1, block.row));
 							}
 							
-							if((FindBlock(block.column - 1, block.row, 1) == null)&&(pathfinding_map[block.column - 1, block.row] == 0))
+							if((block.column - 1 >= 0)&&(FindBlock(block.column - 1, block.row, 1) == null)&&(pathfinding_map[block.column - 1, block.row] == 0))
 							{
 								empty_back.Add(new POINT(block.column - 1, block.row));
 							}
 							
-							if((FindBlock(block.column, block.row + 1, 1) == null)&&(pathfinding_map[block.column, block.row + 1] == 0))
+							if((block.row + 1 < level_size_y)&&(FindBlock(block.column, block.row + 1, 1) == null)&&(pathfinding_map[block.column, block.row + 1] == 0))
 							{
 								empty_back.Add(new POINT(block.column, block.row + 1));
 							}
 							
-							if((FindBlock(block.column, block.row - 1, 1) == null)&&(pathfinding_map[block.column, block.row - 1] == 0))
+							if((block.row - 1 >= 0)&&(FindBlock(block.column, block.row - 1, 1) == null)&&(pathfinding_map[block.column, block.row - 1] == 0))
 							{
 								empty_back.Add(new POINT(block.column, block.row - 1));
 							}

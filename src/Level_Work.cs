@@ -1052,11 +1052,10 @@ public partial class Level : BaseObj
 		return null;
 	}
 	
-	/// <summary>
-	/// No bounds check; callers must pass a cell on the board.
-	/// </summary>
 	Block FindBlock9( int _column, int _row, bool _with_bonuses = true )
 	{
+		if( _column < 0 || _column >= level_size_x || _row < 0 || _row >= level_size_y )
+			return null;
 		int index = blocks_map_for_find[_column, _row];
 		
 		if( index < blocks_array.Count && index >= 0 )
