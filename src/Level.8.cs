@@ -53,6 +53,7 @@ public partial class Level : BaseObj {
 		} else {
 			Character character = FindCharacter( new POINT( move_pos_x, move_pos_y ), true, 0 );
 			Block collect_block = FindBlock(move_pos_x, move_pos_y, 1);
+			int hero_tile_before = pathfinding_map_for_hero[ move_pos_x, move_pos_y ];
 			if( character != null || (collect_block != null && ( collect_block.block_type == 18 || IsArtefact( collect_block.block_type ) )) ){
 				// Character and collectible tiles are cleared on the hero map only so CalcPath can
 				// reach them; the tile is marked occupied again once the path is known.
@@ -84,6 +85,8 @@ public partial class Level : BaseObj {
 				cur_point.row = move_pos_y;
 				curr.SetPoint( cur_point );
 				return true;
+			} else {
+				pathfinding_map_for_hero[ move_pos_x, move_pos_y ] = hero_tile_before;
 			}
 		}
 		return false;
