@@ -345,8 +345,7 @@ public partial class Level : BaseObj
                     POINT pos_gift;
                     // Gifts come from the near-centre list first and from the whole empty list
                     // once that list runs out. The chosen point is removed so two gifts never
-                    // share a cell. If both lists are empty, Random.Range(0,0) returns 0 and
-                    // indexing empty_back throws.
+                    // share a cell. If both lists are empty, no further gifts are placed.
                     if (empty_back_cop.Count > 0)
                     {
                         int eb_idx = UnityEngine.Random.Range(0, empty_back_cop.Count);
@@ -361,6 +360,7 @@ public partial class Level : BaseObj
                     }
                     else
                     {
+                        if (empty_back.Count == 0) break;
                         int eb_idx = UnityEngine.Random.Range(0, empty_back.Count);
                         pos_gift = empty_back[eb_idx];
                         empty_back.Remove(empty_back[eb_idx]);
