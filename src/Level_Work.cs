@@ -707,9 +707,9 @@ public partial class Level : BaseObj
 		
 		if( block != null && block.block_type >= 1 && block.block_type <= 14 )
 		{
-			// Indexes pathfinding_map at the neighbours without a bounds check, so the target must
-			// not sit on the board edge.
-			if( ( block_left == null && pathfinding_map[_column - 1, _row] == 0 ) || ( block_right == null && pathfinding_map[_column + 1, _row] == 0 ) || ( block_up == null && pathfinding_map[_column, _row - 1] == 0 ) || ( block_down == null && pathfinding_map[_column, _row + 1] == 0 ) )
+			// Indexes pathfinding_map at the neighbours only when they lie inside the map, so a
+			// target on the board edge checks only its inner neighbours.
+			if( ( block_left == null && _column - 1 >= 0 && pathfinding_map[_column - 1, _row] == 0 ) || ( block_right == null && _column + 1 < pathfinding_map.GetLength( 0 ) && pathfinding_map[_column + 1, _row] == 0 ) || ( block_up == null && _row - 1 >= 0 && pathfinding_map[_column, _row - 1] == 0 ) || ( block_down == null && _row + 1 < pathfinding_map.GetLength( 1 ) && pathfinding_map[_column, _row + 1] == 0 ) )
 			{
 				BackTile back_tile = FindBackTile( _column, _row );
 				
@@ -775,7 +775,7 @@ public partial class Level : BaseObj
 			can_use_magic = false;
 		}
 		
-		if( point.column >= 0 && point.column < level_size_x && point.row >= 0 && point.row < level_size_y && crosses_map[point.column, point.row] != 0 )
+		if( point.column < 0 || point.column >= level_size_x || point.row < 0 || point.row >= level_size_y || crosses_map[point.column, point.row] != 0 )
 			can_use_magic = false;
 		
 		if( create_tile_for_magic != null )
@@ -844,9 +844,8 @@ public partial class Level : BaseObj
 		
 		if( block == null || ( block != null && BlockCanTake( block.block_type ) ) )
 		{
-			// pathfinding_map_for_hero is indexed directly, so the cursor must be on the board
-			// here.
-			if( !chian_block && CanTeleportHere( point.column, point.row ) && pathfinding_map_for_hero[point.column, point.row] == 0 && !is_hero_pos )
+			// pathfinding_map_for_hero is indexed only when the cursor is inside the map.
+			if( !chian_block && CanTeleportHere( point.column, point.row ) && point.column >= 0 && point.column < pathfinding_map_for_hero.GetLength( 0 ) && point.row >= 0 && point.row < pathfinding_map_for_hero.GetLength( 1 ) && pathfinding_map_for_hero[point.column, point.row] == 0 && !is_hero_pos )
 			{
 				BackTile back_tile = FindBackTile( point.column, point.row );
 				
