@@ -728,6 +728,7 @@ public class LightTree : MonoBehaviour {
                             // When the wave reaches the last bulb it restarts from bulb 0, and
                             // that completes one cycle. A lit wave is followed by a dark wave.
                             if(j >= chain[i].light.Count-1){
+                                chain[i].status[j] = LightStatus.IdleHide;
                                 chain[i].status[0] = LightStatus.Show;
                                 ColorChange(colorCascade);
                                 lightStatus = LightStatus.Idle;
@@ -740,6 +741,7 @@ public class LightTree : MonoBehaviour {
                     }else if(chain[i].status[j] == LightStatus.Show){
                         if(VertexAlphaShow(fade)){
                             if(j >= chain[i].light.Count-1){
+                                chain[i].status[j] = LightStatus.IdleShow;
                                 chain[i].status[0] = LightStatus.Hide;
                             }else{
                                 chain[i].status[j+1] = LightStatus.Show;
