@@ -43,7 +43,7 @@ public class LightningBolt : MonoBehaviour {
 	        // bolt, so the start stays fixed and the far end wanders most.
 	        Vector3 position = Vector3.Lerp(transform.position, target.transform.position, oneOverZigs * (float)i);
 	        Vector3 offset = new Vector3(noise.Noise(timex + position.x, timex + position.y, timex + position.z),
-	        								noise.Noise(timey + position.x, timey + position.y, timey + position.z) + 16f,
+	        								noise.Noise(timey + position.x, timey + position.y, timey + position.z),
 	        								noise.Noise(timez + position.x, timez + position.y, timez + position.z));
 	        position += (offset * scale * ((float)i * oneOverZigs));
 
