@@ -167,8 +167,8 @@ public class MagicPaint : MonoBehaviour {
         bool isCross = true;
         for (int i = 0; i < count - 1; i++)
         {
-            // The upper bound shrinks with i, so later segments are compared against fewer others.
-            for (int j = i + 2; j < count - 1 - i; j++)
+            // Each segment is compared against every later, non-adjacent segment.
+            for (int j = i + 2; j < count - 1; j++)
             {
                 isCross = true;
                 float p1x = circle[i].x;

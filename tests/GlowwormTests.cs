@@ -151,6 +151,21 @@ public class GlowwormTests : GameTest
         Assert.True(PuzzlePicture.mapVisible);
     }
 
+    /// <summary>A loop drawn after a long lead-in closes where its end crosses its start.</summary>
+    [Fact]
+    public void ALoopDrawnAfterALongLeadInStillCatches()
+    {
+        BuildScene(1, 1, 1, 1);
+        List<Vector2> stroke = new List<Vector2>();
+        for (int i = 0; i < 10; i++)
+        {
+            stroke.Add(new Vector2(300 - 15 * i, -200 + 15 * i));
+        }
+        stroke.AddRange(Loop());
+        Stroke(stroke);
+        Assert.Equal(2, main.Score);
+    }
+
     /// <summary>A stroke that does not close catches nothing but costs magic; the pointer scares glowworms off.</summary>
     [Fact]
     public void OpenStrokeCatchesNothingAndThePointerScaresGlowwormsOff()
