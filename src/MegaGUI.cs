@@ -3558,11 +3558,13 @@ public class MegaGUI : MonoBehaviour {
 		are_you_sure_message = gt.want_to_leave_the_game;
 		ShowMenu(target_2, true);
 		main_menu_mode = false;
+		yesno_mode = true;
 		are_you_sure_window_show = true;
 	}
 	
 	void SetMainMenuModeTrue()
 	{
+		HideMenu(target_2);
 		main_menu_mode = true;
 		yesno_mode = false;
 	}

@@ -229,6 +229,11 @@ public class MenuTests : GameTest
         Click(menu.target_2, 209f, 113f);
         PlayerLoop.Run(0.5f);
         Assert.False(Shown(menu.target_2));
+        SceneParts.ClickObject(menu.Button("exit").gameObject);
+        PlayerLoop.Run(0.5f);
+        PlayerLoop.TapKey(KeyCode.Escape); // as No
+        PlayerLoop.Run(3f);
+        Assert.False(Shown(menu.target_2));
         Assert.False(Application.quit_requested);
         SceneParts.ClickObject(menu.Button("exit").gameObject);
         PlayerLoop.Run(0.5f);
