@@ -168,7 +168,7 @@ public class MouseCursor : MonoBehaviour
             if (value == cursor_id) { return; }
             // A switch from one animated cursor (1..4) to another is queued until the current
             // animation falls back to 0; Update then applies next_cursor_id.
-            if ( cursor_id != 0 
+            if ( cursor_id > 0 
                 && cursor_id != 5
                 && cursor_id != 6
                 && value != 0
