@@ -59,7 +59,7 @@ public class MouseFollow : MonoBehaviour
 					last_glade_object.rigidbody.freezeRotation = rigidbody.freezeRotation;
 					last_glade_object.rigidbody.collisionDetectionMode = rigidbody.collisionDetectionMode;
 				}
-				Destroy(rigidbody);
+				DestroyImmediate(rigidbody);
 			}
 			
 			if (collider != null)
@@ -67,8 +67,7 @@ public class MouseFollow : MonoBehaviour
 				if (have_collider)
 				{
 					have_collider = false;
-					// Only a CapsuleCollider is handed back; a pickup without one makes the cast
-					// give null.
+					// Only a CapsuleCollider is taken on pickup and handed back.
 					CapsuleCollider c = last_glade_object.gameObject.AddComponent("CapsuleCollider") as CapsuleCollider;
 					CapsuleCollider old = GetComponent(typeof(CapsuleCollider)) as CapsuleCollider;
 					c.material = old.material;
@@ -105,7 +104,7 @@ public class MouseFollow : MonoBehaviour
 					have_rigid_body = false;
 				}
 			
-				if (glade_object.collider != null)
+				if (glade_object.GetComponent(typeof(CapsuleCollider)) != null)
 				{
 					CapsuleCollider c = glade_object.GetComponent(typeof(CapsuleCollider)) as CapsuleCollider;
 					CapsuleCollider c2 = (CapsuleCollider)gameObject.AddComponent("CapsuleCollider");
@@ -115,7 +114,7 @@ public class MouseFollow : MonoBehaviour
 					c2.height = c.height;
 					c2.direction = c.direction;
 					c2.center = c.center;
-					Destroy(glade_object.collider);
+					Destroy(c);
 					have_collider = true;
 				}
 				else

@@ -83,6 +83,14 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if (!IsNull(obj))
+            {
+                obj.DestroyNow();
+            }
+        }
+
         /// <summary>Really destroys the object; overridden by GameObject and Component.</summary>
         internal virtual void DestroyNow()
         {
