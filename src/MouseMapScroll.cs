@@ -38,6 +38,7 @@ public class MouseMapScroll : MonoBehaviour {
     float scroll_damping = 0.5f;
 
     void Start () {
+		tmp_pos = transform.position;
 	
 	}
 	
