@@ -40,8 +40,14 @@ public class MouseTranslateToParent : MonoBehaviour {
 		
 		bool found_ray = false;
 		
-		// found_ray keeps a later collider that misses from sending an exit after an earlier
-		// collider of this object got the hover.
+		foreach(Collider collider in colliders) {
+			if(collider.Raycast(mouse_ray, out hit_info, 10000f) == true) {
+				found_ray = true;
+			}
+		}
+		
+		// found_ray keeps a collider that misses from sending an exit while another
+		// collider of this object is under the cursor.
 		foreach(Collider collider in colliders) {
 			
 			if(collider.Raycast(mouse_ray, out hit_info, 10000f) == true) {
@@ -168,10 +174,9 @@ public class MouseTranslateToParent : MonoBehaviour {
 				}
 			}
 			
-			// Distance is taken between the screen-space mouse position and the world hit point,
-			// not along the ray.
-			if((Input.mousePosition - hit_infos[q].point).magnitude < false_distance) {
-				false_distance = (Input.mousePosition - hit_infos[q].point).magnitude;
+			// Distance is taken along the ray.
+			if(hit_infos[q].distance < false_distance) {
+				false_distance = hit_infos[q].distance;
 				earliest_hit = is_object;
 			}
 			
