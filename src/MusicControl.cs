@@ -32,7 +32,7 @@ public class MusicControl : MonoBehaviour {
 	
 	public static MusicControl I;
 	
-	void Avake() {
+	void Awake() {
 		I = this;
 	}
 	
