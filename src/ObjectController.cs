@@ -18,9 +18,9 @@ public class ObjectController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Runs only when the garbage collector finalises the object, not when it is destroyed.
+	/// Runs on the main thread when the object is destroyed.
 	/// </summary>
-	~ObjectController () {
+	void OnDestroy () {
 		--count;
 	}
 }
