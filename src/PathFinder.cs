@@ -191,7 +191,7 @@ public class PathFinder
             old_curr = NodeManager.CalcMapPoint(curr);
             if ((int)old_curr.x != map_curr.x || (int)old_curr.y != map_curr.y)
             {
-                base_map_curr = old_curr;
+                base_map_curr = map_curr;
                 map_curr.x = (int)old_curr.x;
                 map_curr.y = (int)old_curr.y;
                 if (!NodeManager.IsNodePass((int)map_curr.x, (int)map_curr.y))
@@ -200,8 +200,8 @@ public class PathFinder
                 }
                 if ((int)base_map_curr.x != (int)old_curr.x && (int)base_map_curr.y != (int)old_curr.y)
                 {
-                    if(!NodeManager.IsNodePass((int)base_map_curr.x+((int)old_curr.x-(int)base_map_curr.x), (int)map_curr.y) ||
-                       !NodeManager.IsNodePass((int)base_map_curr.x, (int)map_curr.y+((int)old_curr.y-(int)base_map_curr.y)))
+                    if(!NodeManager.IsNodePass((int)base_map_curr.x+((int)old_curr.x-(int)base_map_curr.x), (int)base_map_curr.y) ||
+                       !NodeManager.IsNodePass((int)base_map_curr.x, (int)base_map_curr.y+((int)old_curr.y-(int)base_map_curr.y)))
                     {
                         Debug.Log ("zashli");
                         return false;                        
