@@ -154,7 +154,7 @@ public class Rocket : MonoBehaviour
 		
 		// time is the Lerp factor; Vector3.Lerp clamps it at 1, so the center stops at target_pos
 		// once time passes 1.
-		time = time + current_speed * Level.game_delta_time;
+		time = time + current_speed * Level.game_delta_time / start_target_dist;
 		
 		// our center position
 		Vector3 center = Vector3.Lerp(start_pos, target_pos, time);
