@@ -42,16 +42,15 @@ public class RoomLogic : MonoBehaviour
 
             viewport_text_pos = Camera.main.WorldToViewportPoint(press_escape_text.position);
 
-            // Both rotations turn by rotations_number full turns, so with 2 turns each path_s is
-            // 720 degrees and q1, q2 and q3 all point the same way.
+            // Both rotations turn by rotations_number full turns, so q1, q2 and q3 can point the
+            // same way; the spins therefore turn by path_s from q1 and q2 instead of lerping.
             path_s = rotations_number * 360f;
             q1 = Camera.main.transform.rotation;
             Camera.main.transform.Rotate(new Vector3(0, 0, -path_s));
             q2 = Camera.main.transform.rotation;
             Camera.main.transform.Rotate(new Vector3(0, 0, -path_s));
             q3 = Camera.main.transform.rotation;
-            // The camera is put back to q1 so that only the captured quaternions differ; the scene
-            // starts unrotated.
+            // The camera is put back to q1, so the scene starts unrotated.
             Camera.main.transform.rotation = q1;
 
             InitGirl();
@@ -199,7 +198,7 @@ public class RoomLogic : MonoBehaviour
             // A time_to_rotate of 0 gives a division by zero, and the loop body never runs anyway.
             float kt = t / time_to_rotate;
             float c = rotation_curve.Evaluate(kt);
-            Camera.main.transform.rotation = Quaternion.Lerp(q1, q2, c);
+            Camera.main.transform.rotation = q1 * Quaternion.Euler(0, 0, -path_s * c);
 
             yield return null;
 
@@ -215,7 +214,7 @@ public class RoomLogic : MonoBehaviour
         {
             float kt = t / time_to_rotate;
             float c = rotation_curve.Evaluate(kt);
-            Camera.main.transform.rotation = Quaternion.Lerp(q2, q3, c);
+            Camera.main.transform.rotation = q2 * Quaternion.Euler(0, 0, -path_s * c);
 
             yield return null;
 
