@@ -386,6 +386,10 @@ public class SoundControl : MonoBehaviour
                 pitch_coeff = 1.0f;
             }
         }
+        else
+        {
+            pitch_coeff = 1.0f;
+        }
         
         AudioClip clip = (AudioClip)clips[_key];
         
