@@ -28,8 +28,8 @@ public class SunRayEffect : MonoBehaviour
 	public bool pingpong;
 
 	/// <summary>
-	/// Negative, so fly-in must pass below zero and fly-out above the scroll length before the mode
-	/// ends; Lerp alone would approach slowly forever.
+	/// Negative, so fly-in ends once within this distance of zero and fly-out once within it of
+	/// the scroll length; Lerp alone would approach slowly forever.
 	/// </summary>
 	private float fly_error = -0.1f; /// extra travel up to the line
     
@@ -101,9 +101,11 @@ public class SunRayEffect : MonoBehaviour
 		
 		uv_y = Mathf.Lerp(uv_y, 0, t);
 		
-		if (uv_y < 0 + fly_error)
+		if (uv_y < 0 - fly_error)
 		{
 			fly_in_mode = false;
+
+			uv_y = 0;
 		}
 
 		yield return 0;
@@ -115,7 +117,7 @@ public class SunRayEffect : MonoBehaviour
 		
 		uv_y = Mathf.Lerp(uv_y, uv_scroll_length_y, t);
 		
-		if (uv_y > uv_scroll_length_y - fly_error)
+		if (uv_y > uv_scroll_length_y + fly_error)
 		{
             fly_in_mode = false;
 			
