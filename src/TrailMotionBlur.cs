@@ -81,11 +81,11 @@ public class TrailMotionBlur : MonoBehaviour
 			speed = (transform.position - last_pos).magnitude / Time.deltaTime;
 		
 		if (check_distance)
-			cur_distance += (transform.position - last_pos).sqrMagnitude;
+			cur_distance += (transform.position - last_pos).magnitude;
 		
 		last_pos = transform.position;
 		
-		if (check_time && cur_time_to_trail > time_to_trail || (check_speed && speed > min_speed) || (check_distance && cur_distance > distance_to_trail * distance_to_trail))
+		if (check_time && cur_time_to_trail > time_to_trail || (check_speed && speed > min_speed) || (check_distance && cur_distance > distance_to_trail))
 		{
 			cur_time_to_trail = 0f;
 			cur_distance = 0.0f;
