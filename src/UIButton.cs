@@ -43,6 +43,8 @@ public class UIButton:UIControl
 			Active = true;
 			Debug.Log("Showing finished");
 			func = null;
+			s = 0;
+			yield break;
 		}
 
 		Debug.Log("showing " + s);
@@ -58,6 +60,8 @@ public class UIButton:UIControl
 			Visible = false;
 			Debug.Log("Hiding finished");
 			func = null;
+			h = 0;
+			yield break;
 		}
 		
 		Debug.Log("hiding " + h);
