@@ -23,8 +23,8 @@ public class Waypoint
 	{}
 	
 	/// <summary>
-	/// The link list is copied, but the property list is shared with the source, so editing one
-	/// changes both.
+	/// The link list and the property list are copied, so editing one list does not change the
+	/// other.
 	/// </summary>
 	public Waypoint(Waypoint arg)
 	{
@@ -34,7 +34,7 @@ public class Waypoint
 		this.id = arg.id;
 		this.free = arg.free;
 		this.eventPoint = arg.eventPoint;
-        this.property = arg.property;
+        this.property = new List<PropertyEvent>(arg.property);
 		this.linkPoint.AddRange(arg.linkPoint);
 	}
 	
