@@ -17,7 +17,8 @@ public class BlackFader: MonoBehaviour {
 		fade_texture = fade_texture_2;
 
 		//текстура для затемнения экрана при старте уровня
-		fade_alpha -= white_screen_speed_appear * Time.deltaTime;
+		if (Event.current.type == EventType.Repaint)
+			fade_alpha -= white_screen_speed_appear * Time.deltaTime;
 		if (fade_alpha < 0.0f) fade_alpha = 0.0f;
 		Color fade_color = Color.white;
 		fade_color.a = fade_alpha;

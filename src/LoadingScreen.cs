@@ -35,6 +35,7 @@ public class LoadingScreen : MonoBehaviour
 	void DrawFadeTexture()
 	{
 		Color color = Color.black;
+		if (Event.current.type == EventType.Repaint)
 			// show_level true is the fade-in: the loading object is kept until the screen is fully
 			// black, then removed, and the black fades out.
 			if(show_level)

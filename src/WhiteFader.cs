@@ -33,7 +33,8 @@ public class WhiteFader : MonoBehaviour {
         {
             fade_texture = fade_texture_1;
             // At the default 0.25 per second a full fade takes four seconds.
-            fade_alpha -= white_screen_speed_appear * Time.deltaTime;
+            if (Event.current.type == EventType.Repaint)
+                fade_alpha -= white_screen_speed_appear * Time.deltaTime;
             if (fade_alpha < 0)
             {
                 fade_alpha = 0;
@@ -42,7 +43,8 @@ public class WhiteFader : MonoBehaviour {
         else
         {
             fade_texture = fade_texture_2;
-            fade_alpha += white_screen_speed_appear * Time.deltaTime;
+            if (Event.current.type == EventType.Repaint)
+                fade_alpha += white_screen_speed_appear * Time.deltaTime;
             if (fade_alpha > 1)
             {
                 fade_alpha = 1;
