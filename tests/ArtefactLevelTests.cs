@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 24, the level: the hero opens an artefact, it is saved for the player and the level ends.</summary>
+/// <summary>The artefact in a level: the hero opens an artefact, it is saved for the player and the level ends.</summary>
 public class ArtefactLevelTests : LevelTest
 {
     /// <summary>Board 3-4 (the hero at 2,2, artefact id 4 at 7,2) reached, with these artefacts found before.</summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 24: the artefact screen shows the found artefacts with hints and equips up to three.</summary>
+/// <summary>The artefact screen shows the found artefacts with hints and equips up to three.</summary>
 public class ArtefactTests : GameTest
 {
     static readonly Vector3[] slots = { new Vector3(-100f, 0f, -200f), new Vector3(0f, 0f, -200f), new Vector3(100f, 0f, -200f) };

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 18: the match-2 memory cards from CardGenerator.Start and CardSelection.Start.</summary>
+/// <summary>The match-2 memory cards from CardGenerator.Start and CardSelection.Start.</summary>
 public class CardTests : GameTest
 {
     private static AnimationCurve Linear()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 8: the hero's walk and what it takes, the opponents' turns, the boss's life, holes.</summary>
+/// <summary>The hero's walk and what it takes, the opponents' turns, the boss's life, holes.</summary>
 public class CharacterTests : LevelTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10: story dialogues, fairy tips, messages and bubbles through DialogueScript.</summary>
+/// <summary>Story dialogues, fairy tips, messages and bubbles through DialogueScript.</summary>
 public class DialogueTests : GameTest
 {
     readonly DialogueScript ds;

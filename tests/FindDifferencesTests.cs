@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 16: the find-the-differences minigame from FindDifferencesLogic.Start.</summary>
+/// <summary>The find-the-differences minigame from FindDifferencesLogic.Start.</summary>
 public class FindDifferencesTests : GameTest
 {
     private GameObject left;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 15: the find-object minigame (crows, frogs) from FindObject.Start.</summary>
+/// <summary>The find-object minigame (crows, frogs) from FindObject.Start.</summary>
 public class FindObjectTests : GameTest
 {
     private FindObject find;

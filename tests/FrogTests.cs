@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 20: the frogs minigame from CameraPipe.Start. A path of waypoints along x: a hole at x 0
+/// The frogs minigame from CameraPipe.Start. A path of waypoints along x: a hole at x 0
 /// (a frog in it scores), ground at 100..300 and oil at 400 (a frog in it is lost); clicks with
 /// the horn scare frogs away from the click.
 /// </summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 23: the glade (items unlocked by progress, bought, placed, dragged, trashed and kept).</summary>
+/// <summary>The glade (items unlocked by progress, bought, placed, dragged, trashed and kept).</summary>
 public class GladeTests : GameTest
 {
     /// <summary>A player who has opened level index last (0-based) with the score given and has seen the glade tutorial.</summary>

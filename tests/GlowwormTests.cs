@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 21: the glowworms minigame from MainGlowworm.Start. The glowworms fly a square of
+/// The glowworms minigame from MainGlowworm.Start. The glowworms fly a square of
 /// waypoints around the origin (screen centre); a loop drawn around them catches them into the
 /// bottle of their colour, and a new one of the colour comes in from the respawn point.
 /// </summary>

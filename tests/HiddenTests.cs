@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14: the hidden-object minigame from Minigame.Start, its hint button and the minigame flow.</summary>
+/// <summary>The hidden-object minigame from Minigame.Start, its hint button and the minigame flow.</summary>
 public class HiddenTests : GameTest
 {
     private Hidden hidden;

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 7: the match-3 level, from Level.Start and GameLoop to the saved win.</summary>
+/// <summary>The match-3 level, from Level.Start and GameLoop to the saved win.</summary>
 public class LevelTests : LevelTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 2: publisher logos from screenbranding/logo.xml, then the ShowLogo scene.</summary>
+/// <summary>Publisher logos from screenbranding/logo.xml, then the ShowLogo scene.</summary>
 public class LogoTests : GameTest
 {
     const string png = "iVBORw0KGgoAAAANSUhEUgAAAAQAAAACCAYAAAB/qH1jAAAAEklEQVR4nGP4z8DwHxkzoAsAAA8hD/EEN8afAAAAAElFTkSuQmCC";
@@ -96,7 +96,7 @@ public class LogoTests : GameTest
     }
 }
 
-/// <summary>Job 27: the download page opens the address of screenbranding/url.txt on the first quit.</summary>
+/// <summary>The download page opens the address of screenbranding/url.txt on the first quit.</summary>
 public class DownloadTests : GameTest
 {
     DownloadController page;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9: magic buttons fill with mana and their spells change the board (board 3-1).</summary>
+/// <summary>Magic buttons fill with mana and their spells change the board (board 3-1).</summary>
 public class MagicTests : LevelTest
 {
     /// <summary>Saved progress up to pack 6: every spell is unlocked.</summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 19: the mail minigame from MailManager.Start: six letters, each with a stamp (and in the
+/// The mail minigame from MailManager.Start: six letters, each with a stamp (and in the
 /// second game a post code) to drag onto its slot on the letter, seen from above.
 /// </summary>
 public class MailTests : GameTest

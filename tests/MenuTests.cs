@@ -2,7 +2,7 @@ using System.Security.Principal;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 4: the main menu (MegaGUI) with its windows, the map and its flags.</summary>
+/// <summary>The main menu (MegaGUI) with its windows, the map and its flags.</summary>
 public class MenuTests : GameTest
 {
     private static readonly int[][] flags =

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 12: the pause window of a level (GamePausedWindow) and its options.</summary>
+/// <summary>The pause window of a level (GamePausedWindow) and its options.</summary>
 public class PauseTests : GameTest
 {
     private Transform target;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 3: player profiles, progress, options and the high-score table (InsertHighScore).</summary>
+/// <summary>Player profiles, progress, options and the high-score table (InsertHighScore).</summary>
 public class ProfileTests : GameTest
 {
     private static string Table()

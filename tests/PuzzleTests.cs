@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22: the puzzle picture of passed minigames, shown when a minigame is won.</summary>
+/// <summary>The puzzle picture of passed minigames, shown when a minigame is won.</summary>
 public class PuzzleTests : GameTest
 {
     /// <summary>A _FindDiff scene (first photo, passed flag 3) whose player has passed the given minigames.</summary>

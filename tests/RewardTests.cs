@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 25: gems fill the poles and a full pole opens its door once.</summary>
+/// <summary>Gems fill the poles and a full pole opens its door once.</summary>
 public class RewardTests : GameTest
 {
     static void Gems(int[] old_gems, int[] gems)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 26: the intro, the story room and the end room.</summary>
+/// <summary>The intro, the story room and the end room.</summary>
 public class RoomTests : GameTest
 {
     static Renderer Quad(GameObject parent, string name)

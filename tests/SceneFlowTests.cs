@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1: the scene flow through SceneManager, started from the loader scene.</summary>
+/// <summary>The scene flow through SceneManager, started from the loader scene.</summary>
 public class SceneFlowTests : GameTest
 {
     [Fact]

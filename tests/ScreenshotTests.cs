@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 13: the screenshot key in a level (GameLoop.Update).</summary>
+/// <summary>The screenshot key in a level (GameLoop.Update).</summary>
 public class ScreenshotTests : LevelTest
 {
     [Fact]

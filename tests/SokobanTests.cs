@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17: the sokoban minigame from Game.Start, cells of 100 units seen from above.</summary>
+/// <summary>The sokoban minigame from Game.Start, cells of 100 units seen from above.</summary>
 public class SokobanTests : GameTest
 {
     private Game game;

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 6: the sound table and PlaySound, the music with the saved volumes, the music button.</summary>
+/// <summary>The sound table and PlaySound, the music with the saved volumes, the music button.</summary>
 public class SoundTests : GameTest, IDisposable
 {
     public SoundTests()

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 5: game text in the chosen language, bitmap-font text and its letter effects.</summary>
+/// <summary>Game text in the chosen language, bitmap-font text and its letter effects.</summary>
 public class TextTests : GameTest
 {
     static GText Text(string name)

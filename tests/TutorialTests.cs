@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 11: the tutorial of the first levels (Tutorial), started with the level.</summary>
+/// <summary>The tutorial of the first levels (Tutorial), started with the level.</summary>
 public class TutorialTests : LevelTest
 {
     /// <summary>
