@@ -490,14 +490,14 @@ public class BottleLogic : MonoBehaviour {
         hang_state_global = false;
     }
 
-    void _OnEnable(bool boobs)
+    void _OnEnable(bool value)
     {      
-        StartCoroutine(_OnEnableCor(boobs));
+        StartCoroutine(_OnEnableCor(value));
 	}
 
-    IEnumerator _OnEnableCor(bool boobs)
+    IEnumerator _OnEnableCor(bool value)
     {
-		if (boobs) 
+		if (value) 
 		{
 			is_enabled = true;
 		}
@@ -787,19 +787,19 @@ public class BottleLogic : MonoBehaviour {
     /// <summary>
     /// glow is optional. Nothing happens if it is not assigned.
     /// </summary>
-    void SetGlow(bool boobs)
+    void SetGlow(bool value)
     {
         if (glow != null)
         {
-            glow.enabled = boobs;
+            glow.enabled = value;
         }
     }
 
-    void SetGlowSlot(bool boobs)
+    void SetGlowSlot(bool value)
     {
         if (glow_slot != null)
         {
-            glow_slot.enabled = boobs;
+            glow_slot.enabled = value;
         }
     }
 

@@ -42,7 +42,7 @@ public class CheckResolutions : MonoBehaviour
 	
 	//---------------------------------------------------
 	//---------------------------------------------------
-	private static void ToggleFullscreen(bool boobs)
+	private static void ToggleFullscreen(bool value)
 	{
 		// Resolution and camera rects are never changed in the editor.
 		if (Application.isEditor)
@@ -53,7 +53,7 @@ public class CheckResolutions : MonoBehaviour
 		// The camera rect is applied later in OnGUI, only once the new resolution has taken
 		// effect.
 		need_set_camera_rect = true;
-		fullscreen_flag = boobs;
+		fullscreen_flag = value;
 		
 		// Screens narrower than 4:3 are fitted by width, so the viewport is letterboxed top and
 		// bottom.

@@ -626,14 +626,14 @@ public class DialogueScript : BaseObj {
 		}
 	}
 
-	public void SetShowHint(bool boobs)
+	public void SetShowHint(bool value)
 	{
-		show_hint = boobs;
+		show_hint = value;
 	}
 
-	public void SetDialogueWindowShow(bool boobs)
+	public void SetDialogueWindowShow(bool value)
 	{
-		dialogue_window_show = boobs;
+		dialogue_window_show = value;
 	}
 
 	private string ReplaceNameTagInDialogueLine(string line)
@@ -1629,9 +1629,9 @@ public class DialogueScript : BaseObj {
 		}
 	}
 
-	public static void SetIsOverFairyDialogue(bool boobs)
+	public static void SetIsOverFairyDialogue(bool value)
 	{
-		is_over_fairy_dialogue = boobs;
+		is_over_fairy_dialogue = value;
 	}
 
 	public static bool IsOverFairyDialogue

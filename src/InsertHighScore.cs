@@ -46,15 +46,15 @@ public class InsertHighScore : MonoBehaviour
          "LevelCoinsCollected", "PlayerGemsOld", "GladeTutorialShown", "ShowDialoguesTips", "MinigamesPassed", "AlreadyViewedMap4",
          "AlreadyViewedMap5", "ShowDialogueTips", "GladeItemsShownForText", "ExtraContent"
     };
-    public static void SetFirstLaunchFlag(bool boobs)
+    public static void SetFirstLaunchFlag(bool value)
     {
-        int intboobs;
+        int int_value;
         
-        if(boobs) intboobs = 1;
-        else intboobs = 0;
+        if(value) int_value = 1;
+        else int_value = 0;
         
-		PlayerPrefs.SetInt("AlreadyLaunched", intboobs);
-        already_launched = boobs;
+		PlayerPrefs.SetInt("AlreadyLaunched", int_value);
+        already_launched = value;
 
         // Launching also resets the shared high-score table and options. These are the same values
         // the option getters fall back to when a key is missing: sound 100, music 50, fullscreen
@@ -95,14 +95,14 @@ public class InsertHighScore : MonoBehaviour
 		return r;
 	}
 
-    public static void SetViewedIntroFlag(bool boobs)
+    public static void SetViewedIntroFlag(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("ViewedIntro@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("ViewedIntro@" + MegaGUI.current_player, int_value);
         
     }
     public static bool GetViewedIntroFlag()
@@ -120,23 +120,23 @@ public class InsertHighScore : MonoBehaviour
         return r;
     }
 
-    public static void SetAlreadyViewedMap(bool boobs)
+    public static void SetAlreadyViewedMap(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("AlreadyViewedMap@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("AlreadyViewedMap@" + MegaGUI.current_player, int_value);
     }
-    public static void SetAlreadyViewedMap2(bool boobs)
+    public static void SetAlreadyViewedMap2(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("AlreadyViewedMap2@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("AlreadyViewedMap2@" + MegaGUI.current_player, int_value);
     }
     public static void SetViewedGemDoor(int gem_type, int bool_01)
     {
@@ -156,32 +156,32 @@ public class InsertHighScore : MonoBehaviour
         return i;
     }
 
-    public static void SetAlreadyViewedMap3(bool boobs)
+    public static void SetAlreadyViewedMap3(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("AlreadyViewedMap3@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("AlreadyViewedMap3@" + MegaGUI.current_player, int_value);
     }
-    public static void SetAlreadyViewedMap4(bool boobs)
+    public static void SetAlreadyViewedMap4(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("AlreadyViewedMap4@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("AlreadyViewedMap4@" + MegaGUI.current_player, int_value);
     }
-    public static void SetAlreadyViewedMap5(bool boobs)
+    public static void SetAlreadyViewedMap5(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("AlreadyViewedMap5@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("AlreadyViewedMap5@" + MegaGUI.current_player, int_value);
     }
     public static bool GetAlreadyViewedMap()
     {
@@ -254,14 +254,14 @@ public class InsertHighScore : MonoBehaviour
         return r;
     }
     
-    public static void SetAlreadyViewedArts(bool boobs)
+    public static void SetAlreadyViewedArts(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("AlreadyViewedArts@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("AlreadyViewedArts@" + MegaGUI.current_player, int_value);
     }
     public static bool GetAlreadyViewedArts()
     {
@@ -300,14 +300,14 @@ public class InsertHighScore : MonoBehaviour
         }
     }
 
-    public static void SetAlreadyViewedRews(bool boobs)
+    public static void SetAlreadyViewedRews(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
-        PlayerPrefs.SetInt("AlreadyViewedRews@" + MegaGUI.current_player, intboobs);
+        PlayerPrefs.SetInt("AlreadyViewedRews@" + MegaGUI.current_player, int_value);
     }
     public static bool GetAlreadyViewedRews()
     {
@@ -637,28 +637,28 @@ public class InsertHighScore : MonoBehaviour
        }
        return -1;
    }
-   public static void SetFairyRallyForThisLevel(int level_id_in_range_zero_sixty, bool boobs)
+   public static void SetFairyRallyForThisLevel(int level_id_in_range_zero_sixty, bool value)
    {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
 
         int[] prog;
         GetLevelProgressFairyRallyShown(out prog);
         if(level_id_in_range_zero_sixty  < prog.Length)
-            prog[level_id_in_range_zero_sixty] = intboobs;
+            prog[level_id_in_range_zero_sixty] = int_value;
         SetLevelProgressFairyRallyShown(prog);
    }
    public static bool GetFairyRallyForThisLevel(int level_id_in_range_zero_sixty)
    {
-        int intboobs = 0;
+        int int_value = 0;
         int[] fp;
         GetLevelProgressFairyRallyShown(out fp);
         if (level_id_in_range_zero_sixty < fp.Length)
-            intboobs = fp[level_id_in_range_zero_sixty];
+            int_value = fp[level_id_in_range_zero_sixty];
         bool ret = false;
-       if (intboobs == 0) ret = false;
+       if (int_value == 0) ret = false;
        else
            ret = true;
        return ret;
@@ -1445,13 +1445,13 @@ public class InsertHighScore : MonoBehaviour
 		return false;
 
 	}
-    public static void SetOptionsShowDialogues(bool boobs)
+    public static void SetOptionsShowDialogues(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
-        PlayerPrefs.SetInt("ShowDialogues@" + MegaGUI.current_player, intboobs);
+        if (value) int_value = 1;
+        else int_value = 0;
+        PlayerPrefs.SetInt("ShowDialogues@" + MegaGUI.current_player, int_value);
 
     }
     public static bool GetOptionsShowDialogueTips()
@@ -1466,13 +1466,13 @@ public class InsertHighScore : MonoBehaviour
         return true;
 
     }
-    public static void SetOptionsShowDialogueTips(bool boobs)
+    public static void SetOptionsShowDialogueTips(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
-        PlayerPrefs.SetInt("ShowDialogueTips@" + MegaGUI.current_player, intboobs);
+        if (value) int_value = 1;
+        else int_value = 0;
+        PlayerPrefs.SetInt("ShowDialogueTips@" + MegaGUI.current_player, int_value);
 
     }
     public static bool GetOptionsHQ()
@@ -1486,14 +1486,14 @@ public class InsertHighScore : MonoBehaviour
         }
         return true;
     }
-    public static void SetOptionsHQ(bool boobs)
+    public static void SetOptionsHQ(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
+        if (value) int_value = 1;
+        else int_value = 0;
          
-        PlayerPrefs.SetInt("HQ", intboobs);
+        PlayerPrefs.SetInt("HQ", int_value);
     }
 	
     public static bool GetOptionsFullscreen()
@@ -1508,23 +1508,23 @@ public class InsertHighScore : MonoBehaviour
 		return true;
 		
 	}
-    public static void SetOptionsFullscreen(bool boobs)
+    public static void SetOptionsFullscreen(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
-         PlayerPrefs.SetInt("FullScreen", intboobs);
+        if (value) int_value = 1;
+        else int_value = 0;
+         PlayerPrefs.SetInt("FullScreen", int_value);
     }
     
 
-    public static void SetOptionsCustomCursor(bool boobs)
+    public static void SetOptionsCustomCursor(bool value)
     {
-        int intboobs;
+        int int_value;
 
-        if (boobs) intboobs = 1;
-        else intboobs = 0;
-         PlayerPrefs.SetInt("CustomCursor", intboobs);
+        if (value) int_value = 1;
+        else int_value = 0;
+         PlayerPrefs.SetInt("CustomCursor", int_value);
     }
     public static bool GetOptionsCustomCursor()
     {
@@ -1611,10 +1611,10 @@ public class InsertHighScore : MonoBehaviour
     /// Reads the stored string even if the key is missing. PlayerPrefs then returns an empty
     /// string, so id must still fall inside the existing string.
     /// </summary>
-    public static void SetMinigameTutorialShown(int id, bool boobs)
+    public static void SetMinigameTutorialShown(int id, bool value)
     {
         char tut;
-        if (boobs) tut = '1';
+        if (value) tut = '1';
         else tut = '0';
         string str = PlayerPrefs.GetString("MinigameTutorialShown@" + MegaGUI.current_player);
         char[] arr = str.ToCharArray();

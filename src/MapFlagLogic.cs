@@ -267,13 +267,13 @@ public class MapFlagLogic : MonoBehaviour
 	/// This sets visibility and alpha at once with no fade, and any running fade is cancelled
 	/// first.
 	/// </summary>
-	void ChangeCurrentFlagStateRude(bool boobs){
+	void ChangeCurrentFlagStateRude(bool value){
 		StopAllCoroutines();
-		current.renderer.enabled = boobs;
-		current_fx.particleEmitter.emit = boobs;
+		current.renderer.enabled = value;
+		current_fx.particleEmitter.emit = value;
 		
 		float target_a = 0;
-		if(boobs){
+		if(value){
 			target_a = 1;
 		}else{
 			target_a = 0;
@@ -332,8 +332,8 @@ public class MapFlagLogic : MonoBehaviour
 	/// <summary>
 	/// Ready and Purchased are always set together here.
 	/// </summary>
-	void Swap(bool boobs){//-- active/not active
-		ready = boobs;
+	void Swap(bool value){//-- active/not active
+		ready = value;
 		Purchased = ready;
 		
 		UpdateTexture();

@@ -535,11 +535,11 @@ public class MegaGUI : MonoBehaviour {
 	bool game_gui_show = false;
 	public Material text_mat;
 	
-	Component[] nedo_buttons;
+	Component[] button_components;
 	
 	CircleButtonStyle[] buttons;
 	
-	Component nedo_buttons0;
+	Component button_component0;
 	
 	CircleButtonStyle buttons0;
 	
@@ -2614,15 +2614,15 @@ public class MegaGUI : MonoBehaviour {
 		}
 		
 		func_rect = new Rect(0f, 0f, 0f, 0f);
-		nedo_buttons = gameObject.GetComponents(typeof(CircleButtonStyle));
-		if (nedo_buttons == null)
+		button_components = gameObject.GetComponents(typeof(CircleButtonStyle));
+		if (button_components == null)
 		{
-			Debug.Log("nedo_buttons null");
+			Debug.Log("button_components null");
 		}
-		buttons = new CircleButtonStyle[nedo_buttons.Length];
-		for (int i = 0; i < nedo_buttons.Length; i++)
+		buttons = new CircleButtonStyle[button_components.Length];
+		for (int i = 0; i < button_components.Length; i++)
 		{
-			buttons[i] = nedo_buttons[i] as CircleButtonStyle;
+			buttons[i] = button_components[i] as CircleButtonStyle;
 		}
 		if (buttons == null)
 		{
@@ -3617,12 +3617,12 @@ public class MegaGUI : MonoBehaviour {
 		highscores_window_show = true;
 	}
 	
-	void SetArtefactsAndRewardsButtons(bool boobs_1, bool boobs_2)
+	void SetArtefactsAndRewardsButtons(bool artefacts_enabled, bool rewards_enabled)
 	{
-		StartCoroutine(SetTmp(boobs_1, boobs_2));
+		StartCoroutine(SetTmp(artefacts_enabled, rewards_enabled));
 	}
 	
-	IEnumerator SetTmp(bool boobs_1, bool boobs_2)
+	IEnumerator SetTmp(bool artefacts_enabled, bool rewards_enabled)
 	{
 		Transform artefacts_n = tr_artefacts_button.parent.Find("N");
 		Transform rewards_n = tr_rewards_button.parent.Find("N");
@@ -3654,7 +3654,7 @@ public class MegaGUI : MonoBehaviour {
 		else
 		{
 			bool english = LanguageManager.GetLang() == "English";
-			if (boobs_1)
+			if (artefacts_enabled)
 			{
 				if (english)
 				{
@@ -3670,7 +3670,7 @@ public class MegaGUI : MonoBehaviour {
 				artefacts_n.renderer.material.mainTexture = tx_artefacts_n_disabled;
 			}
 			
-			if (boobs_2)
+			if (rewards_enabled)
 			{
 				if (english)
 				{
@@ -3688,7 +3688,7 @@ public class MegaGUI : MonoBehaviour {
 		}
 	}
 	
-	void SetNewGameButton(bool boobs)
+	void SetNewGameButton(bool value)
 	{
 		if (tx_continue_n == null || tx_newgame_n == null || tr_newgame_button == null)
 		{
@@ -3700,7 +3700,7 @@ public class MegaGUI : MonoBehaviour {
 		Transform hover_tr = tr_newgame_button.parent.Find("H");
 		Transform pressed_tr = tr_newgame_button.parent.Find("P");
 		
-		Texture tx = boobs ? tx_newgame_n : tx_continue_n;
+		Texture tx = value ? tx_newgame_n : tx_continue_n;
 		normal_tr.renderer.material.mainTexture = tx;
 		hover_tr.renderer.material.mainTexture = tx;
 		pressed_tr.renderer.material.mainTexture = tx;

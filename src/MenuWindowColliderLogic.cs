@@ -12,8 +12,8 @@ public class MenuWindowColliderLogic : MonoBehaviour {
 		mr = gameObject.GetComponent(typeof(MeshRenderer)) as MeshRenderer;
 	}
 	
-	public void SetRenderer (bool boobs) {
-		if (mr != null) mr.enabled = boobs;
+	public void SetRenderer (bool value) {
+		if (mr != null) mr.enabled = value;
 		
 		Debug.Log("mr"); 
 		

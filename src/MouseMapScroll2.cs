@@ -102,9 +102,9 @@ public class MouseMapScroll2 : MonoBehaviour
 	
 	
 	bool is_scrollable = false;
-	void SetScrollable(bool boobs)
+	void SetScrollable(bool value)
 	{
-		is_scrollable = boobs;
+		is_scrollable = value;
 	}
 	
 	/// <summary>

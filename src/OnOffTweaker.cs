@@ -10,8 +10,8 @@ public class OnOffTweaker : MonoBehaviour {
 	public float delay = 2f;
 	public bool random = true;
 
-	void TweakOnOff(bool boobs) {
-		enabled = boobs;
+	void TweakOnOff(bool value) {
+		enabled = value;
 	}
 	
 	void SetRenderer() {
@@ -19,9 +19,9 @@ public class OnOffTweaker : MonoBehaviour {
 		renderer.active = render_enabled;
 	}
 	
-	public void SetRenderer(bool boobs) {
-		render_enabled = boobs;
-		renderer.active = boobs;
+	public void SetRenderer(bool value) {
+		render_enabled = value;
+		renderer.active = value;
 	}
 	
 	void Update() {

@@ -9,11 +9,11 @@ public class SwapMaterials : MonoBehaviour
 	/// Does nothing on an object without a renderer. Each assignment through renderer.material
 	/// works on a per-object material.
 	/// </summary>
-	void Swap(bool boobs)
+	void Swap(bool value)
 	{
 		if(renderer)
 		{
-			if(boobs)
+			if(value)
 				renderer.material = OnMaterial;
 			else
 				renderer.material = OffMaterial;

@@ -316,17 +316,17 @@ public class UIControl3D : MonoBehaviour
         
         
     }
-    public void SetHoverState (bool boobs) {
-        state_hover = boobs;
+    public void SetHoverState (bool value) {
+        state_hover = value;
 
     }
 
     private bool button_enabled = true;
-    public void EnableButton(bool boobs)
+    public void EnableButton(bool value)
     {
         // Skipping an unchanged state avoids reassigning the material texture each call.
-        if (button_enabled == boobs) return;
-        button_enabled = boobs;
+        if (button_enabled == value) return;
+        button_enabled = value;
 
         if (texture_normal != null && texture_disabled != null)
         {
