@@ -3619,10 +3619,10 @@ public class MegaGUI : MonoBehaviour {
 	
 	void SetArtefactsAndRewardsButtons(bool artefacts_enabled, bool rewards_enabled)
 	{
-		StartCoroutine(SetTmp(artefacts_enabled, rewards_enabled));
+		StartCoroutine(WaitForTexturesAndSetArtefactsAndRewardsButtons(artefacts_enabled, rewards_enabled));
 	}
 	
-	IEnumerator SetTmp(bool artefacts_enabled, bool rewards_enabled)
+	IEnumerator WaitForTexturesAndSetArtefactsAndRewardsButtons(bool artefacts_enabled, bool rewards_enabled)
 	{
 		Transform artefacts_n = tr_artefacts_button.parent.Find("N");
 		Transform rewards_n = tr_rewards_button.parent.Find("N");
