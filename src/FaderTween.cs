@@ -40,9 +40,7 @@ public class FaderTween : MonoBehaviour {
 			// destroyed.
 			if ((bool)rend) {
 				iTween.Stop(rend.gameObject, "fade");
-				Color c = rend.material.color;
-				c.a = startalpha;
-				rend.material.color = c;
+				rend.material.color = rend.material.color.A(startalpha);
 			}
 		}
 	}
