@@ -68,10 +68,6 @@ public class MouseTranslateToParent : MonoBehaviour {
 				
 				OnMouseOver();
 				
-				if(mouse_over == true) {
-					found_ray = true;
-				}
-				
 			}else{
 
 				if(mouse_over == true && found_ray == false) {
