@@ -104,9 +104,9 @@ public class MouseFollow : MonoBehaviour
 					have_rigid_body = false;
 				}
 			
-				if (glade_object.GetComponent(typeof(CapsuleCollider)) != null)
+				CapsuleCollider c = glade_object.GetComponent(typeof(CapsuleCollider)) as CapsuleCollider;
+				if (c != null)
 				{
-					CapsuleCollider c = glade_object.GetComponent(typeof(CapsuleCollider)) as CapsuleCollider;
 					CapsuleCollider c2 = (CapsuleCollider)gameObject.AddComponent("CapsuleCollider");
 					c2.material = c.material;
 					c2.isTrigger = c.isTrigger;
