@@ -96,9 +96,9 @@ public class CardGenerator : MonoBehaviour {
 			cardReveal.destPosition = cardSetPositions[i];
 			go.GetComponent<MeshRenderer>().materials[0].mainTextureOffset = shirtElements[i / 2];
 			go.GetComponent<MeshRenderer>().materials[1].mainTextureOffset = atlasElements[i / 2];
-			// The pair number is appended to the name; CardSelection treats two cards as a match
-			// when their names are equal.
-			go.name += i / 2;
+			// The face number (the pair number over the atlas's 16 faces) is appended to the name;
+			// CardSelection treats two cards as a match when their names are equal.
+			go.name += (i / 2) % 16;
 			
 			GameObject parent = Instantiate(parentPrefab) as GameObject;
 			go.transform.parent = parent.transform;

@@ -165,11 +165,11 @@ public static class ChannelBlend
     {
         Color result;
         result = new Color();
-        // A Blend channel of exactly 0 returns Base unchanged instead of dividing by zero; Base
-        // 0.6 and Blend 0.8 give 1 - 0.4 / 0.8 = 0.5, floored at 0.
-        result.r = ((Blend.r == 0) ? Base.r : Mathf.Max(0, (1 - ((1 - Base.r) / Blend.r))));
-        result.g = ((Blend.g == 0) ? Base.g : Mathf.Max(0, (1 - ((1 - Base.g) / Blend.g))));
-        result.b = ((Blend.b == 0) ? Base.b : Mathf.Max(0, (1 - ((1 - Base.b) / Blend.b))));
+        // A Blend channel of exactly 0 returns 0 before the division by zero; Base 0.6 and Blend
+        // 0.8 give 1 - 0.4 / 0.8 = 0.5, floored at 0.
+        result.r = ((Blend.r == 0) ? Blend.r : Mathf.Max(0, (1 - ((1 - Base.r) / Blend.r))));
+        result.g = ((Blend.g == 0) ? Blend.g : Mathf.Max(0, (1 - ((1 - Base.g) / Blend.g))));
+        result.b = ((Blend.b == 0) ? Blend.b : Mathf.Max(0, (1 - ((1 - Base.b) / Blend.b))));
         return result;
     }
     //线性减淡

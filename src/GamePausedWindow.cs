@@ -839,11 +839,13 @@ public class GamePausedWindow : MonoBehaviour
                                            -window_height * 0.5f + func_rect_3.y, window_width, window_height);
     }
     /// <summary>
-    /// The are-you-sure window opens without setting its message or delegates, so it uses whatever
-    /// func_yes and func_cancel are left over.
+    /// Asks whether to leave the game: Yes quits, No goes back to the level.
     /// </summary>
     public void ExitTmpAltF4()
     {
+        func_yes = new FuncDelegate(Application.Quit);
+        func_cancel = new FuncDelegate(AreYouSureNo);
+        are_you_sure_message = gt.want_to_leave_the_game;
         Level.paused = true;
         Game.paused = true;
         game_paused_window_enabled = true;

@@ -44,8 +44,10 @@ public partial class Level : BaseObj {
 				}
 				
 				for (int i = -_strenght; i < _strenght+1; i++) {
-					// Map indices are not bounds-checked, so the cone must stay inside the level
-					// arrays.
+					// Cells of the cone that lie off the level are skipped.
+					if (_column+i < 0 || _column+i >= level_size_x || _row+j2*_step_r < 0 || _row+j2*_step_r >= level_size_y) {
+						continue;
+					}
 					if ((background_map[_column+i, _row+j2*_step_r] != 0) && (pathfinding_map[_column+i, _row+j2*_step_r] == 0)) {
 						POINT path_point = new POINT();
 						path_point.column = _column+i;
@@ -65,6 +67,9 @@ public partial class Level : BaseObj {
 				}
 				
 				for (int i = -_strenght; i < _strenght+1; i++) {
+					if (_column+j2*_step_r < 0 || _column+j2*_step_r >= level_size_x || _row+i < 0 || _row+i >= level_size_y) {
+						continue;
+					}
 					if ((background_map[_column+j2*_step_r, _row+i] != 0) && (pathfinding_map[_column+j2*_step_r, _row+i] == 0)) {
 						POINT path_point = new POINT();
 						path_point.column = _column+j2*_step_r;

@@ -60,9 +60,15 @@ public class PublisherLogoHandler : MonoBehaviour
 
             MemoryStream stream = new MemoryStream(bytes);
 
-            // If the XML is malformed, Deserialize throws, and this coroutine stops with no scene
-            // change.
-            logo_data = UnXmlMe(logo_data, stream);
+            // A malformed config is read as no config, so the next scene loads at once.
+            try
+            {
+                logo_data = UnXmlMe(logo_data, stream);
+            }
+            catch (InvalidOperationException)
+            {
+                logo_data = null;
+            }
 
             if (logo_data == null)
             {

@@ -6,7 +6,8 @@ public class UIButton:UIControl
 	protected bool pressed;
 	void Start () {	
 		base.Start();
-		GenerateUIContent("shit");
+		if(ui_content == null)
+			GenerateUIContent("shit");
 	}
 	
 	void Update () {

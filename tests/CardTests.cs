@@ -92,12 +92,15 @@ public class CardTests : GameTest
     /// <summary>Plays every pair, each after the last one's magic has reached its bulb.</summary>
     private static void PlayAllPairs()
     {
-        foreach (List<GameObject> pair in Pairs().Values)
+        foreach (List<GameObject> same in Pairs().Values)
         {
-            ClickCard(pair[0]);
-            PlayerLoop.Run(0.6f);
-            ClickCard(pair[1]);
-            PlayerLoop.Run(4f);
+            for (int i = 0; i < same.Count; i += 2)
+            {
+                ClickCard(same[i]);
+                PlayerLoop.Run(0.6f);
+                ClickCard(same[i + 1]);
+                PlayerLoop.Run(4f);
+            }
         }
     }
 
@@ -136,12 +139,28 @@ public class CardTests : GameTest
         Assert.DoesNotContain(PlayerLoop.log, l => l.StartsWith("Exception"));
     }
 
-    /// <summary>Hard deals 20 pairs while three bulbs hold 15 matches of 20 mana: the game must still end.</summary>
+    /// <summary>
+    /// Hard deals 20 pairs on the atlas's 16 faces, so four faces are on four cards, any two of which
+    /// match; three bulbs hold 15 matches of 20 mana: the game must still end.
+    /// </summary>
     [Fact]
     public void HardFillsAllBulbsAndWins()
     {
         List<BulbWithMagic> bulbs = BuildScene(Difficulty.Hard, 2);
-        Assert.Equal(20, Pairs().Count);
+        Assert.Equal(16, Pairs().Count);
+        Dictionary<string, string> face_names = new Dictionary<string, string>();
+        foreach (GameObject card in GameObject.FindGameObjectsWithTag("Cards"))
+        {
+            // The atlas repeats across the card, so the face is the offset modulo 1.
+            Vector2 offset = card.renderer.materials[1].mainTextureOffset;
+            string face = (offset.x % 1f) + " " + (offset.y % 1f);
+            if (!face_names.ContainsKey(face))
+            {
+                face_names[face] = card.name;
+            }
+            Assert.Equal(face_names[face], card.name); // cards that look alike match
+        }
+        Assert.Equal(16, face_names.Count);
         Assert.True(RunUntil(() => CardSelection.canSelect, 15f));
         PlayAllPairs();
         Assert.Empty(GameObject.FindGameObjectsWithTag("Cards"));

@@ -82,6 +82,7 @@ public class LogoTests : GameTest
     [InlineData("<LogoData><Logo path='publisher.png' show='false' /></LogoData>", 1.07f)]
     [InlineData("<LogoData><Logo path='missing.png' /></LogoData>", 0.04f)]
     [InlineData("<LogoData />", 0.04f)]
+    [InlineData("<LogoData><Logo path='publisher.png'", 0.04f)]
     [InlineData("<LogoData xsi:nil='true' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' />", 0.04f)]
     public void LaunchGoesOnAfterTheLogosThatCanBeShown(string logo_xml, float seconds)
     {

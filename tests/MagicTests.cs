@@ -5,14 +5,14 @@ using Xunit;
 public class MagicTests : LevelTest
 {
     /// <summary>Saved progress up to pack 6: every spell is unlocked.</summary>
-    private void StartMagicLevel()
+    private void StartMagicLevel(int lev = 1)
     {
         int[] progress = new int[InsertHighScore.level_count];
         for (int i = 0; i <= 55; i++)
         {
             progress[i] = 2;
         }
-        StartLevel(3, 1, progress);
+        StartLevel(3, lev, progress);
     }
 
     private static MagicButton Button(string purpose)
@@ -107,6 +107,18 @@ public class MagicTests : LevelTest
                 Assert.True(left >= System.Math.Max(1, cells.Length));
                 break;
         }
+        AssertNoExceptions();
+    }
+
+    /// <summary>On board 3-2 blocks lie near the border: the earthquake pushes them inside the level.</summary>
+    [Fact]
+    public void AnEarthquakeShakesBlocksNearTheBorderWithinTheLevel()
+    {
+        StartMagicLevel(2);
+        PlayerLoop.Type("madab");
+        PlayerLoop.Run(1.5f);
+        ClickButton("game earthquake");
+        PlayerLoop.Run(6f);
         AssertNoExceptions();
     }
 

@@ -77,6 +77,24 @@ public class PauseTests : GameTest
         Assert.True(SceneParts.NoExceptions());
     }
 
+    [Fact]
+    public void ExitAsksToLeaveTheGameAndQuitsOnYes()
+    {
+        Level(5);
+        Escape();
+        // Restart level, answered No by Escape, leaves an old question behind.
+        Click(target, 309f, 194f);
+        PlayerLoop.TapKey(KeyCode.Escape);
+        PlayerLoop.Run(1f);
+        GamePausedWindow.I.ExitTmpAltF4();
+        PlayerLoop.Run(1f);
+        Assert.True(Shown(target_2));
+        Assert.Equal(TextTmp.I.game_text.want_to_leave_the_game, GamePausedWindow.I.Are_you_sure_message);
+        Click(target_2, 238f, 205f);
+        Assert.True(Application.quit_requested);
+        Assert.False(GameLoop.reset_level);
+    }
+
     [Theory]
     [InlineData(2, false)]
     [InlineData(5, true)]
